@@ -1,0 +1,49 @@
+// Runs the Player in-process, in a fresh load context each time, so that every run starts as a new app.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+static class PlayerRun
+{
+    public static string Root = FindRoot();
+
+    public static string Run(string commands, params string[] args)
+    {
+        var context = new Isolated();
+        var player = context.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Player");
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { player.GetMethod("Run").Invoke(null, new object[] { args, new StringReader(commands) }); }
+        finally { Console.SetOut(console); context.Unload(); }
+        return output.ToString();
+    }
+
+    public static string NewDataDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "xbm-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    static string FindRoot()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "XiaoBenMao.sln"))) dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+
+    class Isolated : AssemblyLoadContext
+    {
+        public Isolated() : base(true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return File.Exists(path) && name.Name != "xunit.core" && !name.Name.StartsWith("xunit") ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+}
