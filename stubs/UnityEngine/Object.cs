@@ -1,17 +1,21 @@
 // Stand-in for the Unity engine (UnityEngine.dll): Object, GameObject, Component, Transform.
 // No rendering: a plain object tree that runs the project's scripts as the Unity player would.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public class Object
     {
-        public string name { get; set; }
+        string name_;
+        public virtual string name { get { return name_; } set { name_ = value; } }
+        internal bool destroyed;
 
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.IsDestroyed; }
 
-        internal virtual bool IsDestroyed { get { return false; } }
+        internal virtual bool IsDestroyed { get { return destroyed; } }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -23,44 +27,297 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && IsDestroyed); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t) { if (obj) Engine.destroyQueue.Add((obj, Time.time + t)); }
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            Object o = Clone(original, null);
+            Transform t = o is GameObject g ? g.transform : (o as Component)?.transform;
+            if (t != null) { t.position = position; t.rotation = rotation; }
+            return (T)o;
+        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
+
+        static Object Clone(Object original, Transform parent)
+        {
+            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is Component c) return ((GameObject)Clone(c.gameObject, parent)).GetComponent(c.GetType());
+            if (!(original is GameObject src)) { Object o = (Object)original.MemberwiseClone(); o.name = original.name + "(Clone)"; return o; }
+            GameObject go = CloneTree(src, parent);
+            go.name = src.name + "(Clone)";
+            if (go.activeInHierarchy) Engine.ActiveChanged(go, true);
+            return go;
+        }
+
+        static GameObject CloneTree(GameObject src, Transform parent)
+        {
+            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            go.activeSelf_ = false;
+            Transform st = src.transform, t = go.transform;
+            t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
+            if (st is RectTransform sr) ((RectTransform)t).CopyFrom(sr);
+            t.SetParent(parent, false);
+            foreach (Component sc in src.components.ToArray())
+            {
+                if (sc is Transform) continue;
+                var nc = (Component)sc.MemberwiseClone();
+                nc.go = go; nc.destroyed = false;
+                go.components.Add(nc);
+                if (nc is MonoBehaviour mb) { mb.awoken = mb.started = false; Engine.behaviours.Add(mb); }
+            }
+            foreach (Transform ch in st.children.ToArray()) CloneTree(ch.gameObject, t);
+            go.activeSelf_ = src.activeSelf_;
+            return go;
+        }
     }
 
     public class GameObject : Object
     {
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) { this.name = name; transform = new Transform(this); }
+        public GameObject(string name) : this(name, Type.EmptyTypes) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            transform = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform(this) : new Transform(this);
+            this.components.Add(transform);
+            Engine.objects.Add(this);
+            foreach (Type c in components) if (c != typeof(RectTransform) && c != typeof(Transform)) AddComponent(c);
+        }
 
-        public Transform transform { get; }
+        public Transform transform { get; private set; }
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf_ = true;
-        internal bool destroyed;
-        internal override bool IsDestroyed { get { return destroyed; } }
+        internal bool isAsset;
         public GameObject gameObject { get { return this; } }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+
+        public bool activeSelf { get { return activeSelf_; } }
+        // An asset (a prefab in a bundle) is outside the scene: never active, not found; Instantiate copies it in.
+        internal static GameObject NewAsset(string name) { var g = new GameObject(name); g.isAsset = true; Engine.objects.Remove(g); return g; }
+        public bool activeInHierarchy { get { return activeSelf_ && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+
+        public void SetActive(bool value)
+        {
+            if (value == activeSelf_) return;
+            bool before = activeInHierarchy;
+            activeSelf_ = value;
+            if (before != activeInHierarchy) Engine.ActiveChanged(this, !before);
+        }
+
+        public static GameObject Find(string name)
+        {
+            string[] parts = name.Trim('/').Split('/');
+            foreach (GameObject g in Engine.objects.ToArray())
+            {
+                if (!g || !g.activeInHierarchy) continue;
+                Transform t = g.transform;
+                int i = parts.Length - 1;
+                while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+                if (i < 0 && (!name.StartsWith("/") || t == null)) return g;
+            }
+            return null;
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform))
+            {
+                if (!(transform is RectTransform)) ReplaceTransform(new RectTransform(this));
+                return transform;
+            }
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.go = this;
+            if (c is MonoBehaviour) Engine.InitSerializedFields(c);
+            Attach(c);
+            return c;
+        }
+
+        internal void Attach(Component c)
+        {
+            components.Add(c);
+            if (c is MonoBehaviour mb)
+            {
+                Engine.behaviours.Add(mb);
+                if (activeInHierarchy) Engine.Awaken(mb);
+            }
+        }
+
+        void ReplaceTransform(Transform nt)
+        {
+            Transform old = transform;
+            nt.localPosition = old.localPosition; nt.localRotation = old.localRotation; nt.localScale = old.localScale;
+            nt.children.AddRange(old.children);
+            foreach (Transform ch in old.children) ch.parent_ = nt;
+            nt.parent_ = old.parent_;
+            if (old.parent_ != null) old.parent_.children[old.parent_.children.IndexOf(old)] = nt;
+            components[0] = nt;
+            transform = nt;
+        }
+
+        public T GetComponent<T>() { foreach (Component c in components) if (c is T t && c) return t; return default; }
+        public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c) && c) return c; return null; }
+        public T[] GetComponents<T>() { return components.Where(c => c).OfType<T>().ToArray(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(transform, includeInactive, list);
+            return list.ToArray();
+        }
+        static void Collect<T>(Transform t, bool inactive, List<T> list)
+        {
+            if (!inactive && !t.gameObject.activeInHierarchy) return;
+            list.AddRange(t.gameObject.GetComponents<T>());
+            foreach (Transform ch in t.children) Collect(ch, inactive, list);
+        }
+
+        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
+        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true); }
     }
 
     public class Component : Object
     {
         internal GameObject go;
-        internal bool destroyed;
-        internal override bool IsDestroyed { get { return destroyed; } }
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go == null ? null : go.transform; } }
+        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public override string name { get { return go?.name; } set { if (go != null) go.name = value; } }
+
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return go.GetComponent(type); }
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public void SendMessage(string methodName) { go.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        bool enabled_ = true;
+        public bool enabled
+        {
+            get { return enabled_; }
+            set
+            {
+                if (enabled_ == value) return;
+                enabled_ = value;
+                if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy) Engine.CallMagic(mb, value ? "OnEnable" : "OnDisable");
+            }
+        }
+        public bool isActiveAndEnabled { get { return enabled_ && go != null && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
+        internal bool awoken, started;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, 0);
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+        }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.root == routine) c.done = true; }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+
+        public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, rate = -1 }); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, rate = repeatRate }); }
+        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
+        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
+        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
+        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, System.Collections.IEnumerable
+    public class Transform : Component, IEnumerable
     {
         internal Transform(GameObject owner) { go = owner; }
         internal readonly List<Transform> children = new List<Transform>();
         internal Transform parent_;
-        public System.Collections.IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Transform parent { get { return parent_; } set { SetParent(value, true); } }
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parent_) return;
+            Vector3 pos = position; Quaternion rot = rotation;
+            bool before = go.activeInHierarchy;
+            parent_?.children.Remove(this);
+            parent_ = p;
+            p?.children.Add(this);
+            if (worldPositionStays) { position = pos; rotation = rot; }
+            if (before != go.activeInHierarchy) Engine.ActiveChanged(go, !before);
+        }
+
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public Transform root { get { return parent_ == null ? this : parent_.root; } }
+        public int GetSiblingIndex() { return parent_ == null ? 0 : parent_.children.IndexOf(this); }
+        public void SetAsLastSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Add(this); } }
+        public void SetAsFirstSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Insert(0, this); } }
+
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        Vector3 lossyScale { get { return parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale); } }
+        public Vector3 position
+        {
+            get { return parent_ == null ? localPosition : parent_.TransformPoint(localPosition); }
+            set { localPosition = parent_ == null ? value : parent_.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return parent_ == null ? localRotation : parent_.rotation * localRotation; }
+            set { localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
+            return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        internal RectTransform(GameObject owner) : base(owner) { }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        internal void CopyFrom(RectTransform r) { sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; }
     }
 }

@@ -1,15 +1,25 @@
 // Stand-in for the Unity engine's Time, Debug and yield instructions (simulated time, no wall clock).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; } = 1f / 30f;
+        public static float deltaTime { get; internal set; } = Engine.FrameTime;
     }
 
     public static class Debug
     {
-        public static void Log(object message) { System.Console.Error.WriteLine(message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Log(message); }
+        public static void LogError(object message) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogException(Exception e) { Engine.LogException(e); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public class YieldInstruction
@@ -20,5 +30,41 @@ namespace UnityEngine
     {
         public virtual bool isDone { get; internal set; }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator root;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object wait;
+        internal int frame;
+        internal float until;
+        internal bool done;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting { get { return !predicate(); } }
     }
 }

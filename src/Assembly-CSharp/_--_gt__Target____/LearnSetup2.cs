@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine;
 using LitJson;
 using FairyGUI;
-using SJ.JLBZ;
 using UnityEngine.Networking;
 using System;
 

@@ -532,7 +532,7 @@ public class FGUI : MonoBehaviour
     /// </summary>
     /// <param name="gc">FGUI对象</param>
     /// <param name="isList">是否是循环组件，如果检测的对象是循环组件中物体，但是id又不需要，那么就设成false，相反就是true</param>
-    protected void AddFarme(GObject gc, bool isList = false, float offestX = 0, float offestY = 0)
+    protected void AddFarme(GObject gc, bool isCanScrool = false, float offestX = 0, float offestY = 0)
     {
         if (!IsTv)
         {
@@ -565,7 +565,7 @@ public class FGUI : MonoBehaviour
             frame = box;
             box.alpha = 1f;
         }
-        if (isList)
+        if (isCanScrool)
         {
             box.x = gc.x + gc.parent.x + offestX;
             box.y = gc.y + gc.parent.y + offestY;

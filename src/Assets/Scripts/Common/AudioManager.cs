@@ -54,7 +54,7 @@ public class AudioManager : MonoBehaviour
     /// <summary>
     /// 设置要播放的音效
     /// </summary>
-    public static void AddAudioEffectBAudio(AudioClip audioClip,float dealyTime,Action action=null)
+    public static void AddAudioEffectBAudio(AudioClip audioClip,float dealyTime=0,Action action=null)
     {
         _AudioEffectBDic.Add(audioClip, dealyTime);
         if(action!=null)

@@ -281,7 +281,7 @@ public class GlobalData : FGUI
     /// <param name="ziId"></param>
     /// <param name="type"></param>
     /// <returns></returns>
-    public static string Zi(int ziId, int type)
+    public static string Zi(int ziId, int type = 1)
     {
         string zi = "";
         switch (type)

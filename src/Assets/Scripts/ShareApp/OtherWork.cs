@@ -7,7 +7,6 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using XEntity;
 using System.Text.RegularExpressions;
 
 public class OtherWork : FGUI
@@ -103,7 +102,7 @@ public class OtherWork : FGUI
 
     void ShowUI()
     {
-        AddGuiToScreen("OtherWork");
+        AddGuiToScreen("OtherWork", "OtherWork");
 
         //分享按钮('isweiXinInstall' 防止手机没安装微信崩溃问题)
      

@@ -155,7 +155,7 @@ public class StoryPlayUI : FGUI
 			{
 				List_Story.GetChildAt(i).asCom.GetChild("Loader_Story").asLoader.Dispose();
 			}
-			Dispose(_isDestroyImage: false);
+			Dispose(isRemove: false);
 			return;
 		}
 		PlayMp3();
@@ -211,7 +211,7 @@ public class StoryPlayUI : FGUI
 		{
 			GlobalData.popTip.Show("故事播放完了！", PopType.POPTYPE_RIGTH_CLOSE, null, delegate
 			{
-				Dispose(_isDestroyImage: false);
+				Dispose(isRemove: false);
 			});
 		});
 	}

@@ -101,7 +101,7 @@ public class StoryUI : FGUI
 		}
 		else if (text == "Btn_Return")
 		{
-			Dispose(_isDestroyImage: false);
+			Dispose(isRemove: false);
 			GlobalData.Instance.GetComponent<StoryListUI>().contentPane.visible = true;
 			if (IsTv)
 			{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using FairyGUI;
-using DG.Tweening;
 
 public class GameModelUI : FGUI
 {

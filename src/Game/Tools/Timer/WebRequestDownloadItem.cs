@@ -154,7 +154,7 @@ public class WebRequestDownloadItem : DownloadItem
 		}
 	}
 
-	public void StartDownAssetBundle(Action callback = null, bool isShowPro = true)
+	public void StartDownAssetBundle(Action callback = null, bool isShowPro = true, bool isCanClearLastList = true)
 	{
 		IsShowPro = isShowPro;
 		GlobalData.Instance.StartCoroutine(GetformData(callback));
@@ -376,7 +376,7 @@ public class WebRequestDownloadItem : DownloadItem
 			{
 				continue;
 			}
-			if (postTypes[i] == PostType.JSON)
+			if (postTypes[i] == PostType.Json)
 			{
 				m_webRequest = new UnityWebRequest(PostList[i], "POST");
 				if (!string.IsNullOrEmpty(GlobalData.Uid))

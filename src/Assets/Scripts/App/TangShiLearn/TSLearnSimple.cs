@@ -4,6 +4,7 @@ using FairyGUI;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
+using Image = UnityEngine.UI.Image;
 
 public class TSLearnSimple : FGUI
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using FairyGUI;
-using MotionFramework.Resource;
 using UnityEngine;
 
 public class LearnSetup3 : FGUI

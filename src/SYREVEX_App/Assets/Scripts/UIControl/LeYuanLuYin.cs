@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 using LitJson;
 using UnityEngine.Networking;
 using System.Runtime.InteropServices;
-using NAudio.Wave.WZT;
+using NAudio.Wave;
 using NAudio.Lame;
 using System.Text.RegularExpressions;
 

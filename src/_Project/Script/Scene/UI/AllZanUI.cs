@@ -120,7 +120,7 @@ public class AllZanUI : FGUI
 			gcom.width = contentPane.width;
 			gcom.height = contentPane.height;
 			XmlCommand.GetUserAllFlowers(currentPage, userid, loader);
-			loader.StartDownAssetBundle(Init, isshowProgress: false);
+			loader.StartDownAssetBundle(Init, isShowPro: false);
 		}
 		else if (text == "Btn_Next")
 		{
@@ -137,7 +137,7 @@ public class AllZanUI : FGUI
 			gcom.width = contentPane.width;
 			gcom.height = contentPane.height;
 			XmlCommand.GetUserAllFlowers(currentPage, userid, loader);
-			loader.StartDownAssetBundle(Init, isshowProgress: false);
+			loader.StartDownAssetBundle(Init, isShowPro: false);
 		}
 	}
 

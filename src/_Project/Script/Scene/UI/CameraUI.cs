@@ -133,7 +133,7 @@ public class CameraUI : FGUI
 		{
 			GlobalData.Instance.CameraCanvas.SetActive(value: false);
 			GRoot.inst.touchable = true;
-			Dispose(isOpen: false);
+			Dispose(isRemove: false);
 		});
 	}
 
@@ -145,7 +145,7 @@ public class CameraUI : FGUI
 			currentWebCam = null;
 		}
 		GlobalData.Instance.CameraCanvas.SetActive(value: false);
-		Dispose(isOpen: false);
+		Dispose(isRemove: false);
 		if (GlobalData.Instance.GetComponent<SettingView>() == null)
 		{
 			GlobalData.Instance.GetComponent<MainUI>().PlayBackGround();
@@ -249,7 +249,7 @@ public class CameraUI : FGUI
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length == 0)
 		{
-			Dispose(isOpen: false);
+			Dispose(isRemove: false);
 			GlobalData.Instance.gameObject.AddComponent<CameraUI>();
 		}
 		else if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length != 0)

@@ -59,7 +59,7 @@ public class DaKa : FGUI
 		}
 		else
 		{
-			Dispose(isOpen: false);
+			Dispose(isRemove: false);
 			return;
 		}
 		XmlCommand.PunchClock(GlobalData.LearnZuId, loader);
@@ -93,7 +93,7 @@ public class DaKa : FGUI
 		{
 			GlobalData.popTip.Show("打卡成功！", PopType.POPTYPE_CONFIRM, delegate
 			{
-				Dispose(isOpen: false);
+				Dispose(isRemove: false);
 			}, null, "", 3f);
 			isDaka = false;
 		}

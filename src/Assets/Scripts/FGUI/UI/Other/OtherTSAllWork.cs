@@ -2,7 +2,6 @@ using FairyGUI;
 using LitJson;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using static h;
 
 public class OtherTSAllWork : FGUI
 {

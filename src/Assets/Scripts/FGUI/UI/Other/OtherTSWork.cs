@@ -4,7 +4,6 @@ using FairyGUI;
 using LitJson;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using static h;
 
 public class OtherTSWork : FGUI
 {

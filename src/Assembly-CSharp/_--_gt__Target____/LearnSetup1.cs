@@ -5,14 +5,12 @@ using UnityEngine;
 using System.Xml;
 using LitJson;
 using System.Text.RegularExpressions;
-using SJ.JLBZ;
-using GameLogic;
 
 
 /// <summary>
 /// 游戏教学部分的界面
 /// </summary>
-public class LearnSetup1Old : FGUI
+public class LearnSetup1 : FGUI
 {
     private int type;
 
@@ -103,7 +101,7 @@ public class LearnSetup1Old : FGUI
         }
     }
 
-    private void ShowUI()
+    public void ShowUI()
     {
         AddGuiToScreen("LearnSetup1", "LearnSetup1");
         for (int i = 1; i < 7; i++)

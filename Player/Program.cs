@@ -1,0 +1,213 @@
+// The start: does the Unity player's part. It builds what the start scene holds (the GlobalData object
+// with its components, the AudioMananger object, the cameras and canvases), runs the frame loop and reads
+// one command a line (click, type, key, send, add, wait, tree, quit); see README.md.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using FairyGUI;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Player
+{
+    public static void Main(string[] args)
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        Run(args, Console.In);
+    }
+
+    public static void Run(string[] args, TextReader input)
+    {
+        string root = FindRoot();
+        string data = Option(args, "--data") ?? Path.Combine(Path.GetTempPath(), "xbm-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        Engine.Init(root, Path.GetFullPath(data), Path.GetFullPath(Option(args, "--web") ?? Path.Combine(root, "stubs/web/map.txt")), Option(args, "--camera"));
+        BuildStartScene();
+        Engine.Run(1f);
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', 2);
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "": continue;
+                case "quit": return;
+                case "wait": Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); continue;
+                case "tree": Tree(); break;
+                case "click": Click(rest); break;
+                case "type":
+                    string[] pathText = rest.Split(' ', 2);
+                    GTextInput field = Find(pathText[0]) as GTextInput;
+                    if (field == null) { Console.WriteLine("no " + pathText[0]); break; }
+                    field.text = pathText.Length > 1 ? pathText[1] : "";
+                    field.onChanged.Call();
+                    break;
+                case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                case "send":
+                    string[] send = rest.Split(' ', 3);
+                    GameObject target = GameObject.Find(send[0]);
+                    if (target == null) { Console.WriteLine("no " + send[0]); break; }
+                    if (send.Length > 2) target.SendMessage(send[1], send[2]); else target.SendMessage(send[1]);
+                    break;
+                case "add":
+                    Type type = typeof(GlobalData).Assembly.GetType(rest);
+                    if (type == null) { Console.WriteLine("no " + rest); break; }
+                    GlobalData.Instance.gameObject.AddComponent(type);
+                    break;
+                default: Console.WriteLine("unknown command " + words[0]); continue;
+            }
+            Engine.Run(1f);
+        }
+    }
+
+    /// <summary>What the start scene holds, as the Unity editor had it.</summary>
+    static void BuildStartScene()
+    {
+        UIObjectFactory.SetLoaderExtension(typeof(MyGLoader));
+        UIPackage.AddPackage(AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "Android/fgui/public.unity3d")));
+
+        GameObject audio = new GameObject("AudioMananger");
+        for (int i = 0; i < 4; i++) audio.AddComponent<AudioSource>();
+        AudioManager audioManager = audio.AddComponent<AudioManager>();
+        audioManager.AudioClipArray = new AudioClip[0];
+
+        GameObject logo = new GameObject("StartLogoCanvas");
+        logo.AddComponent<CanvasScaler>();
+        Child(logo, "Image").AddComponent<UnityEngine.UI.Image>();
+        GameObject close = Child(logo, "Btn_Close");
+        close.AddComponent<Button>();
+        Child(close, "Text").AddComponent<Text>();
+
+        GameObject globalData = new GameObject("GlobalData");
+        GlobalData global = globalData.AddComponent<GlobalData>();
+        global.audioManager = audioManager;
+        global.StartLogoCanvas = logo;
+        global.StageCamera = new GameObject("StageCamera").AddComponent<Camera>();
+        global.ShotCamera = new GameObject("ShotCamera").AddComponent<Camera>();
+        global.CameraCanvas = Inactive("CameraCanvas");
+        global.QRCodeCanvas = Inactive("QRCodeCanvas");
+        global.StoryCanvas = Inactive("StoryCanvas");
+        global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
+        globalData.AddComponent<LoaderProgress>().Init();
+        globalData.AddComponent<CheckUpdateVersion>();
+        globalData.AddComponent<StartLogoUI>();
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    static GameObject Inactive(string name)
+    {
+        GameObject canvas = new GameObject(name);
+        canvas.AddComponent<CanvasScaler>();
+        canvas.SetActive(false);
+        return canvas;
+    }
+
+    static void Click(string path)
+    {
+        GObject obj = Find(path);
+        if (obj != null)
+        {
+            for (GObject o = obj; o != null; o = o.parent)
+                if (!o.touchable) { Console.WriteLine("untouchable " + path); return; }
+            obj.onClick.Call();
+            return;
+        }
+        Button button = FindGameObject(path)?.GetComponent<Button>();
+        if (button != null) button.onClick.Invoke();
+        else Console.WriteLine("no " + path);
+    }
+
+    /// <summary>A GObject by names from the stage; the last match of the path wins.</summary>
+    static GObject Find(string path)
+    {
+        GObject found = null;
+        Walk(GRoot.inst, path.Split('/'), 0, ref found);
+        return found;
+    }
+
+    static void Walk(GComponent parent, string[] names, int depth, ref GObject found)
+    {
+        for (int i = 0; i < parent.numChildren; i++)
+        {
+            GObject child = parent.GetChildAt(i);
+            bool match = int.TryParse(names[depth], out int index) && parent is GList ? i == index : Name(child) == names[depth];
+            if (!match) continue;
+            if (depth == names.Length - 1) found = child;
+            else if (child is GComponent com) Walk(com, names, depth + 1, ref found);
+        }
+    }
+
+    static string Name(GObject obj)
+    {
+        return string.IsNullOrEmpty(obj.name) && obj.packageItem != null ? obj.packageItem.name : obj.name;
+    }
+
+    static GameObject FindGameObject(string path)
+    {
+        string[] names = path.Split('/');
+        GameObject found = null;
+        foreach (GameObject rootObject in Engine.RootObjects)
+        {
+            if (rootObject.name != names[0] || !rootObject.activeSelf) continue;
+            Transform t = names.Length == 1 ? rootObject.transform : rootObject.transform.Find(string.Join("/", names.Skip(1)));
+            if (t != null && t.gameObject.activeInHierarchy) found = t.gameObject;
+        }
+        return found;
+    }
+
+    /// <summary>The screen: every visible object, indented under its parent.</summary>
+    static void Tree()
+    {
+        TreeOf(GRoot.inst, 0);
+        foreach (GameObject canvas in Engine.RootObjects.Where(g => g.activeSelf && g.GetComponent<CanvasScaler>() != null))
+            TreeOf(canvas.transform, 0);
+    }
+
+    static void TreeOf(GComponent parent, int depth)
+    {
+        for (int i = 0; i < parent.numChildren; i++)
+        {
+            GObject child = parent.GetChildAt(i);
+            if (!child.visible || !child.displayObject.isActive) continue;
+            string line = new string(' ', depth * 2) + child.GetType().Name + " " + Name(child);
+            if (child is GButton button) line += (string.IsNullOrEmpty(button.title) ? "" : " \"" + button.title + "\"") + (button.selected ? " [selected]" : "");
+            else if (child is GLoader loader) line += " " + loader.url;
+            else if (child is GTextField && !string.IsNullOrEmpty(child.text)) line += " \"" + child.text + "\"";
+            Console.WriteLine(line);
+            if (child is GComponent com) TreeOf(com, depth + 1);
+        }
+    }
+
+    static void TreeOf(Transform t, int depth)
+    {
+        string line = new string(' ', depth * 2) + t.gameObject.name;
+        Text text = t.GetComponent<Text>();
+        if (text != null && !string.IsNullOrEmpty(text.text)) line += " \"" + text.text + "\"";
+        Console.WriteLine(line);
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).gameObject.activeSelf) TreeOf(t.GetChild(i), depth + 1);
+    }
+
+    static string Option(string[] args, string name)
+    {
+        int i = Array.IndexOf(args, name);
+        return i >= 0 && i + 1 < args.Length ? args[i + 1] : null;
+    }
+
+    static string FindRoot()
+    {
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            for (string dir = Path.GetFullPath(start); dir != null; dir = Path.GetDirectoryName(dir))
+                if (File.Exists(Path.Combine(dir, "XiaoBenMao.sln"))) return dir;
+        throw new DirectoryNotFoundException("XiaoBenMao.sln not found above " + Directory.GetCurrentDirectory());
+    }
+}
