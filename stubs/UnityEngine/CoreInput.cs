@@ -17,13 +17,12 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return Engine.keysDown.Contains(key); }
         public static Vector3 mousePosition { get; internal set; }
     }
 
     public static class PlayerPrefs
     {
-        // Each value is kept with its type's letter (s, i, f), as Unity keeps them apart.
+        // Each value is kept with its type's letter (s, i), as Unity keeps the types apart.
         static Dictionary<string, string> prefs = new Dictionary<string, string>();
         static string FilePath { get { return Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.json"); } }
 
@@ -31,22 +30,15 @@ namespace UnityEngine
         {
             prefs = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
         }
-        public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs)); }
+        static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs)); }
 
         static string Get(string key, char type) { return prefs.TryGetValue(key, out string v) && v[0] == type ? v.Substring(1) : null; }
         static void Set(string key, char type, string value) { prefs[key] = type + value; Save(); }
 
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
+        public static string GetString(string key) { return Get(key, 's') ?? ""; }
         public static void SetString(string key, string value) { Set(key, 's', value); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
+        public static int GetInt(string key) { string v = Get(key, 'i'); return v == null ? 0 : int.Parse(v); }
         public static void SetInt(string key, int value) { Set(key, 'i', value.ToString()); }
-        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
-        public static void DeleteAll() { prefs.Clear(); Save(); }
     }
 
     public enum RuntimePlatform

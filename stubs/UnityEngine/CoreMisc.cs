@@ -85,7 +85,7 @@ namespace UnityEngine
 
     // Native Android code is not here: each call prints "ANDROID Class.method args" and returns the default
     // (an object result is a further AndroidJavaObject of that class, so chained calls print too).
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         protected readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -96,11 +96,7 @@ namespace UnityEngine
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className) : default;
         }
         public void Call(string methodName, params object[] args) { Print<object>(methodName, args); }
-        public T Call<T>(string methodName, params object[] args) { return Print<T>(methodName, args); }
-        public void CallStatic(string methodName, params object[] args) { Print<object>(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return Print<T>(methodName, args); }
-        public T GetStatic<T>(string fieldName) { return Print<T>(fieldName, new object[0]); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

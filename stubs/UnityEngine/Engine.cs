@@ -27,14 +27,14 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit: the Player stops.</summary>
         public static bool QuitRequested;
-        public static int FrameCount { get; private set; }
+        internal static int FrameCount;
         public const float FrameTime = 1f / 30f;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
-        internal static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysPressed = new HashSet<KeyCode>();
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float due, rate; }
@@ -83,8 +83,8 @@ namespace UnityEngine
             foreach (MonoBehaviour b in bs) if (b && b.started && b.isActiveAndEnabled) CallMagic(b, "LateUpdate");
             RaiseFrame();
             foreach (Coroutine c in coroutines.ToArray()) if (c.wait is WaitForEndOfFrame && !c.done) { c.wait = null; Step(c); }
-            foreach (var d in destroyQueue.ToArray())
-                if (d.time <= Time.time + 1e-4f) { destroyQueue.Remove(d); DestroyNow(d.obj); }
+            foreach (Object d in destroyQueue.ToArray()) DestroyNow(d);
+            destroyQueue.Clear();
             coroutines.RemoveAll(c => c.done);
             keysDown.Clear();
             FrameCount++;
@@ -99,7 +99,7 @@ namespace UnityEngine
                 if (!i.owner) { invokes.Remove(i); continue; }
                 if (i.rate > 0) i.due += i.rate; else invokes.Remove(i);
                 MethodInfo m = FindMethod(i.owner.GetType(), i.method, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+                if (m == null) Debug.Log("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
                 else Call(i.owner, m, null);
             }
         }
@@ -192,7 +192,7 @@ namespace UnityEngine
                 any = true;
                 Call(c, m, m.GetParameters().Length == 1 ? new[] { hasValue ? value : null } : null);
             }
-            if (!any) Debug.LogError("SendMessage " + name + " has no receiver!");
+            if (!any) Debug.Log("SendMessage " + name + " has no receiver!");
         }
 
         // Unity fills a new script's serialized fields (public or [SerializeField]): strings, arrays, lists, curves.
@@ -216,10 +216,10 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!owner.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.go.name + "' is inactive!");
+                Debug.Log("Coroutine couldn't be started because the the game object '" + owner.go.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);

@@ -28,39 +28,35 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { if (obj) Engine.destroyQueue.Add((obj, Time.time + t)); }
+        // At the end of the frame.
+        public static void Destroy(Object obj) { if (obj) Engine.destroyQueue.Add(obj); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        // Copies a GameObject with its children and components (fields copied as they are), then wakes the copy.
+        public static T Instantiate<T>(T original) where T : Object
         {
-            Object o = Clone(original, null);
-            Transform t = o is GameObject g ? g.transform : (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return (T)o;
-        }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
-
-        static Object Clone(Object original, Transform parent)
-        {
-            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is Component c) return ((GameObject)Clone(c.gameObject, parent)).GetComponent(c.GetType());
-            if (!(original is GameObject src)) { Object o = (Object)original.MemberwiseClone(); o.name = original.name + "(Clone)"; return o; }
-            GameObject go = CloneTree(src, parent);
+            if (!(original is GameObject src) || !src) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject go = CloneTree(src, null);
             go.name = src.name + "(Clone)";
             if (go.activeInHierarchy) Engine.ActiveChanged(go, true);
-            return go;
+            return (T)(Object)go;
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            T o = Instantiate(original);
+            Transform t = ((GameObject)(Object)o).transform;
+            t.position = position; t.rotation = rotation;
+            return o;
         }
 
         static GameObject CloneTree(GameObject src, Transform parent)
         {
-            var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            var go = new GameObject(src.name);
             go.activeSelf_ = false;
+            if (src.transform is RectTransform sr) go.AddComponent<RectTransform>().sizeDelta = sr.sizeDelta;
             Transform st = src.transform, t = go.transform;
             t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
-            if (st is RectTransform sr) ((RectTransform)t).CopyFrom(sr);
             t.SetParent(parent, false);
             foreach (Component sc in src.components.ToArray())
             {
@@ -79,14 +75,12 @@ namespace UnityEngine
     public class GameObject : Object
     {
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, Type.EmptyTypes) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
-            transform = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform(this) : new Transform(this);
-            this.components.Add(transform);
+            transform = new Transform(this);
+            components.Add(transform);
             Engine.objects.Add(this);
-            foreach (Type c in components) if (c != typeof(RectTransform) && c != typeof(Transform)) AddComponent(c);
         }
 
         public Transform transform { get; private set; }
@@ -94,8 +88,6 @@ namespace UnityEngine
         internal bool activeSelf_ = true;
         internal bool isAsset;
         public GameObject gameObject { get { return this; } }
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public bool activeSelf { get { return activeSelf_; } }
         // An asset (a prefab in a bundle) is outside the scene: never active, not found; Instantiate copies it in.
@@ -162,20 +154,14 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t && c) return t; return default; }
-        public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c) && c) return c; return null; }
         public T[] GetComponents<T>() { return components.Where(c => c).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        // This object, then its active children depth first.
+        public T GetComponentInChildren<T>()
         {
-            var list = new List<T>();
-            Collect(transform, includeInactive, list);
-            return list.ToArray();
-        }
-        static void Collect<T>(Transform t, bool inactive, List<T> list)
-        {
-            if (!inactive && !t.gameObject.activeInHierarchy) return;
-            list.AddRange(t.gameObject.GetComponents<T>());
-            foreach (Transform ch in t.children) Collect(ch, inactive, list);
+            if (!activeInHierarchy) return default;
+            T found = GetComponent<T>();
+            foreach (Transform ch in transform.children) if (found == null) found = ch.gameObject.GetComponentInChildren<T>();
+            return found;
         }
 
         public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
@@ -187,16 +173,11 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go == null ? null : go.transform; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public override string name { get { return go?.name; } set { if (go != null) go.name = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
+        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -212,7 +193,7 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy) Engine.CallMagic(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return enabled_ && go != null && go.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return enabled_ && go != null && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -223,19 +204,15 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var m = Engine.FindMethod(GetType(), methodName, 0);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            if (m == null) { Debug.Log("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.root == routine) c.done = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, rate = repeatRate }); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -267,10 +244,6 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public Transform root { get { return parent_ == null ? this : parent_.root; } }
-        public int GetSiblingIndex() { return parent_ == null ? 0 : parent_.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parent_ != null) { parent_.children.Remove(this); parent_.children.Insert(0, this); } }
 
         public Transform Find(string n)
         {
@@ -294,14 +267,13 @@ namespace UnityEngine
             get { return parent_ == null ? localRotation : parent_.rotation * localRotation; }
             set { localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
@@ -312,12 +284,7 @@ namespace UnityEngine
     {
         internal RectTransform(GameObject owner) : base(owner) { }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        // Anchors are taken as centred: the anchored position is the local position.
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        internal void CopyFrom(RectTransform r) { sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; }
     }
 }
