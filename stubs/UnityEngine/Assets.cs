@@ -235,7 +235,7 @@ namespace UnityEngine
         // A bundle holds no asset content beyond its view text: a prefab asset is a plain GameObject named so.
         public T LoadAsset<T>(string name) where T : Object
         {
-            if (typeof(T) == typeof(GameObject)) return new GameObject(name) as T;
+            if (typeof(T) == typeof(GameObject)) return GameObject.NewAsset(name) as T;
             return null;
         }
     }

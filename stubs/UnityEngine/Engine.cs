@@ -25,7 +25,7 @@ namespace UnityEngine
 
         internal static void RaiseFrame() { onFrame?.Invoke(); }
 
-        /// <summary>Set by Application.Quit: the Player stops.</summary>
+        // Set by Application.Quit: the Player stops.
         public static bool QuitRequested;
         internal static int FrameCount;
         public const float FrameTime = 1f / 30f;
@@ -39,10 +39,10 @@ namespace UnityEngine
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float due, rate; }
 
-        /// <summary>The scene's root GameObjects, in creation order.</summary>
+        // The scene's root GameObjects, in creation order.
         public static GameObject[] RootObjects { get { return objects.Where(g => g && g.transform.parent == null).ToArray(); } }
 
-        /// <summary>Resets the engine: no objects, coroutines or invokes, time 0, PlayerPrefs read from persistentDataPath.</summary>
+        // Resets the engine: no objects, coroutines or invokes, time 0, PlayerPrefs read from persistentDataPath.
         public static void Init(string root, string persistentDataPath, string webMapFile, string cameraFile)
         {
             foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
@@ -56,17 +56,17 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
-        /// <summary>Makes Input.GetKeyDown/GetKey(key) true during the next frame only.</summary>
+        // Makes Input.GetKeyDown(key) true during the next frame only.
         public static void PressKey(KeyCode key) { keysPressed.Add(key); }
 
-        /// <summary>Runs frames for that much simulated time.</summary>
+        // Runs frames for that much simulated time.
         public static void Run(float seconds)
         {
             int n = (int)Math.Round(seconds / FrameTime);
             for (int i = 0; i < n && !QuitRequested; i++) Frame();
         }
 
-        /// <summary>One frame: Starts, Updates, coroutines, Invokes, LateUpdates, onFrame, end of frame, then time advances.</summary>
+        // One frame: Starts, Updates, coroutines, Invokes, LateUpdates, onFrame, end of frame, then time advances.
         public static void Frame()
         {
             keysDown.Clear(); keysDown.UnionWith(keysPressed); keysPressed.Clear();
@@ -83,8 +83,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in bs) if (b && b.started && b.isActiveAndEnabled) CallMagic(b, "LateUpdate");
             RaiseFrame();
             foreach (Coroutine c in coroutines.ToArray()) if (c.wait is WaitForEndOfFrame && !c.done) { c.wait = null; Step(c); }
-            foreach (Object d in destroyQueue.ToArray()) DestroyNow(d);
-            destroyQueue.Clear();
+            while (destroyQueue.Count > 0) { Object d = destroyQueue[0]; destroyQueue.RemoveAt(0); DestroyNow(d); }
             coroutines.RemoveAll(c => c.done);
             keysDown.Clear();
             FrameCount++;
@@ -187,7 +186,7 @@ namespace UnityEngine
             foreach (Component c in g.components.ToArray())
             {
                 if (!(c is MonoBehaviour)) continue;
-                MethodInfo m = FindMethod(c.GetType(), name, hasValue ? 1 : 0) ?? (hasValue ? null : FindMethod(c.GetType(), name, 1));
+                MethodInfo m = FindMethod(c.GetType(), name, hasValue ? 1 : 0) ?? FindMethod(c.GetType(), name, hasValue ? 0 : 1);
                 if (m == null) continue;
                 any = true;
                 Call(c, m, m.GetParameters().Length == 1 ? new[] { hasValue ? value : null } : null);

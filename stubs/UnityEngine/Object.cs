@@ -33,21 +33,20 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
-        // Copies a GameObject with its children and components (fields copied as they are), then wakes the copy.
-        public static T Instantiate<T>(T original) where T : Object
+        // Copies a GameObject with its children and components (fields copied as they are), places it, then wakes the copy.
+        public static T Instantiate<T>(T original) where T : Object { return Copy(original, t => { }); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return Copy(original, t => { t.position = position; t.rotation = rotation; });
+        }
+        static T Copy<T>(T original, Action<Transform> place) where T : Object
         {
             if (!(original is GameObject src) || !src) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject go = CloneTree(src, null);
             go.name = src.name + "(Clone)";
+            place(go.transform);
             if (go.activeInHierarchy) Engine.ActiveChanged(go, true);
             return (T)(Object)go;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T o = Instantiate(original);
-            Transform t = ((GameObject)(Object)o).transform;
-            t.position = position; t.rotation = rotation;
-            return o;
         }
 
         static GameObject CloneTree(GameObject src, Transform parent)
