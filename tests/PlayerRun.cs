@@ -43,7 +43,7 @@ static class PlayerRun
         protected override Assembly Load(AssemblyName name)
         {
             string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return File.Exists(path) && name.Name != "xunit.core" && !name.Name.StartsWith("xunit") ? LoadFromAssemblyPath(path) : null;
+            return File.Exists(path) && !name.Name.StartsWith("xunit") ? LoadFromAssemblyPath(path) : null;
         }
     }
 }
