@@ -45,19 +45,6 @@ namespace FairyGUI
         // Fires the event on its owner only.
         public void Call(object data = null) { Invoke(NewContext(data)); }
 
-        // Fires the event on its owner, then on each parent's listener of the same type, as a touch does.
-        public void BubbleCall(object data = null)
-        {
-            EventContext context = NewContext(data);
-            Invoke(context);
-            for (GObject p = (owner as GObject)?.parent; p != null; p = p.parent)
-            {
-                context.sender = p;
-                p.OnEvent(type);
-                p.FindListener(type)?.InvokeCallbacks(context);
-            }
-        }
-
         EventContext NewContext(object data)
         {
             var context = new EventContext { sender = owner, data = data, inputEvent = new InputEvent() };

@@ -90,12 +90,6 @@ namespace FairyGUI
         public GProgressBar asProgress { get { return this as GProgressBar; } }
         public GSlider asSlider { get { return this as GSlider; } }
 
-        internal EventListener FindListener(string type)
-        {
-            EventListener l = null;
-            listeners?.TryGetValue(type, out l);
-            return l;
-        }
         internal EventListener Listener(string type)
         {
             if (listeners == null) listeners = new Dictionary<string, EventListener>();
@@ -223,7 +217,5 @@ namespace FairyGUI
         static GRoot _inst;
         public static GRoot inst { get { return _inst ?? (_inst = new GRoot()); } }
         GRoot() { name = "GRoot"; SetSize(1334, 750); }
-        // Not FairyGUI: a fresh stage with no packages, tweens or transitions (tests start each run on one).
-        public static void Reset() { _inst = null; UIPackage.RemoveAllPackages(); Ticker.Clear(); }
     }
 }

@@ -43,7 +43,6 @@ namespace FairyGUI
         }
 
         public static void RemovePackage(string name) { packages.Remove(name); }
-        public static void RemoveAllPackages() { packages.Clear(); }
 
         public static GObject CreateObject(string pkgName, string resName)
         {

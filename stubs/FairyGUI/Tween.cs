@@ -22,7 +22,6 @@ namespace FairyGUI
             Engine.onFrame += Tick;
         }
 
-        public static void Clear() { jobs.Clear(); }
 
         static void Tick()
         {
