@@ -85,8 +85,6 @@ namespace FairyGUI
         public GList asList { get { return this as GList; } }
         public GImage asImage { get { return this as GImage; } }
         public GGroup asGroup { get { return this as GGroup; } }
-        public GGraph asGraph { get { return this as GGraph; } }
-        public GMovieClip asMovieClip { get { return this as GMovieClip; } }
         public GProgressBar asProgress { get { return this as GProgressBar; } }
         public GSlider asSlider { get { return this as GSlider; } }
 

@@ -237,6 +237,5 @@ namespace FairyGUI
             _selectedIndex = value;
         }
 
-        public string selectedPage { get { return _selectedIndex < 0 ? null : pageNames[_selectedIndex]; } }
     }
 }

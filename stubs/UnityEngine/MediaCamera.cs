@@ -14,7 +14,6 @@ namespace UnityEngine
         Color32[] frame;
         public bool isPlaying { get; private set; }
         public int videoRotationAngle { get { return 0; } }
-        public bool didUpdateThisFrame { get { return isPlaying; } }
 
         public static WebCamDevice[] devices
         {
