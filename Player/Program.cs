@@ -24,6 +24,7 @@ public static class Player
         string data = Option(args, "--data") ?? Path.Combine(Path.GetTempPath(), "xbm-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
         Engine.Init(root, Path.GetFullPath(data), Path.GetFullPath(Option(args, "--web") ?? Path.Combine(root, "stubs/web/map.txt")), Option(args, "--camera"));
+        GlobalData.ISTV = args.Contains("--tv");
         BuildStartScene();
         Engine.Run(1f);
         string line;
@@ -177,7 +178,7 @@ public static class Player
         for (int i = 0; i < parent.numChildren; i++)
         {
             GObject child = parent.GetChildAt(i);
-            if (!child.visible || !child.displayObject.isActive) continue;
+            if (!child.visible || child.alpha == 0 || !child.displayObject.isActive) continue;
             string line = new string(' ', depth * 2) + child.GetType().Name + " " + Name(child);
             if (child is GButton button) line += (string.IsNullOrEmpty(button.title) ? "" : " \"" + button.title + "\"") + (button.selected ? " [selected]" : "");
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;

@@ -15,7 +15,8 @@ namespace FairyGUI
         readonly GObject owner;
         GameObject go;
         internal DisplayObject(GObject owner) { this.owner = owner; }
-        public GameObject gameObject { get { return go ?? (go = new GameObject(owner == null ? GetType().Name : owner.packageItem != null ? owner.packageItem.name : owner.name)); } }
+        // Its transform follows the object's place on the stage, as FairyGUI keeps it (y up in the world).
+        public GameObject gameObject { get { go = go ?? new GameObject(owner == null ? GetType().Name : owner.packageItem != null ? owner.packageItem.name : owner.name); if (owner != null) { Vector2 p = owner.LocalToGlobal(Vector2.zero); go.transform.localPosition = new Vector3(p.x, -p.y, 0); } return go; } }
         // Not FairyGUI: false once code has deactivated the GameObject (gameObject.SetActive(false)), which hides it.
         public bool isActive { get { return go == null || go.activeSelf; } }
     }

@@ -77,7 +77,8 @@ namespace UnityEngine
                     b.started = true;
                     if (CallMagic(b, "Start") is IEnumerator e) StartCoroutine(b, e);
                 }
-            foreach (MonoBehaviour b in bs) if (b && b.started && b.isActiveAndEnabled) CallMagic(b, "Update");
+            // A script enabled during this pass gets its first Update next frame, as Unity's behaviour lists do.
+            foreach (MonoBehaviour b in bs.Where(b => b && b.started && b.isActiveAndEnabled).ToArray()) if (b && b.isActiveAndEnabled) CallMagic(b, "Update");
             foreach (Coroutine c in coroutines.ToArray()) if (c.frame != FrameCount && !(c.wait is WaitForEndOfFrame) && Ready(c)) Step(c);
             RunInvokes();
             foreach (MonoBehaviour b in bs) if (b && b.started && b.isActiveAndEnabled) CallMagic(b, "LateUpdate");

@@ -112,6 +112,7 @@ public class LoginView : FGUI
         if (IsTv)
         {
             AddFarme(Btn_Guang, false, -180f, -30f);
+            AddFarme(Com_XieYi.GetChild("Btn_Agree"), true, 0f, 0f);
             AddFarme(Com_XieYi.GetChild("Btn_YinSi"), true, 0f, 0f);
             AddFarme(Com_XieYi.GetChild("Btn_XieYi"), true, 0f, 0f);
             AddFarme(Btn_Login, false, 0f, 0f);

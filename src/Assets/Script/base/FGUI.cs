@@ -15,8 +15,8 @@ public class FGUI : MonoBehaviour
     public GComponent contentPane;
     protected GComponent frame;
     protected bool IsPop;
-    protected bool IsTv;
-    protected bool IsWeb;
+    protected bool IsTv = GlobalData.ISTV;
+    protected bool IsWeb = GlobalData.ISWEB;
     protected Action LeftDownAction;
     protected Action RightDownAction;
     protected Action UpDownAction;

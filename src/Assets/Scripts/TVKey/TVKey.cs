@@ -97,7 +97,7 @@ public class TVKey : FGUI
             {
                 for (int i = 0; i < contentPane.numChildren; i++)
                 {
-                    if (contentPane.GetChildAt(i).asButton != null && contentPane.GetChildAt(i).name.Length == 5 && contentPane.GetChildAt(i).name.Substring(0, 4) == "Btn")
+                    if (contentPane.GetChildAt(i).asButton != null && contentPane.GetChildAt(i).name.Length == 5 && contentPane.GetChildAt(i).name.Substring(0, 4) == "Btn_")
                     {
                         contentPane.GetChildAt(i).asButton.selected = true;
                     }
@@ -108,7 +108,7 @@ public class TVKey : FGUI
             {
                 for (int i = 0; i < contentPane.numChildren; i++)
                 {
-                    if (contentPane.GetChildAt(i).asButton != null && contentPane.GetChildAt(i).name.Length == 5 && contentPane.GetChildAt(i).name.Substring(0, 4) == "Btn")
+                    if (contentPane.GetChildAt(i).asButton != null && contentPane.GetChildAt(i).name.Length == 5 && contentPane.GetChildAt(i).name.Substring(0, 4) == "Btn_")
                     {
                         contentPane.GetChildAt(i).asButton.selected = false;
                     }
