@@ -21,7 +21,7 @@ public class HomeTests
         foreach (string notice in new[] { "欢迎来到小笨猫识字！", "每天学六个字，坚持就是胜利。", "新的儿歌已上线，快去儿童乐园听听吧。" })
             Assert.Contains("Text_Notice \"" + notice, output);
         Assert.DoesNotContain("Btn_Vip", output);
-        Assert.DoesNotContain("MainUI", output.Substring(output.LastIndexOf("Btn_ChildStory")));
+        Assert.Equal(4, output.Split("GComponent MainUI").Length - 1); // the map button hides the home screen
     }
 
     [Fact]
