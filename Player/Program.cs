@@ -31,34 +31,38 @@ public static class Player
         {
             string[] words = line.Trim().Split(' ', 2);
             string rest = words.Length > 1 ? words[1].Trim() : "";
-            switch (words[0])
+            try
             {
-                case "": continue;
-                case "quit": return;
-                case "wait": Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); continue;
-                case "tree": Tree(); break;
-                case "click": Click(rest); break;
-                case "type":
-                    string[] pathText = rest.Split(' ', 2);
-                    GTextInput field = Find(pathText[0]) as GTextInput;
-                    if (field == null) { Console.WriteLine("no " + pathText[0]); break; }
-                    field.text = pathText.Length > 1 ? pathText[1] : "";
-                    field.onChanged.Call();
-                    break;
-                case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
-                case "send":
-                    string[] send = rest.Split(' ', 3);
-                    GameObject target = GameObject.Find(send[0]);
-                    if (target == null) { Console.WriteLine("no " + send[0]); break; }
-                    if (send.Length > 2) target.SendMessage(send[1], send[2]); else target.SendMessage(send[1]);
-                    break;
-                case "add":
-                    Type type = typeof(GlobalData).Assembly.GetType(rest);
-                    if (type == null) { Console.WriteLine("no " + rest); break; }
-                    GlobalData.Instance.gameObject.AddComponent(type);
-                    break;
-                default: Console.WriteLine("unknown command " + words[0]); continue;
+                switch (words[0])
+                {
+                    case "": continue;
+                    case "quit": return;
+                    case "wait": Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); continue;
+                    case "tree": Tree(); break;
+                    case "click": Click(rest); break;
+                    case "type":
+                        string[] pathText = rest.Split(' ', 2);
+                        GTextInput field = Find(pathText[0]) as GTextInput;
+                        if (field == null) { Console.WriteLine("no " + pathText[0]); break; }
+                        field.text = pathText.Length > 1 ? pathText[1] : "";
+                        field.onChanged.Call();
+                        break;
+                    case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                    case "send":
+                        string[] send = rest.Split(' ', 3);
+                        GameObject target = GameObject.Find(send[0]);
+                        if (target == null) { Console.WriteLine("no " + send[0]); break; }
+                        if (send.Length > 2) target.SendMessage(send[1], send[2]); else target.SendMessage(send[1]);
+                        break;
+                    case "add":
+                        Type type = typeof(GlobalData).Assembly.GetType(rest);
+                        if (type == null) { Console.WriteLine("no " + rest); break; }
+                        GlobalData.Instance.gameObject.AddComponent(type);
+                        break;
+                    default: Console.WriteLine("unknown command " + words[0]); continue;
+                }
             }
+            catch (Exception e) { Console.Error.WriteLine(e); } // as Unity logs a handler's exception and goes on
             Engine.Run(1f);
         }
     }
