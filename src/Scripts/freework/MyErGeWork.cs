@@ -51,6 +51,8 @@ public class MyErGeWork : FGUI
         Text_Page = contentPane.GetChild("Text_Page").asTextField;
         Text_ZPCount = contentPane.GetChild("Text_ZPCount").asTextField;
         Text_ZanCount = contentPane.GetChild("Text_ZanCount").asTextField;
+        List_Work = contentPane.GetChild("List_Work").asList;
+        RefreshUI();
         Btn_Last.onClick.Add(OnClick);
         Btn_Next.onClick.Add(OnClick);
         Btn_Last.visible = false;
@@ -66,10 +68,6 @@ public class MyErGeWork : FGUI
         contentPane.GetChild("Btn_LiuYan").onClick.Add(OnClick);
         contentPane.GetChild("Btn_PingJia").visible = false;
         contentPane.GetChild("Btn_LiuYan").visible = false;
-
-        List_Work = contentPane.GetChild("List_Work").asList;
-
-        RefreshUI();
     }
 
     void RefreshUI()

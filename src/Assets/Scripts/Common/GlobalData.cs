@@ -201,6 +201,12 @@ public class GlobalData : FGUI
         }
     }
 
+    //Android通知Unity，是否安装微信
+    public void SetWeiXinInstall(string isweixininstall)
+    {
+        IsWeiXinInstall = isweixininstall == "0";
+    }
+
     //Android通知Unity，公共消息提醒
     public void RequsetMessange(string str)
     {

@@ -608,7 +608,6 @@ public class LeYuanLuYin : FGUI
 
         if (audioSource.isPlaying)
         {
-            recordTimer = 0;
             isRecording = false;
             Slider.scaleX = audioSource.time / audioSource.clip.length;
 

@@ -51,6 +51,8 @@ public class MyRaoKouLingWork : FGUI
         Text_Page = contentPane.GetChild("Text_Page").asTextField;
         Text_ZPCount = contentPane.GetChild("Text_ZPCount").asTextField;
         Text_ZanCount = contentPane.GetChild("Text_ZanCount").asTextField;
+        List_Work = contentPane.GetChild("List_Work").asList;
+        RefreshUI();
         Btn_Last.onClick.Add(OnClick);
         Btn_Next.onClick.Add(OnClick);
         Btn_Last.visible = false;
@@ -66,8 +68,6 @@ public class MyRaoKouLingWork : FGUI
         contentPane.GetChild("Btn_LiuYan").onClick.Add(OnClick);
         contentPane.GetChild("Btn_PingJia").visible = false;
         contentPane.GetChild("Btn_LiuYan").visible = false;
-        List_Work = contentPane.GetChild("List_Work").asList;
-        RefreshUI();
     }
 
     private void RefreshUI()
@@ -76,7 +76,7 @@ public class MyRaoKouLingWork : FGUI
         Text_ZPCount.text = jd["Data"]["total"].ValueAsInt().ToString();
         Text_ZanCount.text = jd["Data"]["zan"].ValueAsInt().ToString();
         contentPane.GetChild("Text_WeiXinZanCount").asTextField.text = jd["Data"]["wxzan"].ValueAsInt().ToString();
-        totalPage = (int)Mathf.Ceil(jd["Data"]["total"].ValueAsInt() / 12);
+        totalPage = (int)Mathf.Ceil(jd["Data"]["total"].ValueAsInt() / 12f);
         if (totalPage == 0)
         {
             totalPage = 1;
@@ -146,7 +146,7 @@ public class MyRaoKouLingWork : FGUI
                     Btn_Last.visible = false;
                 }
                 Btn_Next.visible = true;
-                XmlCommand.GetMyWorks(pageindex, 2, loader);
+                XmlCommand.GetMyWorks(CurrentPage, 3, loader);
                 loader.StartDownAssetBundle(() => RefreshUI(), false); break;
             case "Btn_Next"://下一页
                 PlayClickSound();
@@ -158,7 +158,7 @@ public class MyRaoKouLingWork : FGUI
                 }
                 Btn_Last.visible = true;
 
-                XmlCommand.GetMyWorks(pageindex, 2, loader);
+                XmlCommand.GetMyWorks(CurrentPage, 3, loader);
                 loader.StartDownAssetBundle(() => RefreshUI(), false); break;
             case "Btn_PingJia":
                 PlayClickSound();
