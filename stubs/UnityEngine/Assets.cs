@@ -232,11 +232,17 @@ namespace UnityEngine
 
         public void Unload(bool unloadAllLoadedObjects) { loaded.Remove(this); }
 
-        // A bundle holds no asset content beyond its view text: a prefab asset is a plain GameObject named so.
+        // A bundle holds no asset content beyond its text: a prefab asset is a plain GameObject named so, with the
+        // components its text lists: <prefab name="N"><component type="FTRuntime.SwfClip, FTRuntime"/></prefab>.
         public T LoadAsset<T>(string name) where T : Object
         {
-            if (typeof(T) == typeof(GameObject)) return GameObject.NewAsset(name) as T;
-            return null;
+            if (typeof(T) != typeof(GameObject)) return null;
+            GameObject g = GameObject.NewAsset(name);
+            if (text.Contains("<prefab"))
+                foreach (var p in System.Xml.Linq.XElement.Parse(text).Elements("prefab"))
+                    if ((string)p.Attribute("name") == name)
+                        foreach (var c in p.Elements("component")) g.AddComponent(Type.GetType((string)c.Attribute("type"), true));
+            return g as T;
         }
     }
 

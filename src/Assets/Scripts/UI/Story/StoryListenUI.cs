@@ -165,6 +165,10 @@ public class StoryListenUI : FGUI
                         item.SetActive(true);
                     }
                 }
+                else
+                {
+                    AddAssetbundle();
+                }
             });
         }
 
