@@ -116,6 +116,9 @@ public static class Player
         pages.m_FrontPage_L = Child(pages.m_FrontMask_L.gameObject, "FrontPage_L").AddComponent<RectTransform>();
         pages.m_FrontPage_L.gameObject.AddComponent<UnityEngine.UI.Image>();
         global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
+        GameObject bars = new GameObject("Canvas");
+        foreach (string bar in new[] { "Left_Image", "Right_Image", "Up_Image", "Down_Image" }) Child(bars, bar).AddComponent<RectTransform>();
+        new GameObject("Video").AddComponent<UnityEngine.Video.VideoPlayer>().enabled = false;
         globalData.AddComponent<LoaderProgress>().Init();
         globalData.AddComponent<CheckUpdateVersion>();
         globalData.AddComponent<StartLogoUI>();
