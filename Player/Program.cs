@@ -213,6 +213,7 @@ public static class Player
             string line = new string(' ', depth * 2) + child.GetType().Name + " " + Name(child);
             if (child is GButton button) line += (string.IsNullOrEmpty(button.title) ? "" : " \"" + button.title + "\"") + (button.selected ? " [selected]" : "");
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;
+            else if (child is GLoader shown && shown.texture?.nativeTexture != null) line += " texture " + shown.texture.nativeTexture.name;
             else if (child is GTextField && !string.IsNullOrEmpty(child.text)) line += " \"" + child.text + "\"";
             Console.WriteLine(line);
             if (child is GComponent com) TreeOf(com, depth + 1);

@@ -182,7 +182,7 @@ namespace UnityEngine.Networking
     public class DownloadHandlerTexture : DownloadHandler
     {
         Texture2D tex;
-        public Texture2D texture { get { return tex ?? (tex = data == null ? null : Texture2D.FromBytes(data, "")); } }
+        public Texture2D texture { get { return tex ?? (tex = data == null ? null : Texture2D.FromBytes(data, Path.GetFileNameWithoutExtension(FileName))); } }
         public static Texture2D GetContent(UnityWebRequest www) { return ((DownloadHandlerTexture)www.downloadHandler).texture; }
     }
 
