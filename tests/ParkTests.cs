@@ -29,7 +29,7 @@ public class ParkTests
         string output = PlayerRun.Run(Park + "tree\nclick HappySquareUI/Btn_RaoKouLing\nclick HappySquareUI/List_Works/ZP702\nwait 1\ntree\n" +
             "click RaoKouLingUI/Btn_Return\nclick HappySquareUI/Btn_MyWork\ntree\n");
         Assert.Contains("Text_Tip \"精选了12首儿歌\"", output);
-        Assert.Contains("ZP702\n      MyGLoader Loader_Img\n      GTextField Text_Name \"两只老虎\"", output);
+        Assert.Contains("ZP702\n      MyGLoader Loader_Img texture 702_2\n      GTextField Text_Name \"两只老虎\"", output);
         Assert.Contains("POST https://api.sample.example/api/Home/GetLeYuanList {\"sclass\":3}", output);
         Assert.Contains("Btn_RaoKouLing \"绕口令\" [selected]", output);
         Assert.Contains("POST https://api.sample.example/api/Home/GetZuWordInfo {\"ZuId\":702}", output);

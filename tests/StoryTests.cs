@@ -17,8 +17,8 @@ public class StoryTests
         string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_ChildStory\nclick StoryListUI/List_Story/1\ntree\nclick StoryListUI/Btn_Return\ntree\n");
         Assert.Contains("POST https://api.sample.example/api/Story/GetStoryList {}", output);
         Assert.Contains("GComponent Story0\n      GTextField Text_StoryName \"1、小猫钓鱼\"\n      GTextField Text_Tip \"识字第1组进度时候打开\"\n" +
-            "      GComponent Loader_Com\n        MyGLoader Loader_Story\n    GComponent Story1", output);
-        Assert.Contains("\"3、司马光砸缸\"\n      GTextField Text_Tip \"识字第11组进度时候打开\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story\n" +
+            "      GComponent Loader_Com\n        MyGLoader Loader_Story texture 1\n    GComponent Story1", output);
+        Assert.Contains("\"3、司马光砸缸\"\n      GTextField Text_Tip \"识字第11组进度时候打开\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story texture 3\n" +
             "      GTextField Text_Mask \"未解锁\"\n      GImage Mask\nGComponent MainUI", output);
         Assert.DoesNotContain("StoryUI", output);
         Assert.DoesNotContain("StoryListUI", After(output, "GComponent MainUI"));
@@ -29,9 +29,9 @@ public class StoryTests
     {
         string output = PlayerRun.Run(Story + "click StoryUI/Btn_Play\nclick StoryUI/List_Story/2\ntree\nclick StoryUI/Btn_Return\ntree\n");
         Assert.Contains("GComponent StoryUI\n  GButton Btn_Return \"返回\"\n  GButton Btn_Play \"播放\"\n  GTextField Text_MyWork \"小猫钓鱼\"", output);
-        Assert.Contains("\"2、蜻蜓飞来了\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story\n    GComponent Story1_3\n" +
-            "      GTextField Text_StoryName \"3、蝴蝶飞来了\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story\n      GGroup Group_Mask", output);
-        Assert.Contains("\"5、钓到大鱼\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story\n      GGroup Group_Mask\n" +
+        Assert.Contains("\"2、蜻蜓飞来了\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story texture 1_2\n    GComponent Story1_3\n" +
+            "      GTextField Text_StoryName \"3、蝴蝶飞来了\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story texture 1_3\n      GGroup Group_Mask", output);
+        Assert.Contains("\"5、钓到大鱼\"\n      GComponent Loader_Com\n        MyGLoader Loader_Story texture 1_5\n      GGroup Group_Mask\n" +
             "  GTextField Text_Type \"童话故事\"\n  GTextField Text_Tip \"做事要一心一意。\"\nGComponent StoryListUI", output);
         Assert.DoesNotContain("StoryPlayUI", output);
         Assert.DoesNotContain("StoryUI", After(output, "GComponent StoryListUI"));
@@ -42,7 +42,7 @@ public class StoryTests
     {
         string output = PlayerRun.Run(Story + "click StoryUI/List_Story/0\ntree\nwait 6\ntree\nwait 8\ntree\nclick Popup/Btn_No\n" +
             "click StoryUI/List_Story/0\nclick StoryPlayUI/Btn_Listen\nclick StoryPlayUI/Btn_Return\ntree\n");
-        Assert.Contains("GComponent StoryPlayUI\n  GList List_Story\n" + string.Concat(System.Linq.Enumerable.Repeat("    GComponent Page\n      MyGLoader Loader_Story\n", 5)) +
+        Assert.Contains("GComponent StoryPlayUI\n  GList List_Story\n" + string.Concat(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(1, 5), i => "    GComponent Page\n      MyGLoader Loader_Story texture 1_1_" + i + "\n")) +
             "  GButton Btn_Listen \"听\"\n  GButton Btn_Return \"返回\"\n", output);
         Assert.Equal(4, output.Split("GComponent StoryPlayUI").Length);
         Assert.Equal(2, output.Split(Over).Length);
