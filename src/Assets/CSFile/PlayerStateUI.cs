@@ -276,6 +276,7 @@ public class PlayerStateUI : FGUI
                         GlobalData.popTip.Show("您的设备没有安装微信,不能使用此功能！",PopType.POPTYPE_RIGTH_CLOSE);
                         return;
                     }
+                    Btn_GuanZhu.selected = isguanzhu = !isguanzhu;
                     GuanZhuClick();
                 }
                 else

@@ -180,7 +180,7 @@ public class OtherLeYuanWork : FGUI
             
             HideAllFarme();
             int id = int.Parse(Regex.Replace(name, @"[^0-9.]+", ""));
-            if(id>600)
+            if(jd["Data"]["item"].ValueAsArray()[id]["ZuId"].ValueAsInt()>600)
             GlobalData.Instance.gameObject.AddComponent<MyWorkTwo>().ZPObj = jd["Data"]["item"].ValueAsArray()[id];
             else
             GlobalData.Instance.gameObject.AddComponent<MyWork>().ZPObj = jd["Data"]["item"].ValueAsArray()[id];
