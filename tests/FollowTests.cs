@@ -1,0 +1,108 @@
+// Issue 13: my follows, another user's profile, their medals and works, flowers and messages, driven as a user would.
+using Xunit;
+
+public class FollowTests
+{
+    const string Login = "wait 3\nclick XieYi1/Btn_Again\nclick LoginView/Com_XieYi/Btn_Agree\nclick LoginView/Btn_Login2\n" +
+        "type LoginView/LoginPanel/Text_InputLogin 13800000000\ntype LoginView/LoginPanel/Text_InputPass 123456\n" +
+        "click LoginView/LoginPanel/Btn_Login\nwait 3\nclick MainUI/AchieveOpen/Btn_Close\n";
+    const string Profile = Login + "send GlobalData SetWeiXinInstall 0\nclick MainUI/Btn_GuanZhu\nclick MyGuanZhu/List_Friend/ZP0\n";
+
+    // The last tree printed of a screen, up to the next screen.
+    static string Last(string output, string name)
+    {
+        string tree = output.Substring(output.LastIndexOf("\nGComponent " + name + "\n") + 1);
+        int next = tree.IndexOf("\nGComponent ", 1);
+        return next < 0 ? tree : tree.Substring(0, next);
+    }
+
+    [Fact]
+    public void MyFollowsListFriendsAndFansWithTheirFeedAndPages()
+    {
+        string output = PlayerRun.Run(Login + "click MainUI/Btn_GuanZhu\ntree\nclick MyGuanZhu/Btn_Next\nclick MyGuanZhu/Btn_Fan\ntree\n");
+        Assert.Contains("Text_Tip \"我关注了10位小朋友！\"", output);
+        Assert.Contains("岁 小红\"\n      GTextField Text_City \"上海市\"\n      GButton Btn_XB \"性别\"\n", output);
+        Assert.Contains("Text_City \"未设置城市\"\n      GButton Btn_XB \"性别\" [selected]", output);
+        Assert.Contains("小红[/color] 上传了作品《[color=#00008B]小燕子[/color]》", output);
+        Assert.Contains("小刚[/color] 获得了勋章“[color=#00008B]识字新星", output);
+        Assert.Contains("POST https://api.sample.example/api/Friends/MyFriends {\"pageindex\":2}", output);
+        string fans = Last(output, "MyGuanZhu");
+        Assert.Contains("Text_Tip \"我有2位粉丝了！\"", fans);
+        Assert.Contains("岁 丽丽\"", fans);
+        Assert.Contains("Btn_Fan \"我的粉丝\" [selected]", fans);
+    }
+
+    [Fact]
+    public void ProfileShowsTheUserFollowsAndUnfollowsAndOpensMedalsWorksAndAWork()
+    {
+        string output = PlayerRun.Run(Profile + "tree\nclick PlayerStateUI/Btn_GuanZhu\ntree\nclick PlayerStateUI/Btn_GuanZhu\n" +
+            "click PlayerStateUI/Btn_Gift\nclick OtherAchievementUI/List_Achieve/JZ1\ntree\nclick OtherAchievementUI/AchieveOpen/Btn_Close\n" +
+            "click OtherAchievementUI/Btn_Return\nclick PlayerStateUI/Btn_More\nclick OtherLeYuanWork/Btn_ErGe\ntree\n" +
+            "click OtherLeYuanWork/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Return\nclick OtherLeYuanWork/Btn_Return\n" +
+            "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\n");
+        Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10002}", output);
+        Assert.Contains("Text_Zan \"12\"\n  GTextField Text_HaoPing \"98\"", output);
+        Assert.Contains("Text_Address \"北京市北京市\"", output);
+        Assert.Contains("Text_Notice \" 上传了作品《[color=#00008B]小燕子[/color]》！\"", output);
+        Assert.Contains("Loader_Head texture 701_2\n      GTextField Text_Zan \"15\"\n      GTextField Text_HaoPing \"99\"\n      GTextField Text_ShiName \"小燕子\"", output);
+        Assert.Contains("Text_Message \"你读得真好听！\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("Btn_GuanZhu \"关注\" [selected]", output);
+        Assert.Contains("POST https://api.sample.example/api/Friends/UnFollowUser {\"UserId\":10002}", output);
+        Assert.Contains("POST https://api.sample.example/api/Home/GetUserJiangZhang {\"UserId\":10002}", output);
+        string medals = Last(output, "OtherAchievementUI");
+        Assert.Contains("Text_AddTime \"2026-11-03\"\n      MyGLoader Loader_Img texture 2_2", medals);
+        Assert.Contains("Text_Name \"唐诗小能手\"", medals);
+        Assert.Contains("Text_Introduce \"完成第一课的学习，获得“识字新星”勋章！\"\n    MyGLoader Loader_Img texture 1_1", medals);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetUserAllWorks {\"pageindex\":1,\"Type\":2,\"UserId\":10002}", output);
+        Assert.Contains("Btn_ErGe \"儿歌\" [selected]", output);
+        Assert.Contains("Text_ZPCount \"13\"\n  GTextField Text_ZanCount \"21\"", output);
+        Assert.Contains("Text_Page \"1/2\"", Last(output, "OtherLeYuanWork"));
+        Assert.Contains("GComponent MyWorkTwo", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":2001,\"SId\":0,\"UserId\":10002}", output);
+        Assert.Contains("GComponent OtherWorkTwo", output);
+    }
+
+    [Fact]
+    public void MessageSendsOnlyWhenLongEnough()
+    {
+        string output = PlayerRun.Run(Profile + "click PlayerStateUI/Btn_LiuYan\ntype PlayerStateUI/Com_LiuYan/Text_Message 你好\n" +
+            "click PlayerStateUI/Com_LiuYan/Btn_Send\ntree\nclick Popup/Btn_No\ntype PlayerStateUI/Com_LiuYan/Text_Message 你读得真好听呀\n" +
+            "click PlayerStateUI/Com_LiuYan/Btn_Send\nwait 1\ntree\n");
+        Assert.Contains("content \"留言太短，请重新编辑!\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Friends/SendMessage {\"UserId\":10002,\"Message\":\"你读得真好听呀\"}", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":1,\"SId\":0,\"UserId\":10002}", output);
+        Assert.DoesNotContain("Com_LiuYan", Last(output, "PlayerStateUI"));
+    }
+
+    [Fact]
+    public void OwnProfilesWorkOpensAsMyWork()
+    {
+        string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\n", "--web",
+            System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"));
+        Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10001}", output);
+        Assert.Contains("GComponent MyWorkTwo", output);
+        Assert.DoesNotContain("OtherWorkTwo", output);
+    }
+
+    [Fact]
+    public void FlowersAndMessagesPageAndTheOwnerDeletesOne()
+    {
+        // MyErGeWork wires Btn_PingJia and Btn_LiuYan (for the user's own Uid) but hides them.
+        string output = PlayerRun.Run(Login + "click MainUI/List_Map/0/Btn_LeYuan\nclick HappySquareUI/List_Works/ZP701\nclick ErGeUI/Btn_MyWork\n" +
+            "click MyErGeWork/Btn_PingJia\ntree\nclick AllZanUI/Btn_Next\ntree\nclick AllZanUI/Btn_Return\nclick MyErGeWork/Btn_LiuYan\ntree\n" +
+            "click AllLiuYanUI/List_Com/1/Liu502\n");
+        Assert.Contains("POST https://api.sample.example/api/Works/GetUserAllFlowers {\"pageindex\":1,\"UserId\":10001}", output);
+        Assert.Contains("Text_AllZanCount \"18\"", output);
+        Assert.Contains("Text_Name \"小刚\"\n      GTextField Text_Time \"2026-12-03\"\n      GImage Img_Zan2\n      GImage Img_Zan3\n", output);
+        Assert.Contains("Text_Name \"丽丽\"\n      GTextField Text_Time \"2026-12-04\"\n  ", output);
+        Assert.Contains("Text_Page \"1/2\"\n  GButton Btn_Next", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetUserAllFlowers {\"pageindex\":2,\"UserId\":10001}", output);
+        Assert.Contains("Btn_Last \"上一页\"\n  GTextField Text_Page \"2/2\"", Last(output, "AllZanUI"));
+        string messages = Last(output, "AllLiuYanUI");
+        Assert.Contains("Text_AllLiuYanCount \"8\"", messages);
+        Assert.Contains("Text_Message \"我们一起加油吧！\"\n      GTextField Text_Time \"2026-12-04 16:20\"\n      GImage Img_Line\n      GButton Liu502 \"删除\"", messages);
+        Assert.Contains("Text_Page \"1/2\"", messages);
+        Assert.Contains("POST https://api.sample.example/api/Friends/DeleteMessage {\"lid\":502}", output);
+    }
+}
