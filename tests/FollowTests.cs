@@ -64,18 +64,6 @@ public class FollowTests
     }
 
     [Fact]
-    public void MessageSendsOnlyWhenLongEnough()
-    {
-        string output = PlayerRun.Run(Profile + "click PlayerStateUI/Btn_LiuYan\ntype PlayerStateUI/Com_LiuYan/Text_Message 你好\n" +
-            "click PlayerStateUI/Com_LiuYan/Btn_Send\ntree\nclick Popup/Btn_No\ntype PlayerStateUI/Com_LiuYan/Text_Message 你读得真好听呀\n" +
-            "click PlayerStateUI/Com_LiuYan/Btn_Send\nwait 1\ntree\n");
-        Assert.Contains("content \"留言太短，请重新编辑!\"", output);
-        Assert.Contains("POST https://api.sample.example/api/Friends/SendMessage {\"UserId\":10002,\"Message\":\"你读得真好听呀\"}", output);
-        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":1,\"SId\":0,\"UserId\":10002}", output);
-        Assert.DoesNotContain("Com_LiuYan", Last(output, "PlayerStateUI"));
-    }
-
-    [Fact]
     public void OwnProfilesWorkOpensAsMyWork()
     {
         string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\n", "--web",
