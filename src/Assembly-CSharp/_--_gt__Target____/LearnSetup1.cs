@@ -14,7 +14,7 @@ public class LearnSetup1 : FGUI
 {
     private int type;
 
-    private int ZiLeranNum = 3;
+    private int ZiLeranNum = GlobalData.LearnZiCount;
     GButton Btn_Next;//下一步按钮
     GTextField Text_PY;//拼音
 
@@ -30,6 +30,8 @@ public class LearnSetup1 : FGUI
     GLoader Loader_ZiAnim;//汉字笔画动画占位
 
     int CurrentZiLen = 0;//当前了解汉字的数量
+
+    bool isNextClick;//进入下一步
 
     GameObject bihua, swf;
 
@@ -109,7 +111,7 @@ public class LearnSetup1 : FGUI
         for (int i = 0; i < ZiLeranNum; i++)
         {
             print(contentPane.GetChild("Text_Zi" + (i + 1)).asTextField);
-            contentPane.GetChild("Text_Zi" + (i + 1)).asTextField.text = (xmlNodeList[i] as XmlElement).GetAttribute("txt");//显示汉字
+            contentPane.GetChild("Text_Zi" + (i + 1)).asTextField.text = GlobalData.LearnJson["Data"]["Word"].ValueAsString().Split('|')[i];//显示汉字
             AddFarme(contentPane.GetChild("Btn_DouZi" + (i+1)));//添加聚焦
         }
 
@@ -120,7 +122,7 @@ public class LearnSetup1 : FGUI
         Loader_ZiAnim = contentPane.GetChild("Loader_ZiAnim").asLoader;
 
         str = "";
-        MatchCollection maches = reg.Matches((xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("ju"));//例句
+        MatchCollection maches = reg.Matches(GlobalData.LearnJson["Data"]["Juzi"].ValueAsString().Split('$')[CurrentZiLen]);//例句
         for (int i = 0; i < maches.Count; i++)
         {
             str += maches[i].Value;
@@ -129,19 +131,18 @@ public class LearnSetup1 : FGUI
 
 
         str = "";
-        maches = reg.Matches((xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("ci"));//词语
+        maches = reg.Matches(GlobalData.LearnJson["Data"]["Ciyu"].ValueAsString().Split('|')[CurrentZiLen]);//词语
         for (int i = 0; i < 2; i++)
         {
             str += maches[i].Value;
         }
         Text_Ci.text = str;
 
-        Text_PY.text = (xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("pinyin");//拼音
+        Text_PY.text = GlobalData.LearnJson["Data"]["Zipingyin"].ValueAsString().Split('|')[CurrentZiLen];//拼音
         Text_Zi.text = "";
 
-        id = int.Parse((xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("id"));
-        bihua = (GameObject)GameObject.Instantiate((loader.GetAssetBundle(GlobalData.Zi(id, 0)).LoadAsset<GameObject>(id + ".fla.bihua")));
-        swf = (GameObject)GameObject.Instantiate((loader.GetAssetBundle(GlobalData.Zi(id, 1)).LoadAsset<GameObject>(id + ".fla.swf")));
+        id = int.Parse(GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|')[CurrentZiLen]);
+        Loader_ZiAnim.texture = new NTexture(loader.GetTextureData(id + ".png"));//汉字卡片
 
         Btn_Next = contentPane.GetChild("Btn_Next").asButton;
         Btn_NextPage = contentPane.GetChild("Btn_NextPage").asButton;
@@ -152,9 +153,9 @@ public class LearnSetup1 : FGUI
         AddFarme(Btn_Next);
         AddFarme(Btn_NextPage);
         AddFarme(Btn_LastPage);
-        AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.Zi(id, 2)),0.5f);
-        AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.Zi(id, 3)), 1);
-        AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.Zi(id, 4)),1);
+        AudioManager.AddAudioEffectBAudio(loader.GetAudio("zi" + id),0.5f);
+        AudioManager.AddAudioEffectBAudio(loader.GetAudio("ci" + id), 1);
+        AudioManager.AddAudioEffectBAudio(loader.GetAudio("ju" + id),1);
         AudioManager.Play_AudioEffectBDic(() => { 
             if(CurrentZiLen < ZiLeranNum - 1)
             {
@@ -179,7 +180,7 @@ public class LearnSetup1 : FGUI
         isSwfSet = false;
 
         str = "";
-        MatchCollection maches = reg.Matches((xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("ju"));
+        MatchCollection maches = reg.Matches(GlobalData.LearnJson["Data"]["Juzi"].ValueAsString().Split('$')[CurrentZiLen]);
         for (int i = 0; i < maches.Count; i++)
         {
             str += maches[i].Value;
@@ -188,23 +189,22 @@ public class LearnSetup1 : FGUI
 
 
         str = "";
-        maches = reg.Matches((xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("ci"));
+        maches = reg.Matches(GlobalData.LearnJson["Data"]["Ciyu"].ValueAsString().Split('|')[CurrentZiLen]);
         for (int i = 0; i < 2; i++)
         {
             str += maches[i].Value;
         }
         Text_Ci.text = str;
 
-        Text_PY.text = (xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("pinyin");
+        Text_PY.text = GlobalData.LearnJson["Data"]["Zipingyin"].ValueAsString().Split('|')[CurrentZiLen];
         Text_Zi.text = "";
 
-        id = int.Parse((xmlNodeList[CurrentZiLen] as XmlElement).GetAttribute("id"));
-        bihua = (GameObject)GameObject.Instantiate((loader.GetAssetBundle(GlobalData.Zi(id, 0)).LoadAsset<GameObject>(id + ".fla.bihua")));
-        swf = (GameObject)GameObject.Instantiate((loader.GetAssetBundle(GlobalData.Zi(id, 1)).LoadAsset<GameObject>(id + ".fla.swf")));
+        id = int.Parse(GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|')[CurrentZiLen]);
+        Loader_ZiAnim.texture = new NTexture(loader.GetTextureData(id + ".png"));//汉字卡片
 
-        AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.Zi(id, 2)), 0.5f);
-        AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.Zi(id, 3)), 1);
-        AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.Zi(id, 4)), 1);
+        AudioManager.AddAudioEffectBAudio(loader.GetAudio("zi" + id), 0.5f);
+        AudioManager.AddAudioEffectBAudio(loader.GetAudio("ci" + id), 1);
+        AudioManager.AddAudioEffectBAudio(loader.GetAudio("ju" + id), 1);
         AudioManager.Play_AudioEffectBDic(()=> {
             if (CurrentZiLen < ZiLeranNum - 1)
             {
@@ -216,6 +216,7 @@ public class LearnSetup1 : FGUI
                 MonoBehaviour.Destroy(bihua);
                 MonoBehaviour.Destroy(swf);
                 AudioManager.Clear_AudioEffectBDic();
+                isNextClick = true;
                 Dispose();
             }
         });
@@ -249,6 +250,7 @@ public class LearnSetup1 : FGUI
                 MonoBehaviour.Destroy(bihua);
                 MonoBehaviour.Destroy(swf);
                 AudioManager.Clear_AudioEffectBDic();
+                isNextClick = true;
                 Dispose();
                 break;
 
@@ -257,6 +259,18 @@ public class LearnSetup1 : FGUI
 
     public override void OnDestroy()
     {
-        
+        if (isNextClick)
+        {
+            GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>().LearnSetup2Load();
+            if (SZPublicLoader.learnSetup2Loader.GetIsRuning())
+            {
+                SZPublicLoader.learnSetup2Loader.ShowProgress();
+                GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>().LearnSetup2LoadAdd();
+            }
+            else
+            {
+                GlobalData.Instance.gameObject.AddComponent<LearnSetup2>().ShowUI();
+            }
+        }
     }
 }
