@@ -12,10 +12,11 @@ public class LessonTests
     const string Learn = Login + "click MainUI/List_Map/0/Btn_LearnCenter\n";
 
     // Steps 1-3 skipped, the story's first pages turned, then each game: one wrong answer, then the right ones.
-    const string Lesson = Learn + "click LearnSetup1/Btn_Next\nclick LearnSetup2/Btn_Next\nclick LearnSetup3/Btn_Next\ntree\n" +
+    const string Game0Done = Learn + "click LearnSetup1/Btn_Next\nclick LearnSetup2/Btn_Next\nclick LearnSetup3/Btn_Next\ntree\n" +
         "click StoryLearnUI/Btn_Next\ntree\nclick StoryLearnUI/Btn_Next\nwait 1\n" +
         "click LearnGame/Btn_Zi2\ntree\nclick LearnGame/Btn_Zi4\ntree\nclick LearnGame/Btn_Zi2\nwait 1\nclick LearnGame/Btn_Zi4\nwait 1\n" +
-        "click LearnGame/Btn_Zi3\nwait 1\nclick LearnGame/Btn_Zi1\nwait 1\nclick LearnGame/Btn_Zi4\nwait 1\nclick Popup2/Btn_Yes\ntree\nwait 2\n" +
+        "click LearnGame/Btn_Zi3\nwait 1\nclick LearnGame/Btn_Zi1\nwait 1\nclick LearnGame/Btn_Zi4\nwait 1\nclick Popup2/Btn_Yes\n";
+    const string Lesson = Game0Done + "tree\nwait 2\n" +
         "click LearnGame/Btn_Zi8\nclick LearnGame/Btn_Zi8\ntree\nclick LearnGame/Btn_Zi11\nclick LearnGame/Btn_Zi11\ntree\n" +
         "click LearnGame/Btn_Zi12\nclick LearnGame/Btn_Zi12\nwait 1\nclick LearnGame/Btn_Zi8\nclick LearnGame/Btn_Zi8\nwait 1\n" +
         "click LearnGame/Btn_Zi9\nclick LearnGame/Btn_Zi9\nwait 1\nclick LearnGame/Btn_Zi10\nclick LearnGame/Btn_Zi10\nwait 1\n" +
@@ -92,6 +93,13 @@ public class LessonTests
             // story page 5, then Game2 (the blank of 火车)
             "GComponent StoryLearnUI", "GTextField Text_Tip2 \"车\"\n  GImage Image_1", "GComponent Movie_Fail1",
             "GComponent Movie_Success1", "Text_Zi3 \"火\"");
+    }
+
+    [Fact]
+    public void ReturnOnAStoryPageAfterAGameGoesHomeAndTheLessonResumesThere()
+    {
+        string output = PlayerRun.Run(Game0Done + "click StoryLearnUI/Btn_Return\ntree\nclick MainUI/List_Map/0/Btn_LearnCenter\ntree\n");
+        InOrder(output.Substring(output.LastIndexOf("GComponent LearnGame")), "GComponent MainUI", "GComponent StoryLearnUI");
     }
 
     [Fact]

@@ -55,9 +55,8 @@ public class LearnResult : FGUI
             }
             else
             {
-                GlobalData.Instance.GetComponent<MainUI>().ChangeState(false);
+                GlobalData.Instance.GetComponent<MainUI>().ChangeState(true);
                 GlobalData.Instance.GetComponent<MainUI>().ShowAllFarme();
-                GlobalData.Instance.GetComponent<MainUI>().PlayBackGround();
                 GlobalData.Instance.GetComponent<MainUI>().contentPane.visible = true;
             }
         }

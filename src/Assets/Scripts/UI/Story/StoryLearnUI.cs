@@ -140,6 +140,7 @@ public class StoryLearnUI : FGUI
             }
             else
             {
+                step = 1;
                 Dispose(false);
                 Invoke("ReturnClick", 1f);
             }
