@@ -44,6 +44,19 @@ public class HomeTests
     }
 
     [Fact]
+    public void NicknamePopupRefusesAnEmptyNameThenSendsAndShowsTheNewOne()
+    {
+        string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LeYuan\nclick HappySquareUI/List_Works/ZP701\nclick ErGeUI/Btn_Try\n" +
+            "click ErGeUI/Com_ChangeName/Btn_Confirm\ntree\nclick Popup/Btn_No\ntype ErGeUI/Com_ChangeName/Text_Name 豆豆\nclick ErGeUI/Com_ChangeName/Btn_Confirm\n" +
+            "click LeYuanLuYin/Btn_Return\nclick ErGeUI/Btn_Return\nclick HappySquareUI/Btn_Return\ntree\n", "--web", Map("firstwork"));
+        int empty = output.IndexOf("content \"名字不能为空\"");
+        Assert.True(empty > 0);
+        Assert.DoesNotContain("UpdateUserName", output.Substring(0, empty));
+        Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"豆豆\"}", output);
+        Assert.Contains("Text_AgeAndName \"8岁  豆豆\"", output.Substring(output.LastIndexOf("GComponent MainUI")));
+    }
+
+    [Fact]
     public void MedalsShowEarnedAndLockedAndOpenOnTap()
     {
         string output = PlayerRun.Run(Home + "click MainUI/Btn_Achievement\ntree\nclick AchievementUI/List_Achieve/JZ2\ntree\n" +
