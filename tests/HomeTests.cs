@@ -75,12 +75,13 @@ public class HomeTests
     {
         string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LearnCenter\nclick ShengJiTiXing/Btn_SJKC\nwait 2\n" +
             "click VIPUI/Btn_ThreeYear\nclick VIPUI/ChoiceUI/Btn_ZFB\nwait 4\ntree\nsend GlobalData ZFBPayFailMessege 4000\ntree\n" +
-            "click Popup/Btn_No\nclick VIPUI/VIPSaoMa/Btn_Close\nclick VIPUI/ChoiceUI/Btn_WX\nsend GlobalData GetWXPayFail 支付已取消\ntree\n",
+            "click Popup/Btn_No\nclick VIPUI/VIPSaoMa/Btn_Close\nsend GlobalData SetWeiXinInstall 0\nclick VIPUI/ChoiceUI/Btn_WX\nsend GlobalData GetWXPayFail 支付已取消\ntree\n",
             "--web", Map("shengji"));
         Assert.Contains("GButton Btn_OneYear \"一年会员\"", output);
         Assert.Contains("GComponent VIPSaoMa\n    MyGLoader Loader_Vip", output);
         Assert.Contains("POST https://pay.paygate.example/Alipay/QrCodePayStatus {\"pid\":\"xbmszvip2\"}", output);
         Assert.Contains("content \"支付失败，如有疑问请联系客服！\"", output);
+        Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.OnWeiXinPayClick {\"appid\"", output);
         Assert.Contains("content \"支付已取消\"", output);
         Assert.DoesNotContain("Btn_Vip", output);
     }
