@@ -48,6 +48,11 @@ public static class Player
                         field.onChanged.Call();
                         break;
                     case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                    case "swipe":
+                        string[] swipe = rest.Split(' ');
+                        if (!(Find(swipe[0]) is GList list)) { Console.WriteLine("no " + swipe[0]); break; }
+                        list.scrollPane.SetPosX(list.scrollPane.posX + (swipe.Length > 1 && swipe[1] == "right" ? -list.width : list.width), true);
+                        break;
                     case "send":
                         string[] send = rest.Split(' ', 3);
                         GameObject target = GameObject.Find(send[0]);
@@ -215,6 +220,7 @@ public static class Player
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;
             else if (child is GLoader shown && shown.texture?.nativeTexture != null) line += " texture " + shown.texture.nativeTexture.name;
             else if (child is GTextField && !string.IsNullOrEmpty(child.text)) line += " \"" + child.text + "\"";
+            else if (child is GList shownList && shownList.scrollPane.posX > 0) line += " page " + (shownList.GetFirstChildInView() + 1);
             Console.WriteLine(line);
             if (child is GComponent com) TreeOf(com, depth + 1);
         }

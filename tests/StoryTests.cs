@@ -48,6 +48,7 @@ public class StoryTests
         Assert.Equal(2, output.Split(Over).Length);
         Assert.True(output.IndexOf(Over) > output.LastIndexOf("GComponent StoryPlayUI"));
         Assert.Contains("GComponent StoryUI", After(output, Over));
+        Assert.Contains("GList List_Story page 2", PlayerRun.Run(Story + "click StoryUI/List_Story/0\nswipe StoryPlayUI/List_Story\ntree\n"));
         Assert.DoesNotContain("StoryPlayUI", After(output, Over));
     }
 
