@@ -204,7 +204,8 @@ namespace FairyGUI
         {
             if (isDisposed) return;
             foreach (Transition t in transitions) t.Stop();
-            foreach (GObject c in children.ToArray()) c.Dispose();
+            // As FairyGUI: the children are disposed but stay in the list (code may still read them in OnDestroy).
+            foreach (GObject c in children.ToArray()) { c.parent = null; c.Dispose(); }
             base.Dispose();
         }
     }

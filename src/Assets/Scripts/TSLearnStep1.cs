@@ -15,6 +15,7 @@ public class TSLearnStep1 : FGUI
     //数据初始化
     public override void Start()
     {
+        if (jd == null) jd = GlobalData.Instance.GetComponent<TangShi>().jd;//没有传入时取唐诗页面的数据
         loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "Mp3/TS/" + jd["Data"]["ZuId"] + "_bt.mp3", "TSBT" + jd["Data"]["ZuId"].ToString() + "_bt");
         //4.开始加载
         loader.StartDownAssetBundle(ShowUI, true);

@@ -1,16 +1,6 @@
-using LitJson;
-
 /// <summary>
-/// 唐诗录音页面
+/// 唐诗录音页面：与乐园录音同一个录音页面（加载 tangshi/mp3/{zuid}，上传朗读作品）
 /// </summary>
-public class LuYin : FGUI
+public class LuYin : LeYuanLuYin
 {
-    public JsonData jd;//唐诗数据
-
-    /// <summary>
-    /// 获得录音权限后开始录音
-    /// </summary>
-    public void StartRecord()
-    {
-    }
 }

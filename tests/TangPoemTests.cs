@@ -1,0 +1,154 @@
+// Issue 10: the Tang poems (list, poem page, learning, recording, works, showcase), driven as a user would.
+using Xunit;
+
+public class TangPoemTests
+{
+    const string Login = "wait 3\nclick XieYi1/Btn_Again\nclick LoginView/Com_XieYi/Btn_Agree\nclick LoginView/Btn_Login2\n" +
+        "type LoginView/LoginPanel/Text_InputLogin 13800000000\ntype LoginView/LoginPanel/Text_InputPass 123456\nclick LoginView/LoginPanel/Btn_Login\n" +
+        "wait 3\nclick MainUI/AchieveOpen/Btn_Close\n";
+    const string Poems = Login + "click MainUI/List_Map/0/Btn_TangPoetry\n";
+    const string Poem = Poems + "click TangShiList/List_Shi/TS1\nwait 2\n";
+    const string Next = "click TSLearnUI/Btn_Next\n";
+
+    static string Map(string name) { return System.IO.Path.Combine(PlayerRun.Root, "tests/data", name, "map.txt"); }
+
+    static string After(string output, string mark) { return output.Substring(output.LastIndexOf(mark)); }
+
+    // The last screen on top: the last top-level object printed.
+    static string Top(string output) { return output.Substring(output.LastIndexOf("\nGComponent ") + 1); }
+
+    [Fact]
+    public void PoemListShowsCardsOpensFreePoemsAndMyWorksAndSendsLockedOnesToVip()
+    {
+        string output = PlayerRun.Run(Poems + "tree\nclick TangShiList/List_Shi/TS2\nclick TangShi/Btn_Return\nclick TangShiList/Btn_Work\n" +
+            "click MyTSWork/Btn_Return\nclick TangShiList/List_Shi/TS10\ntree\n");
+        Assert.Contains("GComponent TS1\n      GComponent TangShiCom\n        MyGLoader Loader_ShiBg\n      GComponent Loader_Com\n        MyGLoader Loader_Shi\n" +
+            "      GTextField Text_Num \"1\"\n      GTextField Text_ShiName \"登鹳雀楼\"\n      GTextField Text_ZuoZhe \"王之涣\"\n      GTextField Text_Zi \"日山\"\n      GImage Img_State\n", output);
+        Assert.Contains("Text_ShiName \"村居\"\n      GTextField Text_ZuoZhe \"高鼎\"\n      GTextField Text_Zi \"草风\"\n      GImage Img_Vip\n", output);
+        Assert.DoesNotContain("Btn_Show", output);
+        Assert.Contains("POST https://api.sample.example/api/Home/GetZuWordInfo {\"ZuId\":2}", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetMyWorks {\"pageindex\":1,\"Type\":0}", output);
+        string vip = After(output, "GetMyWorks");
+        Assert.DoesNotContain("GetZuWordInfo", vip);
+        Assert.DoesNotContain("GComponent TangShiList", vip);
+    }
+
+    [Fact]
+    public void PoemPageReadsLineByLineWithPinyinAndOpensAppreciationAndNotes()
+    {
+        string output = PlayerRun.Run(Poem + "wait 2\ntree\nwait 3\ntree\nclick TangShi/Btn_ShangXi\ntree\nclick TSIntroduce/Btn_YiWen\ntree\nclick TSIntroduce/Btn_Return\ntree\n");
+        Assert.Contains("GTextField Text_PY \"dēng\"\n      GTextField Text_Zi \"登\"", output);
+        Assert.Contains("GImage Panel_Line\n      GList List_Line\n        GComponent LineZi\n          GTextField Text_PY \"bái\"", output);
+        Assert.Contains("GImage Panel_Line\n      GList List_Line\n        GComponent LineZi\n          GTextField Text_PY \"huáng\"", output);
+        Assert.Contains("GButton Btn_Play \"播放\" [selected]\n  GTextField Text_Time \"00:04\"", output);
+        Assert.Contains("GButton Btn_ShangXi \"赏析\" [selected]", output);
+        Assert.Contains("Text_Introduce \"诗人登上鹳雀楼", output);
+        Assert.Contains("GButton Btn_YiWen \"译文\" [selected]", output);
+        Assert.Contains("Text_Introduce \"夕阳依傍着西山", output);
+        Assert.StartsWith("GComponent TangShi\n", Top(output));
+
+        string plain = PlayerRun.Run(Poem + "tree\n", "--web", Map("pinyinoff"));
+        Assert.Contains("GTextField Text_Zi \"登\"", plain);
+        Assert.DoesNotContain("Text_PY", plain);
+    }
+
+    [Fact]
+    public void LearningGoesLineByLineToTheEndPageAndAgain()
+    {
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_Listen\ntree\n" + Next + Next + "tree\nclick TSLearnUI/Btn_Last\ntree\n" +
+            Next + Next + Next + Next + Next + "tree\nclick TSLearnStep4/Btn_LearnAgain\ntree\nclick TSLearnUI/Btn_Return\ntree\n");
+        Assert.Contains("GRichTextField Text_ShiName \"登鹳雀楼\"", output);
+        Assert.Contains("Text_ShiName \"白[color=#FF0000]日[/color]依[color=#FF0000]山[/color]尽，\"\n  GList List_Zi\n    GComponent Zi\n      GTextField Text_Zi \"山\"", output);
+        Assert.Contains("GRichTextField Text_ShiName \"王之涣\"", output);
+        Assert.Contains("GComponent TSLearnStep4", output);
+        Assert.Contains("GTextField Text_Num \"1\"\n  GTextField Text_ShiName \"登鹳雀楼\"", output);
+        Assert.Contains("GButton Btn_PostLY", output);
+        Assert.StartsWith("GComponent TSLearnUI\n  GList List_Story\n    GComponent Story\n      MyGLoader Loader_Story\n  GRichTextField Text_ShiName \"登鹳雀楼\"",
+            After(output, "GComponent TSLearnUI\n"));
+        Assert.StartsWith("GComponent TangShi\n", Top(output));
+
+        string steps = PlayerRun.Run(Poem + "add TSLearnStep1\ntree\nclick TSLearnStep1/Btn_Next\nclick TSLearnStep2/Btn_Next\ntree\n" +
+            "click TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\ntree\n");
+        Assert.Contains("GComponent TSLearnStep1\n  MyGLoader Loader_ShiBg\n  GTextField Text_ShiName \"登鹳雀楼\"", steps);
+        Assert.Contains("GComponent TSLearnStep3\n  MyGLoader Loader_ShiBg\n  GTextField Text_ShiName \"白日依山尽，\"", steps);
+        Assert.Contains("GComponent TSLearnStep4", steps);
+    }
+
+    [Fact]
+    public void RecordingAPoemRecordsListensBackAndUploads()
+    {
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\nwait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 3\ntree\n" +
+            "wait 9\nclick LeYuanLuYin/Btn_LuYin\ntree\nclick Popup/Btn_No\nclick LeYuanLuYin/Btn_Play\ntree\nwait 15\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n",
+            "--web", Map("weixin"));
+        Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.SendRecodePremissisonsRequset", output);
+        Assert.Contains("GImage Panel_Line", output.Substring(output.IndexOf("GComponent LeYuanLuYin")));
+        Assert.Contains("GButton Btn_LuYin \"录音\" [selected]", output);
+        Assert.Contains("content \"录音结束，快点击播放按钮听听自己的声音吧！\"", output);
+        Assert.Contains("GButton Btn_Play \"播放\" [selected]", output);
+        Assert.Contains("POST https://mp3.upload.example/api/Upload/Sound txtfile=SI10001.mp3&Uid=10001&length=", output);
+        Assert.Contains("&id=1", output);
+        Assert.Contains("content \"音频上传完成！\"", output);
+    }
+
+    [Fact]
+    public void RecordingAsksForANameThenForWeChat()
+    {
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\ntree\ntype TangShi/Com_ChangeName/Text_Name 小明\nclick TangShi/Com_ChangeName/Btn_Confirm\n" +
+            "wait 2\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n", "--web", Map("noname"));
+        Assert.Contains("GComponent Com_ChangeName", output);
+        Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"小明\"}", output);
+        Assert.Contains("content \"您的设备没有安装微信,不能使用此功能！\"", output);
+        Assert.DoesNotContain("Upload/Sound", output);
+    }
+
+    [Fact]
+    public void MyPoemWorksShowTotalsPagesAndOneWorkPlaysWithItsFlowers()
+    {
+        string output = PlayerRun.Run(Poems + "click TangShiList/Btn_Work\ntree\nclick MyTSWork/Btn_Next\ntree\nclick MyTSWork/List_Work/ZP0\nwait 1\ntree\n" +
+            "click MyWork/Btn_dianzan\ntree\n");
+        Assert.Contains("GTextField Text_ZPCount \"13\"\n  GTextField Text_ZanCount \"12\"\n  GTextField Text_WeiXinZanCount \"3\"", output);
+        Assert.Contains("GTextField Text_ShiName \"登鹳雀楼\"\n      GTextField Text_Zan \"8\"\n      GTextField Text_HaoPing \"96\"\n      GImage Img_LingDu", output);
+        Assert.Contains("Text_Page \"1/2\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetMyWorks {\"pageindex\":2,\"Type\":0}", output);
+        Assert.Contains("Text_Page \"2/2\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkAllFlowers {\"ZId\":101}", output);
+        Assert.Contains("GButton Btn_Play \"播放\" [selected]\n  GTextField Text_Time \"00:0", output);
+        Assert.Contains("Text_Name \"小红\"\n      GTextField Text_Time \"2024-05-02 09:30:00\"\n      GImage Img_Zan1\n      GImage Img_Zan2\n      GImage Img_Zan3", output);
+        Assert.Contains("POST https://api.sample.example/api/WeiXin/GetWeixinZan {\"zuopinid\":101}", output);
+        Assert.Contains("Text_Name \"张阿姨\"", output);
+    }
+
+    [Fact]
+    public void OthersWorksHaveTabsAndPagesAndOneTakesFlowersAndAFollow()
+    {
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_OtherWork\ntree\nclick OtherTSWork/Btn_LingDu\nclick OtherTSWork/Btn_Next\ntree\n" +
+            "click OtherTSWork/List_Works/ZP0\nwait 14\ntree\nclick OtherWork/Com_DianZan/Com_Hua/Btn_Hua3\nclick OtherWork/Btn_GuanZhu\ntree\n",
+            "--web", Map("weixin"));
+        Assert.Contains("GTextField Text_ZPCount \"14\"\n  GTextField Text_Introduce \"位同学上传了《登鹳雀楼》，加油！\"", output);
+        Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":1,\"ZuId\":1,\"Type\":2}", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":2,\"ZuId\":1,\"Type\":2}", output);
+        Assert.Contains("GButton Btn_LingDu \"领读\" [selected]", output);
+        Assert.Contains("Text_Introduce \"位同学的《登鹳雀楼》被评为了领读作品！\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":201,\"SId\":0,\"UserId\":10002}", output);
+        Assert.Contains("GComponent Com_DianZan", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":201,\"Stars\":3}", output);
+        Assert.Contains("GTextField Text_Zan \"赞:11\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("GButton Btn_GuanZhu \"关注\" [selected]", output);
+    }
+
+    [Fact]
+    public void ShowcaseListsLeadReadersAndAllWorks()
+    {
+        string output = PlayerRun.Run(Login + "add TSShow\ntree\nclick TSShow/Btn_MoreLD\ntree\nclick TSLDUI/Btn_Return\nclick TSShow/Btn_AllZP\ntree\n" +
+            "click ALLTSWork/List_Works/ZP1\n");
+        Assert.Contains("GTextField Text_ZuoPinCount \"30\"\n  GTextField Text_HongHuaCount \"120\"", output);
+        Assert.Contains("GComponent Uid0", output);
+        Assert.Contains("Text_ShiName \"登鹳雀楼\"\n      GTextField Text_ShiTime \"2024-05-02 09:30:00\"", output);
+        Assert.Contains("Text_Message \"小红上传了《登鹳雀楼》\"", output);
+        Assert.Contains("GComponent TSLDUI\n  GTextField Text_LDZPCount \"25\"\n  GTextField Text_LDPeopleCount \"15\"", output);
+        Assert.Contains("Text_ShiName \"静夜思\"\n      GTextField Text_UserName \"小刚\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":203,\"SId\":0,\"UserId\":10003}", output);
+    }
+}
