@@ -31,34 +31,38 @@ public static class Player
         {
             string[] words = line.Trim().Split(' ', 2);
             string rest = words.Length > 1 ? words[1].Trim() : "";
-            switch (words[0])
+            try
             {
-                case "": continue;
-                case "quit": return;
-                case "wait": Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); continue;
-                case "tree": Tree(); break;
-                case "click": Click(rest); break;
-                case "type":
-                    string[] pathText = rest.Split(' ', 2);
-                    GTextInput field = Find(pathText[0]) as GTextInput;
-                    if (field == null) { Console.WriteLine("no " + pathText[0]); break; }
-                    field.text = pathText.Length > 1 ? pathText[1] : "";
-                    field.onChanged.Call();
-                    break;
-                case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
-                case "send":
-                    string[] send = rest.Split(' ', 3);
-                    GameObject target = GameObject.Find(send[0]);
-                    if (target == null) { Console.WriteLine("no " + send[0]); break; }
-                    if (send.Length > 2) target.SendMessage(send[1], send[2]); else target.SendMessage(send[1]);
-                    break;
-                case "add":
-                    Type type = typeof(GlobalData).Assembly.GetType(rest);
-                    if (type == null) { Console.WriteLine("no " + rest); break; }
-                    GlobalData.Instance.gameObject.AddComponent(type);
-                    break;
-                default: Console.WriteLine("unknown command " + words[0]); continue;
+                switch (words[0])
+                {
+                    case "": continue;
+                    case "quit": return;
+                    case "wait": Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); continue;
+                    case "tree": Tree(); break;
+                    case "click": Click(rest); break;
+                    case "type":
+                        string[] pathText = rest.Split(' ', 2);
+                        GTextInput field = Find(pathText[0]) as GTextInput;
+                        if (field == null) { Console.WriteLine("no " + pathText[0]); break; }
+                        field.text = pathText.Length > 1 ? pathText[1] : "";
+                        field.onChanged.Call();
+                        break;
+                    case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                    case "send":
+                        string[] send = rest.Split(' ', 3);
+                        GameObject target = GameObject.Find(send[0]);
+                        if (target == null) { Console.WriteLine("no " + send[0]); break; }
+                        if (send.Length > 2) target.SendMessage(send[1], send[2]); else target.SendMessage(send[1]);
+                        break;
+                    case "add":
+                        Type type = typeof(GlobalData).Assembly.GetType(rest);
+                        if (type == null) { Console.WriteLine("no " + rest); break; }
+                        GlobalData.Instance.gameObject.AddComponent(type);
+                        break;
+                    default: Console.WriteLine("unknown command " + words[0]); continue;
+                }
             }
+            catch (Exception e) { Console.Error.WriteLine(e); } // as Unity logs a handler's exception and goes on
             Engine.Run(1f);
         }
     }
@@ -90,7 +94,35 @@ public static class Player
         global.CameraCanvas = Inactive("CameraCanvas");
         global.QRCodeCanvas = Inactive("QRCodeCanvas");
         global.StoryCanvas = Inactive("StoryCanvas");
+        global.StoryCanvas.AddComponent<Canvas>();
+        GameObject book = Child(global.StoryCanvas, "Book_Ver_T");
+        book.AddComponent<RectTransform>();
+        book.AddComponent<UnityEngine.UI.Image>();
+        Child(book, "Kuang").AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
+        Child(book, "Btn_Listen").AddComponent<Button>();
+        Child(book, "Btn_Return").AddComponent<Button>();
+        PageTurningTouch pages = book.AddComponent<PageTurningTouch>();
+        pages.m_AnimCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+        pages.m_NextPage = Child(book, "NextPage").AddComponent<UnityEngine.UI.Image>();
+        pages.m_RFront = Child(book, "RFront").AddComponent<UnityEngine.UI.Image>();
+        pages.m_PageRoot_R = Child(book, "PageRoot_R");
+        pages.m_TurningMask_R = Child(pages.m_PageRoot_R, "TurningMask_R").AddComponent<RectTransform>();
+        pages.m_TurningPage_R = Child(pages.m_TurningMask_R.gameObject, "TurningPage_R").AddComponent<RectTransform>();
+        pages.m_PageShadow_R = Child(pages.m_PageRoot_R, "PageShadow_R").AddComponent<RectTransform>();
+        pages.m_FrontMask_R = Child(pages.m_PageRoot_R, "FrontMask_R").AddComponent<RectTransform>();
+        pages.m_FrontPage_R = Child(pages.m_FrontMask_R.gameObject, "FrontPage_R").AddComponent<RectTransform>();
+        pages.m_FrontPage_R.gameObject.AddComponent<UnityEngine.UI.Image>();
+        pages.m_PageRoot_L = Child(book, "PageRoot_L");
+        pages.m_TurningMask_L = Child(pages.m_PageRoot_L, "TurningMask_L").AddComponent<RectTransform>();
+        pages.m_TurningPage_L = Child(pages.m_TurningMask_L.gameObject, "TurningPage_L").AddComponent<RectTransform>();
+        pages.m_PageShadow_L = Child(pages.m_PageRoot_L, "PageShadow_L").AddComponent<RectTransform>();
+        pages.m_FrontMask_L = Child(pages.m_PageRoot_L, "FrontMask_L").AddComponent<RectTransform>();
+        pages.m_FrontPage_L = Child(pages.m_FrontMask_L.gameObject, "FrontPage_L").AddComponent<RectTransform>();
+        pages.m_FrontPage_L.gameObject.AddComponent<UnityEngine.UI.Image>();
         global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
+        GameObject bars = new GameObject("Canvas");
+        foreach (string bar in new[] { "Left_Image", "Right_Image", "Up_Image", "Down_Image" }) Child(bars, bar).AddComponent<RectTransform>();
+        new GameObject("Video").AddComponent<UnityEngine.Video.VideoPlayer>().enabled = false;
         globalData.AddComponent<LoaderProgress>().Init();
         globalData.AddComponent<CheckUpdateVersion>();
         globalData.AddComponent<StartLogoUI>();
@@ -181,6 +213,7 @@ public static class Player
             string line = new string(' ', depth * 2) + child.GetType().Name + " " + Name(child);
             if (child is GButton button) line += (string.IsNullOrEmpty(button.title) ? "" : " \"" + button.title + "\"") + (button.selected ? " [selected]" : "");
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;
+            else if (child is GLoader shown && shown.texture?.nativeTexture != null) line += " texture " + shown.texture.nativeTexture.name;
             else if (child is GTextField && !string.IsNullOrEmpty(child.text)) line += " \"" + child.text + "\"";
             Console.WriteLine(line);
             if (child is GComponent com) TreeOf(com, depth + 1);
