@@ -22,7 +22,7 @@ public class TangPoemTests
     {
         string output = PlayerRun.Run(Poems + "tree\nclick TangShiList/List_Shi/TS2\nclick TangShi/Btn_Return\nclick TangShiList/Btn_Work\n" +
             "click MyTSWork/Btn_Return\nclick TangShiList/List_Shi/TS10\ntree\n");
-        Assert.Contains("GComponent TS1\n      GComponent TangShiCom\n        MyGLoader Loader_ShiBg\n      GComponent Loader_Com\n        MyGLoader Loader_Shi\n" +
+        Assert.Contains("GComponent TS1\n      GComponent TangShiCom\n        MyGLoader Loader_ShiBg\n      GComponent Loader_Com\n        MyGLoader Loader_Shi texture 1_1\n" +
             "      GTextField Text_Num \"1\"\n      GTextField Text_ShiName \"登鹳雀楼\"\n      GTextField Text_ZuoZhe \"王之涣\"\n      GTextField Text_Zi \"日山\"\n      GImage Img_State\n", output);
         Assert.Contains("Text_ShiName \"村居\"\n      GTextField Text_ZuoZhe \"高鼎\"\n      GTextField Text_Zi \"草风\"\n      GImage Img_Vip\n", output);
         Assert.DoesNotContain("Btn_Show", output);
@@ -31,24 +31,25 @@ public class TangPoemTests
         string vip = After(output, "GetMyWorks");
         Assert.DoesNotContain("GetZuWordInfo", vip);
         Assert.DoesNotContain("GComponent TangShiList", vip);
+        Assert.Contains("GComponent VIPUI", vip);
     }
 
     [Fact]
     public void PoemPageReadsLineByLineWithPinyinAndOpensAppreciationAndNotes()
     {
         string output = PlayerRun.Run(Poem + "wait 2\ntree\nwait 3\ntree\nclick TangShi/Btn_ShangXi\ntree\nclick TSIntroduce/Btn_YiWen\ntree\nclick TSIntroduce/Btn_Return\ntree\n");
-        Assert.Contains("GTextField Text_PY \"dēng\"\n      GTextField Text_Zi \"登\"", output);
-        Assert.Contains("GImage Panel_Line\n      GList List_Line\n        GComponent LineZi\n          GTextField Text_PY \"bái\"", output);
-        Assert.Contains("GImage Panel_Line\n      GList List_Line\n        GComponent LineZi\n          GTextField Text_PY \"huáng\"", output);
+        Assert.Contains("GTextField Text_PY \"xiǎo\"\n      GTextField Text_Zi \"小\"", output);
+        Assert.Contains("GImage Panel_Line\n      GList List_Line\n        GComponent LineZi\n          GTextField Text_PY \"xiǎo\"", output);
+        Assert.Contains("GImage Panel_Line\n      GList List_Line\n        GComponent LineZi\n          GTextField Text_PY \"wǒ\"", output);
         Assert.Contains("GButton Btn_Play \"播放\" [selected]\n  GTextField Text_Time \"00:04\"", output);
         Assert.Contains("GButton Btn_ShangXi \"赏析\" [selected]", output);
-        Assert.Contains("Text_Introduce \"诗人登上鹳雀楼", output);
+        Assert.Contains("Text_Introduce \"小燕子每年春天飞回来", output);
         Assert.Contains("GButton Btn_YiWen \"译文\" [selected]", output);
-        Assert.Contains("Text_Introduce \"夕阳依傍着西山", output);
+        Assert.Contains("Text_Introduce \"小燕子穿着花衣裳", output);
         Assert.StartsWith("GComponent TangShi\n", Top(output));
 
         string plain = PlayerRun.Run(Poem + "tree\n", "--web", Map("pinyinoff"));
-        Assert.Contains("GTextField Text_Zi \"登\"", plain);
+        Assert.Contains("GTextField Text_Zi \"小\"", plain);
         Assert.DoesNotContain("Text_PY", plain);
     }
 
@@ -56,37 +57,38 @@ public class TangPoemTests
     public void LearningGoesLineByLineToTheEndPageAndAgain()
     {
         string output = PlayerRun.Run(Poem + "click TangShi/Btn_Listen\ntree\n" + Next + Next + "tree\nclick TSLearnUI/Btn_Last\ntree\n" +
-            Next + Next + Next + Next + Next + "tree\nclick TSLearnStep4/Btn_LearnAgain\ntree\nclick TSLearnUI/Btn_Return\ntree\n");
-        Assert.Contains("GRichTextField Text_ShiName \"登鹳雀楼\"", output);
-        Assert.Contains("Text_ShiName \"白[color=#FF0000]日[/color]依[color=#FF0000]山[/color]尽，\"\n  GList List_Zi\n    GComponent Zi\n      GTextField Text_Zi \"山\"", output);
-        Assert.Contains("GRichTextField Text_ShiName \"王之涣\"", output);
+            Next + Next + Next + Next + "tree\nclick TSLearnStep4/Btn_LearnAgain\ntree\nclick TSLearnUI/Btn_Return\ntree\n");
+        Assert.Contains("GRichTextField Text_ShiName \"小[color=#FF0000]燕[/color]子\"\n  GList List_Zi\n    GComponent Zi\n      GTextField Text_Zi \"燕\"", output);
+        Assert.Contains("Text_ShiName \"小[color=#FF0000]燕[/color]子穿花衣\"", output);
+        Assert.Contains("GRichTextField Text_ShiName \"佚名\"", output);
         Assert.Contains("GComponent TSLearnStep4", output);
-        Assert.Contains("GTextField Text_Num \"1\"\n  GTextField Text_ShiName \"登鹳雀楼\"", output);
+        Assert.Contains("GTextField Text_Num \"701\"\n  GTextField Text_ShiName \"小燕子\"", output);
         Assert.Contains("GButton Btn_PostLY", output);
-        Assert.StartsWith("GComponent TSLearnUI\n  GList List_Story\n    GComponent Story\n      MyGLoader Loader_Story\n  GRichTextField Text_ShiName \"登鹳雀楼\"",
+        Assert.StartsWith("GComponent TSLearnUI\n  GList List_Story\n    GComponent Story\n      MyGLoader Loader_Story texture 701\n  GRichTextField Text_ShiName \"小燕子\"",
             After(output, "GComponent TSLearnUI\n"));
         Assert.StartsWith("GComponent TangShi\n", Top(output));
 
         string steps = PlayerRun.Run(Poem + "add TSLearnStep1\ntree\nclick TSLearnStep1/Btn_Next\nclick TSLearnStep2/Btn_Next\ntree\n" +
-            "click TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\ntree\n");
-        Assert.Contains("GComponent TSLearnStep1\n  MyGLoader Loader_ShiBg\n  GTextField Text_ShiName \"登鹳雀楼\"", steps);
-        Assert.Contains("GComponent TSLearnStep3\n  MyGLoader Loader_ShiBg\n  GTextField Text_ShiName \"白日依山尽，\"", steps);
+            "click TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\nclick TSLearnStep3/Btn_Next\ntree\n");
+        Assert.Contains("GComponent TSLearnStep1\n  MyGLoader Loader_ShiBg texture 701_bt\n  GTextField Text_ShiName \"小燕子\"", steps);
+        Assert.Contains("GComponent TSLearnStep3\n  MyGLoader Loader_ShiBg texture 701_1\n  GTextField Text_ShiName \"小燕子穿花衣\"", steps);
         Assert.Contains("GComponent TSLearnStep4", steps);
     }
 
     [Fact]
     public void RecordingAPoemRecordsListensBackAndUploads()
     {
-        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\nwait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 3\ntree\n" +
-            "wait 9\nclick LeYuanLuYin/Btn_LuYin\ntree\nclick Popup/Btn_No\nclick LeYuanLuYin/Btn_Play\ntree\nwait 15\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n",
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\nwait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 2\ntree\n" +
+            "wait 10\nclick LeYuanLuYin/Btn_LuYin\ntree\nclick Popup/Btn_No\nclick LeYuanLuYin/Btn_Play\nwait 1\ntree\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n",
             "--web", Map("weixin"));
+        string recording = output.Substring(output.IndexOf("GComponent LeYuanLuYin"));
         Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.SendRecodePremissisonsRequset", output);
-        Assert.Contains("GImage Panel_Line", output.Substring(output.IndexOf("GComponent LeYuanLuYin")));
-        Assert.Contains("GButton Btn_LuYin \"录音\" [selected]", output);
+        Assert.Contains("Text_Zi \"衣\"\n      GImage Panel_Line", recording);
+        Assert.Contains("GTextField Text_Time \"00:02\"", recording);
         Assert.Contains("content \"录音结束，快点击播放按钮听听自己的声音吧！\"", output);
-        Assert.Contains("GButton Btn_Play \"播放\" [selected]", output);
-        Assert.Contains("POST https://mp3.upload.example/api/Upload/Sound txtfile=SI10001.mp3&Uid=10001&length=", output);
-        Assert.Contains("&id=1", output);
+        int stop = output.IndexOf("录音结束");
+        Assert.Contains("GTextField Text_Time \"00:01\"", output.Substring(stop, output.IndexOf("Upload/Sound") - stop));
+        Assert.Contains("POST https://mp3.upload.example/api/Upload/Sound txtfile=SI10001.mp3&Uid=10001&length=14&id=701", output);
         Assert.Contains("content \"音频上传完成！\"", output);
     }
 
@@ -106,36 +108,37 @@ public class TangPoemTests
     {
         string output = PlayerRun.Run(Poems + "click TangShiList/Btn_Work\ntree\nclick MyTSWork/Btn_Next\ntree\nclick MyTSWork/List_Work/ZP0\nwait 1\ntree\n" +
             "click MyWork/Btn_dianzan\ntree\n");
-        Assert.Contains("GTextField Text_ZPCount \"13\"\n  GTextField Text_ZanCount \"12\"\n  GTextField Text_WeiXinZanCount \"3\"", output);
-        Assert.Contains("GTextField Text_ShiName \"登鹳雀楼\"\n      GTextField Text_Zan \"8\"\n      GTextField Text_HaoPing \"96\"\n      GImage Img_LingDu", output);
+        Assert.Contains("GTextField Text_ZPCount \"14\"\n  GTextField Text_ZanCount \"20\"\n  GTextField Text_WeiXinZanCount \"3\"", output);
+        Assert.Contains("texture 701_2\n      GTextField Text_ShiName \"小燕子\"\n      GTextField Text_Zan \"12\"\n      GTextField Text_HaoPing \"98\"\n      GImage Img_LingDu", output);
         Assert.Contains("Text_Page \"1/2\"", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetMyWorks {\"pageindex\":2,\"Type\":0}", output);
         Assert.Contains("Text_Page \"2/2\"", output);
-        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkAllFlowers {\"ZId\":101}", output);
-        Assert.Contains("GButton Btn_Play \"播放\" [selected]\n  GTextField Text_Time \"00:0", output);
-        Assert.Contains("Text_Name \"小红\"\n      GTextField Text_Time \"2024-05-02 09:30:00\"\n      GImage Img_Zan1\n      GImage Img_Zan2\n      GImage Img_Zan3", output);
-        Assert.Contains("POST https://api.sample.example/api/WeiXin/GetWeixinZan {\"zuopinid\":101}", output);
-        Assert.Contains("Text_Name \"张阿姨\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkAllFlowers {\"ZId\":1001}", output);
+        Assert.Contains("GButton Btn_Play \"播放\" [selected]\n  GTextField Text_Time \"00:01\"", output);
+        Assert.Contains("Text_Name \"小红\"\n      GTextField Text_Time \"2026-12-02 09:00\"\n      GImage Img_Zan1\n      GImage Img_Zan2\n      GImage Img_Zan3", output);
+        Assert.Contains("POST https://api.sample.example/api/WeiXin/GetWeixinZan {\"zuopinid\":1001}", output);
+        Assert.Contains("Text_Name \"豆豆妈妈\"", output);
     }
 
     [Fact]
-    public void OthersWorksHaveTabsAndPagesAndOneTakesFlowersAndAFollow()
+    public void OthersWorksHaveTabsAndPagesAndOneTakesFlowersAFollowAndAShare()
     {
-        string output = PlayerRun.Run(Poem + "click TangShi/Btn_OtherWork\ntree\nclick OtherTSWork/Btn_LingDu\nclick OtherTSWork/Btn_Next\ntree\n" +
-            "click OtherTSWork/List_Works/ZP0\nwait 14\ntree\nclick OtherWork/Com_DianZan/Com_Hua/Btn_Hua3\nclick OtherWork/Btn_GuanZhu\ntree\n",
+        string output = PlayerRun.Run(Poem + "send GlobalData SetWeiXinInstall 0\nclick TangShi/Btn_OtherWork\ntree\nclick OtherTSWork/Btn_LingDu\nclick OtherTSWork/Btn_Next\ntree\n" +
+            "click OtherTSWork/List_Works/ZP0\nwait 7\ntree\nclick OtherWork/Com_DianZan/Com_Hua/Btn_Hua3\nclick OtherWork/Btn_GuanZhu\nclick OtherWork/Btn_FriendCircle\ntree\n",
             "--web", Map("weixin"));
-        Assert.Contains("GTextField Text_ZPCount \"14\"\n  GTextField Text_Introduce \"位同学上传了《登鹳雀楼》，加油！\"", output);
+        Assert.Contains("GTextField Text_ZPCount \"15\"\n  GTextField Text_Introduce \"位同学上传了《小燕子》，加油！\"", output);
         Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":1,\"ZuId\":1,\"Type\":2}", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":2,\"ZuId\":1,\"Type\":2}", output);
         Assert.Contains("GButton Btn_LingDu \"领读\" [selected]", output);
-        Assert.Contains("Text_Introduce \"位同学的《登鹳雀楼》被评为了领读作品！\"", output);
-        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":201,\"SId\":0,\"UserId\":10002}", output);
+        Assert.Contains("Text_Introduce \"位同学的《小燕子》被评为了领读作品！\"\n", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":2001,\"SId\":0,\"UserId\":10002}", output);
         Assert.Contains("GComponent Com_DianZan", output);
-        Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":201,\"Stars\":3}", output);
-        Assert.Contains("GTextField Text_Zan \"赞:11\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":2001,\"Stars\":3}", output);
+        Assert.Contains("GTextField Text_Zan \"赞:15\"", output);
         Assert.Contains("POST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
         Assert.Contains("GButton Btn_GuanZhu \"关注\" [selected]", output);
+        Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.OnWeiXinShareClick 1 https://wx.ixmenix.com/ReaderShareApp/2001/", output);
     }
 
     [Fact]
