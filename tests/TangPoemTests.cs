@@ -76,12 +76,15 @@ public class TangPoemTests
     }
 
     [Fact]
-    public void RecordingAPoemRecordsListensBackAndUploads()
+    public void RecordingAPoemAsksForANameThenRecordsListensBackAndUploads()
     {
-        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\nwait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 2\ntree\n" +
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\ntree\ntype TangShi/Com_ChangeName/Text_Name 小明\nclick TangShi/Com_ChangeName/Btn_Confirm\n" +
+            "wait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 2\ntree\n" +
             "wait 10\nclick LeYuanLuYin/Btn_LuYin\ntree\nclick Popup/Btn_No\nclick LeYuanLuYin/Btn_Play\nwait 1\ntree\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n",
-            "--web", Map("weixin"));
+            "--web", Map("firstwork"));
         string recording = output.Substring(output.IndexOf("GComponent LeYuanLuYin"));
+        Assert.Contains("GComponent Com_ChangeName", output);
+        Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"小明\"}", output);
         Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.SendRecodePremissisonsRequset", output);
         Assert.Contains("Text_Zi \"衣\"\n      GImage Panel_Line", recording);
         Assert.Contains("GTextField Text_Time \"00:02\"", recording);
@@ -93,12 +96,10 @@ public class TangPoemTests
     }
 
     [Fact]
-    public void RecordingAsksForANameThenForWeChat()
+    public void UploadWithoutWeChatGetsTheAppsPrompt()
     {
-        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\ntree\ntype TangShi/Com_ChangeName/Text_Name 小明\nclick TangShi/Com_ChangeName/Btn_Confirm\n" +
-            "wait 2\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n", "--web", Map("noname"));
-        Assert.Contains("GComponent Com_ChangeName", output);
-        Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"小明\"}", output);
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\nwait 2\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n");
+        Assert.DoesNotContain("Com_ChangeName", output);
         Assert.Contains("content \"您的设备没有安装微信,不能使用此功能！\"", output);
         Assert.DoesNotContain("Upload/Sound", output);
     }
@@ -125,7 +126,7 @@ public class TangPoemTests
     {
         string output = PlayerRun.Run(Poem + "send GlobalData SetWeiXinInstall 0\nclick TangShi/Btn_OtherWork\ntree\nclick OtherTSWork/Btn_LingDu\nclick OtherTSWork/Btn_Next\ntree\n" +
             "click OtherTSWork/List_Works/ZP0\nwait 7\ntree\nclick OtherWork/Com_DianZan/Com_Hua/Btn_Hua3\nclick OtherWork/Btn_GuanZhu\nclick OtherWork/Btn_FriendCircle\ntree\n",
-            "--web", Map("weixin"));
+            "--web", Map("firstwork"));
         Assert.Contains("GTextField Text_ZPCount \"15\"\n  GTextField Text_Introduce \"位同学上传了《小燕子》，加油！\"", output);
         Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":1,\"ZuId\":1,\"Type\":2}", output);
