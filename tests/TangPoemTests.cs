@@ -20,13 +20,14 @@ public class TangPoemTests
     [Fact]
     public void PoemListShowsCardsOpensFreePoemsAndMyWorksAndSendsLockedOnesToVip()
     {
-        string output = PlayerRun.Run(Poems + "tree\nclick TangShiList/List_Shi/TS2\nclick TangShi/Btn_Return\nclick TangShiList/Btn_Work\n" +
+        string output = PlayerRun.Run(Poems + "tree\nclick TangShiList/List_Shi/TS2\ntree\nclick TangShi/Btn_Return\nclick TangShiList/Btn_Work\n" +
             "click MyTSWork/Btn_Return\nclick TangShiList/List_Shi/TS10\ntree\n");
         Assert.Contains("GComponent TS1\n      GComponent TangShiCom\n        MyGLoader Loader_ShiBg\n      GComponent Loader_Com\n        MyGLoader Loader_Shi texture 1_1\n" +
             "      GTextField Text_Num \"1\"\n      GTextField Text_ShiName \"登鹳雀楼\"\n      GTextField Text_ZuoZhe \"王之涣\"\n      GTextField Text_Zi \"日山\"\n      GImage Img_State\n", output);
         Assert.Contains("Text_ShiName \"村居\"\n      GTextField Text_ZuoZhe \"高鼎\"\n      GTextField Text_Zi \"草风\"\n      GImage Img_Vip\n", output);
         Assert.DoesNotContain("Btn_Show", output);
         Assert.Contains("POST https://api.sample.example/api/Home/GetZuWordInfo {\"ZuId\":2}", output);
+        Assert.Contains("\nGComponent TangShi\n", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetMyWorks {\"pageindex\":1,\"Type\":0}", output);
         string vip = After(output, "GetMyWorks");
         Assert.DoesNotContain("GetZuWordInfo", vip);
