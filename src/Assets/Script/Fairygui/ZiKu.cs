@@ -110,7 +110,7 @@ public class ZiKu : FGUI
     {
         List_LineZi.SetVirtualAndLoop();
         List_LineZi.itemRenderer = renderListItem;
-        List_LineZi.numItems = 90;
+        List_LineZi.numItems = jd["Data"].Count;
 
         List_LineZi.scrollPane.ScrollLeft();
     }
