@@ -107,8 +107,8 @@ public class ReserveWrongUI : FGUI
                     l.GetChild("Text_AddTime2").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[1];
 
                 }
-                a.GetChild("Btn_Clear").onClick.Add(OnClick);
-                a.GetChild("Btn_Clear").name = btnName;
+                a.GetChildAt(3).onClick.Add(OnClick);
+                a.GetChildAt(3).name = btnName;
             }
             StartCoroutine(AddTVFarme());
         });

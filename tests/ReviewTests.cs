@@ -1,0 +1,140 @@
+// Issue 9: the character library, skip characters, the review map and test, ranking, history and wrong characters.
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class ReviewTests
+{
+    const string Login = "wait 3\nclick XieYi1/Btn_Again\nclick LoginView/Com_XieYi/Btn_Agree\nclick LoginView/Btn_Login2\n" +
+        "type LoginView/LoginPanel/Text_InputLogin 13800000000\ntype LoginView/LoginPanel/Text_InputPass 123456\n" +
+        "click LoginView/LoginPanel/Btn_Login\nwait 3\nclick MainUI/AchieveOpen/Btn_Close\n";
+    const string Review = Login + "click MainUI/List_Map/0/Btn_Review\nwait 2\n";
+    const string Unit1 = Review + "click ReserveUI/List_Com/0/ZP0\nwait 2\n";
+    const string Api = "POST https://api.sample.example/api/";
+
+    static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
+
+    [Fact]
+    public void CharacterLibraryListsTheGroupsWithPoemAndAuthor()
+    {
+        string output = PlayerRun.Run(Login + "click MainUI/Btn_ZiKu\nwait 2\ntree\n");
+        string ziku = output.Substring(output.IndexOf("GComponent ZiKu"));
+        Assert.Equal(2, Count(output, Api + "Home/WordList"));
+        Assert.Contains("GComponent Zi1\n      GList List_Zi\n        GComponent Zi\n          GTextField Text_Zi \"一\"", ziku);
+        Assert.Contains("Text_Group \"第2组\"\n      GTextField Text_ShiName \"静夜思\"\n      GTextField Text_ZuoZhe \"李白\"", ziku);
+        Assert.Contains("GButton Btn_TiaoZi", ziku);
+    }
+
+    [Fact]
+    public void SkipCharactersToggleOnlyCharactersNotYetLearnedThenReturnRefreshesTheLibrary()
+    {
+        string output = PlayerRun.Run(Login + "click MainUI/Btn_ZiKu\nwait 2\nclick ZiKu/Btn_TiaoZi\nwait 2\ntree\n" +
+            "click TiaoZiSetting/List_LineZi/0/List_Zi/0\nclick TiaoZiSetting/List_LineZi/1/List_Zi/2\nwait 2\nclick TiaoZiSetting/Btn_Return\nwait 2\ntree\n");
+        string setting = output.Substring(output.IndexOf("GComponent TiaoZiSetting"));
+        Assert.Contains("Text_Group \"第1组\"\n    GComponent ZiGroup\n      GList List_Zi\n        GComponent Id7", setting);
+        Assert.DoesNotContain("Id1\n", setting);
+        Assert.Equal(1, Count(output, Api + "Home/UpdateTiaoZi"));
+        Assert.Contains(Api + "Home/UpdateTiaoZi {\"WordId\":9}", output);
+        string back = output.Substring(output.LastIndexOf("UpdateTiaoZi"));
+        Assert.Contains(Api + "Home/WordList", back);
+        Assert.DoesNotContain("TiaoZiSetting", back.Substring(back.IndexOf("GComponent")));
+        Assert.Contains("GComponent ZiKu", back);
+    }
+
+    [Fact]
+    public void ReviewMapShowsTheUnitsWithLastTestAndOnlyTheFirstUnlocked()
+    {
+        string output = PlayerRun.Run(Review + "tree\n");
+        Assert.Contains(Api + "Review/GetUnitList", output);
+        Assert.Contains("Text_AddTime \"2024-03-05\"\n      GTextField Text_Time \"95.5秒\"\n      GImage Img_Pass\n      MyGLoader ZP0\n      GButton Grade1", output);
+        Assert.Contains("Text_Time \"没有数据\"\n      GImage Mask\n      MyGLoader ZP1\n      GButton Grade2", output);
+        Assert.Equal(29, Count(output, "GImage Mask"));
+        Assert.Contains("Text_Group \"第30单元\"", output);
+        Assert.DoesNotContain("Btn_ZhiNengFX", output);
+    }
+
+    // The characters in the order the test speaks them: as the unit's page first lists them.
+    static string[] SpokenOrder()
+    {
+        string output = PlayerRun.Run(Unit1 + "tree\n");
+        return Regex.Matches(output, @"GComponent Zi_(\d+_\w)").Select(m => m.Groups[1].Value).ToArray();
+    }
+
+    static string Taps(string[] zi) { return string.Concat(zi.Select(z => "click ReserveStartUI/List_Zi/Zi_" + z + "\n")); }
+
+    [Fact]
+    public void ReviewTestMarksAWrongTapThenUploadsTheTimeAndTheWrongCharacter()
+    {
+        string[] order = SpokenOrder();
+        Assert.Equal(18, order.Length);
+        string output = PlayerRun.Run(Unit1 + "click ReserveStartUI/Btn_Test\nclick ReserveStartUI/List_Zi/Zi_" + order[1] + "\ntree\nwait 6\n" +
+            Taps(order) + "wait 2\ntree\nclick ReserveStartUI/Com_Result2/Btn_Again\ntree\nclick ReserveStartUI/Btn_Return\ntree\n");
+        string wrong = order[0].Split('_')[1];
+        Assert.Contains("Zi_" + order[1] + "\n      GTextField Text_Zi \"" + order[1].Split('_')[1] + "\"\n      GComponent Com_Wrong", output);
+        Assert.Contains("Zi_" + order[0] + "\n      GTextField Text_Zi \"" + wrong + "\"\n      GComponent Com_Right", output);
+        Assert.Matches(Regex.Escape(Api) + @"Review/CompleteReview \{""Id"":1,""YTime"":2\d\.\d+,""Score"":97,""CuoZi"":""" + wrong + @""",""CuoZiId"":""" + order[0].Split('_')[0] + @"""\}", output);
+        string[] screens = output.Split("GComponent ReserveStartUI");
+        Assert.Matches("Com_Result2\n    GTextField Text_Time \"00分2\\d秒\"\n    GList List_CuoZi\n      GComponent CuoZi\n        GTextField Text_Zi \"" + wrong + "\"\n    GButton", screens[2]);
+        Assert.DoesNotContain("Com_Result2", screens[3]);
+        Assert.Contains("Text_Time \"0秒\"", screens[3]);
+        Assert.Contains("GComponent ReserveUI\n  GList List_Com\n    GComponent Unit", screens[3]);
+    }
+
+    [Fact]
+    public void ReviewTestWithoutMistakesShowsTheCleanResultAndExitRefreshesTheMap()
+    {
+        string output = PlayerRun.Run(Unit1 + "click ReserveStartUI/Btn_Test\n" + Taps(SpokenOrder()) + "wait 2\ntree\nclick ReserveStartUI/Com_Result1/Btn_Exit\nwait 2\ntree\n");
+        Assert.Matches(Regex.Escape(Api) + @"Review/CompleteReview \{""Id"":1,""YTime"":\d+\.\d+,""Score"":100,""CuoZi"":"""",""CuoZiId"":""""\}", output);
+        Assert.Matches("Com_Result1\n    GTextField Text_Time \"00分\\d\\d秒\"", output);
+        Assert.Equal(2, Count(output, Api + "Review/GetUnitList"));
+        Assert.Contains("GComponent ReserveUI\n  GList List_Com", output.Substring(output.LastIndexOf("CompleteReview")));
+    }
+
+    [Fact]
+    public void RankingOpensFromTheTestAndHistoryFromTheUnitsGrade()
+    {
+        string output = PlayerRun.Run(Unit1 + "click ReserveStartUI/Btn_PaiHang\nwait 2\ntree\nclick PaiHangBang/Btn_Return\n" +
+            "click ReserveStartUI/Btn_Return\nclick ReserveUI/List_Com/0/Grade1\nwait 2\ntree\nclick MyHistoryGrade/Btn_Return\ntree\n");
+        Assert.Contains(Api + "Review/GetRankingList {\"Id\":1}", output);
+        Assert.Contains("Text_Level \"1\"\n      GTextField Text_Name \"小红\"", output);
+        Assert.Contains("Text_Level \"3\"\n      GTextField Text_Name \"小明\"", output);
+        Assert.Contains(Api + "Review/GetMyHistory {\"Id\":1}", output);
+        Assert.Contains("GComponent MyHistoryGrade\n  GTextField Text_Tip \"第1单元\"", output);
+        Assert.Contains("Text_Level \"2\"\n      GTextField Text_AddTime \"2024-03-05 18:10\"\n      GTextField Text_Time \"95.5秒\"", output);
+        Assert.Contains("Text_Address \"北京市北京市\"", output);
+        string back = output.Substring(output.IndexOf("Text_Address"));
+        Assert.Contains("GComponent ReserveUI", back);
+        Assert.DoesNotContain("MyHistoryGrade", back);
+    }
+
+    [Fact]
+    public void WrongCharactersAreListedByGroupWithTheirDates()
+    {
+        string output = PlayerRun.Run(Review + "click ReserveUI/Btn_WrongZi\nwait 2\ntree\n");
+        Assert.Contains(Api + "Review/GetMyCuoZi", output);
+        Assert.Contains("Text_Tip \"共有3个错字需要消除\"", output);
+        Assert.Contains("GComponent Zi0_9\n          GTextField Text_Zi \"水\"\n          GTextField Text_AddTime1 \"2024-03-05\"\n          GTextField Text_AddTime2 \"18:11:30\"", output);
+        Assert.Contains("GButton Zi0_7|9 \"消除\"", output);
+        Assert.Contains("Text_Group \"2\"\n      GList List_Zi\n        GComponent Zi1_11", output);
+    }
+
+    // Nothing in the code calls SZPublicLoader.WrongGame0Add/WrongGame0Load: they are sent to the GlobalData object.
+    [Fact]
+    public void WrongCharacterGamesClearTheCharactersOnTheServer()
+    {
+        string game0 = string.Concat(new[] { 2, 3, 4, 3, 3, 1 }.Select(i => "click Game/Btn_Zi" + i + "\nwait 1\n"));
+        string game1 = string.Concat(new[] { "3_7", "4_8", "2_9", "4_10", "3_11", "3_12" }.Select(b => "click Game/Btn_Zi" + b + "\nclick Game/Btn_Zi" + b + "\nwait 1\n"));
+        string output = PlayerRun.Run(Review + "click ReserveUI/Btn_WrongZi\nwait 2\nsend GlobalData WrongGame0Add\nsend GlobalData WrongGame0Load\nwait 2\ntree\n" +
+            game0 + "wait 3\ntree\n" + game1 + "tree\nclick Popup2/Btn_Yes\ntree\n");
+        string[] screens = output.Split("GComponent Game\n");
+        Assert.Contains("GTextField Text_PinYin \"rì\"", screens[1]);
+        Assert.Contains("GTextField Text_Zi2 \"日\"", screens[1]);
+        Assert.Contains("GTextField Text_Zi \"日\"\n  GButton Btn_Exit \"退出\"\n  GButton Btn_Zi1_10", screens[2]);
+        Assert.Contains("GTextField Text_Zi3 \"rì\"", screens[2]);
+        Assert.Contains(Api + "Review/RemoveCuoZi {\"CuoZiId\":\"7|8|9|10|11|12\"}", output);
+        Assert.Contains("content \"小朋友，恭喜你完成了错字复习！\"", screens[3]);
+        Assert.Equal(2, Count(output, Api + "Review/GetMyCuoZi"));
+        Assert.Equal(4, screens.Length);
+        Assert.Contains("GComponent Zi1_11", screens[3].Substring(screens[3].IndexOf("Popup2")));
+    }
+}
