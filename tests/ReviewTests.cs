@@ -107,15 +107,29 @@ public class ReviewTests
         Assert.DoesNotContain("MyHistoryGrade", back);
     }
 
+    // A wrong character's review lesson: steps 1-3 skipped, then the three games, each picked right at once.
     [Fact]
-    public void WrongCharactersAreListedByGroupWithTheirDates()
+    public void WrongCharacterStartsItsReviewLessonWhichClearsItAndComesBack()
     {
-        string output = PlayerRun.Run(Review + "click ReserveUI/Btn_WrongZi\nwait 2\ntree\n");
-        Assert.Contains(Api + "Review/GetMyCuoZi", output);
-        Assert.Contains("Text_Tip \"共有3个错字需要消除\"", output);
-        Assert.Contains("GComponent Zi0_9\n          GTextField Text_Zi \"水\"\n          GTextField Text_AddTime1 \"2024-03-05\"\n          GTextField Text_AddTime2 \"18:11:30\"", output);
-        Assert.Contains("GButton Zi0_7|9 \"消除\"", output);
-        Assert.Contains("Text_Group \"2\"\n      GList List_Zi\n        GComponent Zi1_11", output);
+        string output = PlayerRun.Run(Review + "click ReserveUI/Btn_WrongZi\nwait 2\ntree\nclick WrongZiClearUI/List_WrongZi/0/List_Zi/1\nwait 2\ntree\n" +
+            "click LearnSetup1/Btn_Next\nclick LearnSetup2/Btn_Next\nclick LearnSetup3/Btn_Next\nwait 1\ntree\nclick LearnGame/Btn_Zi2\nwait 1\nclick Popup2/Btn_Yes\nwait 2\n" +
+            "click LearnGame/Btn_Zi9\nclick LearnGame/Btn_Zi9\nwait 1\nclick Popup2/Btn_Yes\nwait 2\nclick LearnGame/Btn_Zi1\nwait 1\nclick Popup2/Btn_Yes\ntree\nwait 3\ntree\n");
+        int lesson = output.IndexOf("GComponent LearnSetup1"), back = output.LastIndexOf("GComponent WrongZiClearUI");
+        string list = output.Substring(0, lesson);
+        Assert.Contains("Text_Tip \"共有3个错字需要消除\"", list);
+        Assert.Contains("GComponent Zi0_9\n          GTextField Text_Zi \"水\"\n          GTextField Text_AddTime1 \"2024-03-05\"\n          GTextField Text_AddTime2 \"18:11:30\"", list);
+        Assert.Contains("GButton Zi0_7|9 \"消除\"", list);
+        Assert.Contains("Text_Group \"2\"\n      GList List_Zi\n        GComponent Zi1_11", list);
+        string learn = output.Substring(lesson, back - lesson);
+        Assert.Contains("Text_Zi1 \"水\"", learn);
+        Assert.Contains("Text_Ci \"喝水\"", learn);
+        Assert.Contains("Text_Num \"1/1\"\n  GTextField Text_py \"shuǐ\"", learn);
+        Assert.Contains(Api + "Review/RemoveCuoZi {\"CuoZiId\":\"9\"}", learn);
+        Assert.Contains("content \"小朋友，恭喜你完成了错字复习！\"", learn);
+        Assert.DoesNotContain("GComponent WrongZiClearUI", learn);
+        Assert.Equal(2, Count(output, Api + "Review/GetMyCuoZi"));
+        Assert.DoesNotContain("LearnGame", output.Substring(back));
+        Assert.Contains("Text_Tip \"共有3个错字需要消除\"", output.Substring(back));
     }
 
     // Nothing in the code calls SZPublicLoader.WrongGame0Add/WrongGame0Load: they are sent to the GlobalData object.
