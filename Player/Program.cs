@@ -220,6 +220,8 @@ public static class Player
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;
             else if (child is GLoader shown && shown.texture?.nativeTexture != null) line += " texture " + shown.texture.nativeTexture.name;
             else if (child is GTextField && !string.IsNullOrEmpty(child.text)) line += " \"" + child.text + "\"";
+            if (child is GTextField coloured && !coloured.color.Equals(Color.black))
+                line += " #" + string.Concat(new[] { coloured.color.r, coloured.color.g, coloured.color.b }.Select(c => ((int)(c * 255)).ToString("X2")));
             else if (child is GList shownList && shownList.scrollPane.posX > 0) line += " page " + (shownList.GetFirstChildInView() + 1);
             Console.WriteLine(line);
             if (child is GComponent com) TreeOf(com, depth + 1);

@@ -20,7 +20,8 @@ public class ReviewTests
         string output = PlayerRun.Run(Login + "click MainUI/Btn_ZiKu\nwait 2\ntree\n");
         string ziku = output.Substring(output.IndexOf("GComponent ZiKu"));
         Assert.Equal(2, Count(output, Api + "Home/WordList"));
-        Assert.Contains("GComponent Zi1\n      GList List_Zi\n        GComponent Zi\n          GTextField Text_Zi \"一\"", ziku);
+        Assert.Contains("GComponent Zi1\n      GList List_Zi\n        GComponent Zi\n          GTextField Text_Zi \"一\" #FF0000", ziku); // learned: red
+        Assert.Contains("Text_Zi \"日\"\n", ziku); // not yet: black
         Assert.Contains("Text_Group \"第2组\"\n      GTextField Text_ShiName \"静夜思\"\n      GTextField Text_ZuoZhe \"李白\"", ziku);
         Assert.Contains("GButton Btn_TiaoZi", ziku);
     }
@@ -35,6 +36,8 @@ public class ReviewTests
         Assert.DoesNotContain("Id1\n", setting);
         Assert.Equal(1, Count(output, Api + "Home/UpdateTiaoZi"));
         Assert.Contains(Api + "Home/UpdateTiaoZi {\"WordId\":9}", output);
+        Assert.Contains("Text_Zi \"水\" #0000FF", PlayerRun.Run(Login + "click MainUI/Btn_ZiKu\nwait 2\nclick ZiKu/Btn_TiaoZi\nwait 2\n" +
+            "click TiaoZiSetting/List_LineZi/1/List_Zi/2\nwait 2\ntree\n")); // skipped: blue
         string back = output.Substring(output.LastIndexOf("UpdateTiaoZi"));
         Assert.Contains(Api + "Home/WordList", back);
         Assert.DoesNotContain("TiaoZiSetting", back.Substring(back.IndexOf("GComponent")));
