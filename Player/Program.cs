@@ -125,6 +125,17 @@ public static class Player
         pages.m_FrontPage_L = Child(pages.m_FrontMask_L.gameObject, "FrontPage_L").AddComponent<RectTransform>();
         pages.m_FrontPage_L.gameObject.AddComponent<UnityEngine.UI.Image>();
         global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
+        GameObject panel = Child(global.TSLeranCanvasSimple, "Panel");
+        Child(panel, "Bg").AddComponent<UnityEngine.UI.Image>();
+        Child(panel, "Text_ShiName").AddComponent<Text>();
+        for (int i = 1; i <= 6; i++)
+        {
+            GameObject zi = Child(panel, "Btn_Zi" + i);
+            zi.AddComponent<Button>();
+            Child(zi, "Text").AddComponent<Text>();
+        }
+        foreach (string btn in new[] { "Btn_Listen", "Btn_Return", "Btn_Last", "Btn_Next" }) Child(panel, btn).AddComponent<RectTransform>().gameObject.AddComponent<Button>();
+        Child(panel, "Kuang").AddComponent<RectTransform>().gameObject.AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
         GameObject bars = new GameObject("Canvas");
         foreach (string bar in new[] { "Left_Image", "Right_Image", "Up_Image", "Down_Image" }) Child(bars, bar).AddComponent<RectTransform>();
         new GameObject("Video").AddComponent<UnityEngine.Video.VideoPlayer>().enabled = false;

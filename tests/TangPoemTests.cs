@@ -77,6 +77,18 @@ public class TangPoemTests
     }
 
     [Fact]
+    public void SimpleLearningCanvasGoesThroughTitleAuthorAndLinesAndReturns()
+    {
+        const string NextLine = "click TSLeranCanvasSimple/Panel/Btn_Next\n";
+        string output = PlayerRun.Run(Poem + "add TSLearnSimple\ntree\n" + NextLine + "tree\n" + NextLine + "tree\nclick TSLeranCanvasSimple/Panel/Btn_Return\ntree\n");
+        Assert.Contains("TSLeranCanvasSimple\n  Panel\n    Bg\n    Text_ShiName \"小<color=red>燕</color>子\"\n    Btn_Zi6\n      Text \"燕\"\n    Btn_Listen\n    Btn_Return\n    Btn_Next\n", output);
+        Assert.Contains("Text_ShiName \"佚名\"\n    Btn_Listen\n    Btn_Return\n    Btn_Last\n", output);
+        Assert.Contains("Text_ShiName \"小<color=red>燕</color>子穿花衣\"\n    Btn_Zi6\n      Text \"燕\"", output);
+        Assert.StartsWith("GComponent TangShi\n", Top(output));
+        Assert.DoesNotContain("TSLeranCanvasSimple", Top(output));
+    }
+
+    [Fact]
     public void RecordingAPoemAsksForANameThenRecordsListensBackAndUploads()
     {
         string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\ntree\ntype TangShi/Com_ChangeName/Text_Name 小明\nclick TangShi/Com_ChangeName/Btn_Confirm\n" +

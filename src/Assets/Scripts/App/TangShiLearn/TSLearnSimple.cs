@@ -31,6 +31,7 @@ public class TSLearnSimple : FGUI
     private List<int> pointId;
     public override void Start()
     {
+        if (jd == null) jd = GlobalData.Instance.GetComponent<TangShi>().jd;
         GRoot.inst.touchable = false;
         loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "tangshi/mp3/" + jd["Data"]["ZuId"] + "_bt.mp3", jd["Data"]["ZuId"] + "_bt.mp3");
         loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "tangshi/pic/" + jd["Data"]["ZuId"] + ".png", jd["Data"]["ZuId"] + "_bt.png");
@@ -334,7 +335,7 @@ public class TSLearnSimple : FGUI
             Kuang.GetComponent<RectTransform>().localPosition = CurrentChoiceBtn.GetComponent<RectTransform>().localPosition;
             for (int j = 0; j < jd["Data"]["Peichenzi"].ValueAsString().Split('|').Length; j++)
             {
-                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (j + 1)).gameObject.SetActive(false);
+                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - j)).gameObject.SetActive(false);
             }
             pointZi = new List<string>();
             pointId = new List<int>();
@@ -383,7 +384,7 @@ public class TSLearnSimple : FGUI
             Text_Shi.text = "";
             for (int j = 0; j < jd["Data"]["Peichenzi"].ValueAsString().Split('|').Length; j++)
             {
-                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (j + 1)).gameObject.SetActive(false);
+                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - j)).gameObject.SetActive(false);
             }
             pointZi = new List<string>();
             pointId = new List<int>();
@@ -432,7 +433,7 @@ public class TSLearnSimple : FGUI
             Text_Shi.text = "";
             for (int j = 0; j < jd["Data"]["Peichenzi"].ValueAsString().Split('|').Length; j++)
             {
-                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (j + 1)).gameObject.SetActive(false);
+                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - j)).gameObject.SetActive(false);
             }
             pointZi = new List<string>();
             pointId = new List<int>();
@@ -504,7 +505,7 @@ public class TSLearnSimple : FGUI
                 Text_Shi.text = "";
                 for (int j = 0; j < jd["Data"]["Peichenzi"].ValueAsString().Split('|').Length; j++)
                 {
-                    TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (j + 1)).gameObject.SetActive(false);
+                    TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - j)).gameObject.SetActive(false);
                 }
                 pointZi = new List<string>();
                 pointId = new List<int>();
@@ -553,7 +554,7 @@ public class TSLearnSimple : FGUI
                 Text_Shi.text = "";
                 for (int j = 0; j < jd["Data"]["Peichenzi"].ValueAsString().Split('|').Length; j++)
                 {
-                    TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (j + 1)).gameObject.SetActive(false);
+                    TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - j)).gameObject.SetActive(false);
                 }
                 pointZi = new List<string>();
                 pointId = new List<int>();
