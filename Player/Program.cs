@@ -88,7 +88,22 @@ public static class Player
         global.StageCamera = new GameObject("StageCamera").AddComponent<Camera>();
         global.ShotCamera = new GameObject("ShotCamera").AddComponent<Camera>();
         global.CameraCanvas = Inactive("CameraCanvas");
+        GameObject panel = Child(global.CameraCanvas, "Panel");
+        UI(panel, "RawImage").AddComponent<RawImage>();
+        foreach (string name in new[] { "Btn_Photo", "Btn_Change", "Btn_Camera", "Btn_Close" }) UI(panel, name).AddComponent<Button>();
         global.QRCodeCanvas = Inactive("QRCodeCanvas");
+        panel = Child(global.QRCodeCanvas, "Panel");
+        UI(panel, "QRBG").AddComponent<UnityEngine.UI.Image>();
+        UI(panel, "QRCode").AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
+        UI(panel, "RawImage").AddComponent<RawImage>().gameObject.SetActive(false);
+        UI(panel, "Text").AddComponent<Text>();
+        foreach (string name in new[] { "Btn_Close", "Btn_OtherLogin" })
+        {
+            GameObject button = UI(panel, name);
+            button.AddComponent<Button>();
+            Child(button, "Farme");
+        }
+        panel.transform.Find("Btn_OtherLogin").gameObject.SetActive(false);
         global.StoryCanvas = Inactive("StoryCanvas");
         global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
         globalData.AddComponent<LoaderProgress>().Init();
@@ -100,6 +115,14 @@ public static class Player
     {
         GameObject child = new GameObject(name);
         child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    // A uGUI object (with its RectTransform) under parent.
+    static GameObject UI(GameObject parent, string name)
+    {
+        GameObject child = Child(parent, name);
+        child.AddComponent<RectTransform>();
         return child;
     }
 

@@ -160,6 +160,14 @@ public class GlobalData : FGUI
         }
     }
 
+    /// <summary>
+    /// 设置是否安装微信
+    /// </summary>
+    public void SetWeiXinInstall(string isweixininstall)
+    {
+        IsWeiXinInstall = isweixininstall == "0";
+    }
+
     public void NoEnterAlbum()
     {
         Instance.CameraCanvas.gameObject.SetActive(true);
