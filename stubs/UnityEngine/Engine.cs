@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -54,6 +55,8 @@ namespace UnityEngine
             Input.mousePosition = Vector3.zero;
             Random.Reset();
             PlayerPrefs.Load();
+            // The main thread has a context of its own, as in Unity: nothing waits for the scripts' async void methods.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
         }
 
         // Makes Input.GetKeyDown(key) true during the next frame only.
