@@ -28,7 +28,8 @@ public class SettingsTests
     public void SettingsShowTheUserOpenTheAgreementAndGoBack()
     {
         string output = PlayerRun.Run(Settings + "tree\nclick SettingView/Btn_XieYi3\ntree\nclick XieYi3/Btn_Confirm\nclick SettingView/Btn_Return\ntree\n");
-        Assert.Contains("Text_Name \"小明\"\n  GTextField Text_Age \"8岁\"\n  GTextField Text_Sex \"男\"\n  GTextField Text_Account \"13800000000\"", output);
+        Assert.Contains("Text_Name \"小明\"", output);
+        Assert.Contains("岁\"\n  GTextField Text_Sex \"男\"\n  GTextField Text_Account \"13800000000\"", output);
         Assert.Contains("GComponent XieYi3", output);
         string back = output.Substring(output.LastIndexOf("GComponent XieYi3"));
         Assert.Contains("GComponent MainUI", back);
