@@ -140,7 +140,7 @@ public static class Player
         pages.m_FrontPage_L = Child(pages.m_FrontMask_L.gameObject, "FrontPage_L").AddComponent<RectTransform>();
         pages.m_FrontPage_L.gameObject.AddComponent<UnityEngine.UI.Image>();
         global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
-        GameObject panel = Child(global.TSLeranCanvasSimple, "Panel");
+        panel = Child(global.TSLeranCanvasSimple, "Panel");
         Child(panel, "Bg").AddComponent<UnityEngine.UI.Image>();
         Child(panel, "Text_ShiName").AddComponent<Text>();
         for (int i = 1; i <= 6; i++)
@@ -149,8 +149,8 @@ public static class Player
             zi.AddComponent<Button>();
             Child(zi, "Text").AddComponent<Text>();
         }
-        foreach (string btn in new[] { "Btn_Listen", "Btn_Return", "Btn_Last", "Btn_Next" }) Child(panel, btn).AddComponent<RectTransform>().gameObject.AddComponent<Button>();
-        Child(panel, "Kuang").AddComponent<RectTransform>().gameObject.AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
+        foreach (string name in new[] { "Btn_Listen", "Btn_Return", "Btn_Last", "Btn_Next" }) UI(panel, name).AddComponent<Button>();
+        UI(panel, "Kuang").AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
         GameObject bars = new GameObject("Canvas");
         foreach (string bar in new[] { "Left_Image", "Right_Image", "Up_Image", "Down_Image" }) Child(bars, bar).AddComponent<RectTransform>();
         new GameObject("Video").AddComponent<UnityEngine.Video.VideoPlayer>().enabled = false;
