@@ -48,6 +48,11 @@ public static class Player
                         field.onChanged.Call();
                         break;
                     case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                    case "swipe":
+                        string[] swipe = rest.Split(' ');
+                        if (!(Find(swipe[0]) is GList list)) { Console.WriteLine("no " + swipe[0]); break; }
+                        list.scrollPane.SetPosX(list.scrollPane.posX + (swipe.Length > 1 && swipe[1] == "right" ? -list.width : list.width), true);
+                        break;
                     case "send":
                         string[] send = rest.Split(' ', 3);
                         GameObject target = GameObject.Find(send[0]);
@@ -92,7 +97,22 @@ public static class Player
         global.StageCamera = new GameObject("StageCamera").AddComponent<Camera>();
         global.ShotCamera = new GameObject("ShotCamera").AddComponent<Camera>();
         global.CameraCanvas = Inactive("CameraCanvas");
+        GameObject panel = Child(global.CameraCanvas, "Panel");
+        UI(panel, "RawImage").AddComponent<RawImage>();
+        foreach (string name in new[] { "Btn_Photo", "Btn_Change", "Btn_Camera", "Btn_Close" }) UI(panel, name).AddComponent<Button>();
         global.QRCodeCanvas = Inactive("QRCodeCanvas");
+        panel = Child(global.QRCodeCanvas, "Panel");
+        UI(panel, "QRBG").AddComponent<UnityEngine.UI.Image>();
+        UI(panel, "QRCode").AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
+        UI(panel, "RawImage").AddComponent<RawImage>().gameObject.SetActive(false);
+        UI(panel, "Text").AddComponent<Text>();
+        foreach (string name in new[] { "Btn_Close", "Btn_OtherLogin" })
+        {
+            GameObject button = UI(panel, name);
+            button.AddComponent<Button>();
+            Child(button, "Farme");
+        }
+        panel.transform.Find("Btn_OtherLogin").gameObject.SetActive(false);
         global.StoryCanvas = Inactive("StoryCanvas");
         global.StoryCanvas.AddComponent<Canvas>();
         GameObject book = Child(global.StoryCanvas, "Book_Ver_T");
@@ -120,6 +140,17 @@ public static class Player
         pages.m_FrontPage_L = Child(pages.m_FrontMask_L.gameObject, "FrontPage_L").AddComponent<RectTransform>();
         pages.m_FrontPage_L.gameObject.AddComponent<UnityEngine.UI.Image>();
         global.TSLeranCanvasSimple = Inactive("TSLeranCanvasSimple");
+        panel = Child(global.TSLeranCanvasSimple, "Panel");
+        Child(panel, "Bg").AddComponent<UnityEngine.UI.Image>();
+        Child(panel, "Text_ShiName").AddComponent<Text>();
+        for (int i = 1; i <= 6; i++)
+        {
+            GameObject zi = Child(panel, "Btn_Zi" + i);
+            zi.AddComponent<Button>();
+            Child(zi, "Text").AddComponent<Text>();
+        }
+        foreach (string name in new[] { "Btn_Listen", "Btn_Return", "Btn_Last", "Btn_Next" }) UI(panel, name).AddComponent<Button>();
+        UI(panel, "Kuang").AddComponent<UnityEngine.UI.Image>().gameObject.SetActive(false);
         GameObject bars = new GameObject("Canvas");
         foreach (string bar in new[] { "Left_Image", "Right_Image", "Up_Image", "Down_Image" }) Child(bars, bar).AddComponent<RectTransform>();
         new GameObject("Video").AddComponent<UnityEngine.Video.VideoPlayer>().enabled = false;
@@ -132,6 +163,14 @@ public static class Player
     {
         GameObject child = new GameObject(name);
         child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    // A uGUI object (with its RectTransform) under parent.
+    static GameObject UI(GameObject parent, string name)
+    {
+        GameObject child = Child(parent, name);
+        child.AddComponent<RectTransform>();
         return child;
     }
 
@@ -215,6 +254,9 @@ public static class Player
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;
             else if (child is GLoader shown && shown.texture?.nativeTexture != null) line += " texture " + shown.texture.nativeTexture.name;
             else if (child is GTextField && !string.IsNullOrEmpty(child.text)) line += " \"" + child.text + "\"";
+            if (child is GTextField coloured && !coloured.color.Equals(Color.black))
+                line += " #" + string.Concat(new[] { coloured.color.r, coloured.color.g, coloured.color.b }.Select(c => ((int)(c * 255)).ToString("X2")));
+            else if (child is GList shownList && shownList.scrollPane.posX > 0) line += " page " + (shownList.GetFirstChildInView() + 1);
             Console.WriteLine(line);
             if (child is GComponent com) TreeOf(com, depth + 1);
         }

@@ -44,6 +44,19 @@ public class HomeTests
     }
 
     [Fact]
+    public void NicknamePopupRefusesAnEmptyNameThenSendsAndShowsTheNewOne()
+    {
+        string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LeYuan\nclick HappySquareUI/List_Works/ZP701\nclick ErGeUI/Btn_Try\n" +
+            "click ErGeUI/Com_ChangeName/Btn_Confirm\ntree\nclick Popup/Btn_No\ntype ErGeUI/Com_ChangeName/Text_Name 豆豆\nclick ErGeUI/Com_ChangeName/Btn_Confirm\n" +
+            "click LeYuanLuYin/Btn_Return\nclick ErGeUI/Btn_Return\nclick HappySquareUI/Btn_Return\ntree\n", "--web", Map("firstwork"));
+        int empty = output.IndexOf("content \"名字不能为空\"");
+        Assert.True(empty > 0);
+        Assert.DoesNotContain("UpdateUserName", output.Substring(0, empty));
+        Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"豆豆\"}", output);
+        Assert.Contains("Text_AgeAndName \"8岁  豆豆\"", output.Substring(output.LastIndexOf("GComponent MainUI")));
+    }
+
+    [Fact]
     public void MedalsShowEarnedAndLockedAndOpenOnTap()
     {
         string output = PlayerRun.Run(Home + "click MainUI/Btn_Achievement\ntree\nclick AchievementUI/List_Achieve/JZ2\ntree\n" +
@@ -62,12 +75,13 @@ public class HomeTests
     {
         string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LearnCenter\nclick ShengJiTiXing/Btn_SJKC\nwait 2\n" +
             "click VIPUI/Btn_ThreeYear\nclick VIPUI/ChoiceUI/Btn_ZFB\nwait 4\ntree\nsend GlobalData ZFBPayFailMessege 4000\ntree\n" +
-            "click Popup/Btn_No\nclick VIPUI/VIPSaoMa/Btn_Close\nclick VIPUI/ChoiceUI/Btn_WX\nsend GlobalData GetWXPayFail 支付已取消\ntree\n",
+            "click Popup/Btn_No\nclick VIPUI/VIPSaoMa/Btn_Close\nsend GlobalData SetWeiXinInstall 0\nclick VIPUI/ChoiceUI/Btn_WX\nsend GlobalData GetWXPayFail 支付已取消\ntree\n",
             "--web", Map("shengji"));
         Assert.Contains("GButton Btn_OneYear \"一年会员\"", output);
         Assert.Contains("GComponent VIPSaoMa\n    MyGLoader Loader_Vip", output);
         Assert.Contains("POST https://pay.paygate.example/Alipay/QrCodePayStatus {\"pid\":\"xbmszvip2\"}", output);
         Assert.Contains("content \"支付失败，如有疑问请联系客服！\"", output);
+        Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.OnWeiXinPayClick {\"appid\"", output);
         Assert.Contains("content \"支付已取消\"", output);
         Assert.DoesNotContain("Btn_Vip", output);
     }
