@@ -39,7 +39,7 @@ public class FollowTests
             "click PlayerStateUI/Btn_Gift\nclick OtherAchievementUI/List_Achieve/JZ1\ntree\nclick OtherAchievementUI/AchieveOpen/Btn_Close\n" +
             "click OtherAchievementUI/Btn_Return\nclick PlayerStateUI/Btn_More\nclick OtherLeYuanWork/Btn_ErGe\ntree\n" +
             "click OtherLeYuanWork/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Return\nclick OtherLeYuanWork/Btn_Return\n" +
-            "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\n");
+            "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\nclick OtherWorkTwo/Btn_Return\nclick PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n");
         Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10002}", output);
         Assert.Contains("Text_Zan \"12\"\n  GTextField Text_HaoPing \"98\"", output);
         Assert.Contains("Text_Address \"北京市北京市\"", output);
@@ -61,16 +61,19 @@ public class FollowTests
         Assert.Contains("GComponent MyWorkTwo", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":2001,\"SId\":0,\"UserId\":10002}", output);
         Assert.Contains("GComponent OtherWorkTwo", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":3001,\"SId\":0,\"UserId\":10002}", output);
+        Assert.Contains("GComponent OtherWork\n", output);
     }
 
     [Fact]
     public void OwnProfilesWorkOpensAsMyWork()
     {
-        string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\n", "--web",
+        string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Return\nclick PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n", "--web",
             System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"));
         Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10001}", output);
         Assert.Contains("GComponent MyWorkTwo", output);
-        Assert.DoesNotContain("OtherWorkTwo", output);
+        Assert.Contains("GComponent MyWork\n", output);
+        Assert.DoesNotContain("OtherWork", output);
     }
 
     [Fact]
