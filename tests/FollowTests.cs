@@ -6,6 +6,7 @@ public class FollowTests
     const string Login = "wait 3\nclick XieYi1/Btn_Again\nclick LoginView/Com_XieYi/Btn_Agree\nclick LoginView/Btn_Login2\n" +
         "type LoginView/LoginPanel/Text_InputLogin 13800000000\ntype LoginView/LoginPanel/Text_InputPass 123456\n" +
         "click LoginView/LoginPanel/Btn_Login\nwait 3\nclick MainUI/AchieveOpen/Btn_Close\n";
+    static readonly string Self = System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"); // the user follows himself
     const string Profile = Login + "send GlobalData SetWeiXinInstall 0\nclick MainUI/Btn_GuanZhu\nclick MyGuanZhu/List_Friend/ZP0\n";
 
     // The last tree printed of a screen, up to the next screen.
@@ -79,10 +80,9 @@ public class FollowTests
     [Fact]
     public void FlowersAndMessagesPageAndTheOwnerDeletesOne()
     {
-        // MyErGeWork wires Btn_PingJia and Btn_LiuYan (for the user's own Uid) but hides them.
-        string output = PlayerRun.Run(Login + "click MainUI/List_Map/0/Btn_LeYuan\nclick HappySquareUI/List_Works/ZP701\nclick ErGeUI/Btn_MyWork\n" +
-            "click MyErGeWork/Btn_PingJia\ntree\nclick AllZanUI/Btn_Next\ntree\nclick AllZanUI/Btn_Return\nclick MyErGeWork/Btn_LiuYan\ntree\n" +
-            "click AllLiuYanUI/List_Com/1/Liu502\n");
+        // OtherTSAllWork, which nothing opens, added on the user's own profile
+        string output = PlayerRun.Run(Profile + "add OtherTSAllWork\nclick OtherTSAllWork/Btn_PingJia\ntree\nclick AllZanUI/Btn_Next\ntree\n" +
+            "click AllZanUI/Btn_Return\nclick OtherTSAllWork/Btn_LiuYan\ntree\nclick AllLiuYanUI/List_Com/1/Liu502\n", "--web", Self);
         Assert.Contains("POST https://api.sample.example/api/Works/GetUserAllFlowers {\"pageindex\":1,\"UserId\":10001}", output);
         Assert.Contains("Text_AllZanCount \"18\"", output);
         Assert.Contains("Text_Name \"小刚\"\n      GTextField Text_Time \"2026-12-03\"\n      GImage Img_Zan2\n      GImage Img_Zan3\n", output);
@@ -95,5 +95,20 @@ public class FollowTests
         Assert.Contains("Text_Message \"我们一起加油吧！\"\n      GTextField Text_Time \"2026-12-04 16:20\"\n      GImage Img_Line\n      GButton Liu502 \"删除\"", messages);
         Assert.Contains("Text_Page \"1/2\"", messages);
         Assert.Contains("POST https://api.sample.example/api/Friends/DeleteMessage {\"lid\":502}", output);
+    }
+
+    [Fact]
+    public void AUsersTangPoemWorksPageAndOpenAWork()
+    {
+        // OtherTSAllWork and its copy OtherAllWork, which nothing opens, added on the profile
+        string output = PlayerRun.Run(Profile + "add OtherTSAllWork\ntree\nclick OtherTSAllWork/Btn_Next\ntree\nclick OtherTSAllWork/List_Work/ZP0\nwait 2\ntree\n" +
+            "click OtherWork/Btn_Return\nclick OtherTSAllWork/Btn_Return\nadd OtherAllWork\ntree\n");
+        Assert.Contains("Loader_Img texture 1_2\n      GTextField Text_ShiName \"静夜思\"\n      GTextField Text_Zan \"6\"\n      GTextField Text_HaoPing \"96\"", output);
+        Assert.Contains("Text_HaoPing \"99\"\n  GButton Btn_Next", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetUserWorks {\"pageindex\":2,\"UserId\":10002}", output);
+        Assert.Contains("Text_HaoPing \"99\"\n  GButton Btn_Last", Last(output, "OtherTSAllWork"));
+        Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":3001,\"SId\":0,\"UserId\":10002}", output);
+        Assert.Contains("GComponent OtherWork\n", output);
+        Assert.Contains("Text_ShiName \"小燕子\"\n      GTextField Text_Zan \"15\"", Last(output, "OtherAlllWork"));
     }
 }

@@ -17,6 +17,7 @@ public class OtherAllWork : FGUI
     }
     public override void Start()
     {
+        if (string.IsNullOrEmpty(userid)) userid = GlobalData.Instance.GetComponent<PlayerStateUI>().zpObj["UserId"].ValueAsInt().ToString();
 
         XmlCommand.GetUserWorks(userid, CurrentPage, loader);
 

@@ -21,6 +21,7 @@ public class OtherTSAllWork : FGUI
 
     public override void Start()
     {
+        if (string.IsNullOrEmpty(userid)) userid = GlobalData.Instance.GetComponent<PlayerStateUI>().zpObj["UserId"].ValueAsInt().ToString();
         XmlCommand.GetUserWorks(userid, CurrentPage,loader);
         if (IsWeb)
         {
