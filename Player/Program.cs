@@ -189,6 +189,7 @@ public static class Player
         {
             for (GObject o = obj; o != null; o = o.parent)
                 if (!o.touchable) { Console.WriteLine("untouchable " + path); return; }
+                else if (!o.visible) { Console.WriteLine("hidden " + path); return; }
             obj.onClick.Call();
             return;
         }

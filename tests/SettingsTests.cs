@@ -85,8 +85,7 @@ public class SettingsTests
     [Fact]
     public void WeChatBindingAsksTheNativeLoginAndBindsItsCode()
     {
-        string output = PlayerRun.Run("send GlobalData SetWeiXinInstall 0\n" + Agree + "click LoginView/Btn_Guang2\nclick XieYi4/Btn_Confirm\n" +
-            "click LoginView/SuiBianGuangGuang/Btn_Continue\n" + Home + "click MainUI/Btn_XiaoGuo\ntree\nclick XiaoGuoJiaBei1/Btn_Build\n" +
+        string output = PlayerRun.Run("send GlobalData SetWeiXinInstall 0\n" + Login + "click MainUI/Btn_XiaoGuo\ntree\nclick XiaoGuoJiaBei1/Btn_Build\n" +
             "send GlobalData GetWXToken wx002\ntree\n");
         Assert.Contains("GButton Btn_XiaoGuo \"笑果家北\"", output);
         Assert.Contains("GComponent XiaoGuoJiaBei1", output);
