@@ -114,6 +114,7 @@ public static class Player
             Child(button, "Farme");
         }
         panel.transform.Find("Btn_OtherLogin").gameObject.SetActive(false);
+        panel.transform.Find("Btn_OtherLogin/Farme").gameObject.SetActive(false);
         global.StoryCanvas = Inactive("StoryCanvas");
         global.StoryCanvas.AddComponent<Canvas>();
         GameObject book = Child(global.StoryCanvas, "Book_Ver_T");
@@ -250,7 +251,7 @@ public static class Player
         for (int i = 0; i < parent.numChildren; i++)
         {
             GObject child = parent.GetChildAt(i);
-            if (!child.visible || child.alpha == 0 || !child.displayObject.isActive) continue;
+            if (!child.visible || child.alpha == 0 && !child.touchable || !child.displayObject.isActive) continue;
             string line = new string(' ', depth * 2) + child.GetType().Name + " " + Name(child);
             if (child is GButton button) line += (string.IsNullOrEmpty(button.title) ? "" : " \"" + button.title + "\"") + (button.selected ? " [selected]" : "");
             else if (child is GLoader loader && !string.IsNullOrEmpty(loader.url)) line += " " + loader.url;

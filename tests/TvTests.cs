@@ -8,14 +8,23 @@ public class TvTests
 
     static int Count(string text, string part) { return text.Split(part).Length - 1; }
 
+    static string Map(string name) { return System.IO.Path.Combine(PlayerRun.Root, "tests/data", name, "map.txt"); }
+
     [Fact]
-    public void ArrowsMoveTheFocusOnTheLoginScreenAndEnterPressesIt()
+    public void ArrowsAndEnterWorkTheLoginScreenWhoseLoginShowsTheQRCodeAndAConfirmedScanLogsIn()
     {
-        string output = PlayerRun.Run(Agree + "tree\nkey RightArrow\nkey Return\ntree\n", "--tv");
-        int forget = output.IndexOf("GComponent ForgetWordPanel");
-        Assert.True(forget > 0);
-        Assert.Contains("GImage Img_Agree", output);
-        Assert.Equal(1, Count(output.Substring(0, forget), "GComponent TVKaung"));
+        string output = PlayerRun.Run(Agree + "tree\nkey Return\ntree\nkey DownArrow\nkey Return\ntree\n", "--tv");
+        string login = output.Substring(0, output.IndexOf("SEND "));
+        Assert.Contains("GImage Img_Agree", login);
+        Assert.Equal(1, Count(login, "GComponent TVKaung"));
+        Assert.Contains("SEND wss://api.scanlogin.example/ws/scanlogin {\"Id\":\"\",\"Type\":\"getimg\",\"Data\":\"\"}", output);
+        Assert.Contains("    QRCode\n    Text \"打开手机上的小笨猫识字，在主界面上右上方有扫一扫，点击按钮扫描二维码来进行登录吧！\"\n    Btn_Close\n      Farme\n    Btn_OtherLogin\n", output);
+        Assert.Contains("GComponent LoginPanel", output.Substring(output.LastIndexOf("GComponent LoginView")));
+
+        output = PlayerRun.Run(Agree + "key Return\nwait 3\ntree\n", "--tv", "--web", Map("qrlogin"));
+        Assert.Contains("POST https://api.sample.example/api/Account/GetUserInfo", output);
+        Assert.Contains("GComponent MainUI", output);
+        Assert.DoesNotContain("QRCodeCanvas", output);
     }
 
     [Fact]
@@ -29,8 +38,18 @@ public class TvTests
         Assert.Contains("GButton Btn_A \"a\" [selected]", output);
         Assert.Contains("GTextInput Ipnut_BuildPhone \"13800000000\"", output);
         Assert.Contains("POST https://api.sample.example/api/Account/GetUnLoginSmsCode {\"Tel\":\"13800000000\"", output);
-        int quit = output.IndexOf("content \"是否要退出\"");
-        Assert.True(quit > 0);
+        Assert.Contains("content \"是否要退出\"", output);
         Assert.DoesNotContain("是否要退出", output.Substring(output.LastIndexOf("GComponent LoginView")));
+    }
+
+    [Fact(Skip = "needs x/y for the home map's framed buttons in mainui.unity3d (issue 6's view): all sit at 0,0, so no arrow moves the focus")]
+    public void ArrowsReachTheHomeMapsAreasEnterOpensOneAndReturnBringsTheFocusBack()
+    {
+        string output = PlayerRun.Run(Agree + "key Return\nwait 3\nkey UpArrow\nkey Return\nwait 2\ntree\nkey UpArrow\nkey Return\ntree\n" +
+            "key RightArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("qrlogin"));
+        int back = output.IndexOf("GComponent MainUI", output.IndexOf("GComponent AchievementUI"));
+        Assert.True(back > 0);
+        Assert.Contains("  GButton Btn_Setting \"设置\"\n  GComponent TVKaung\n", output.Substring(back));
+        Assert.Contains("GComponent MyGuanZhu", output.Substring(output.LastIndexOf("GComponent MainUI")));
     }
 }
