@@ -33,13 +33,14 @@ public class TvTests
         string keys = "key Return\nkey Return\nkey Return\nkey RightArrow\nkey RightArrow\nkey Return\n" +
             "click TVKey/Num_8\nclick TVKey/Btn_Caps\nclick TVKey/Btn_A\nclick TVKey/Btn_Delete\n" + string.Concat(System.Linq.Enumerable.Repeat("click TVKey/Num_0\n", 8));
         string output = PlayerRun.Run(Agree + "key RightArrow\n" + keys + "tree\nclick TVKey/Btn_Confirm\nkey RightArrow\nkey Return\ntree\n" +
-            "key Escape\ntree\nkey RightArrow\nkey Return\ntree\n", "--tv");
+            "wait 60\nkey Escape\ntree\nkey RightArrow\nkey Return\ntree\n", "--tv");
         Assert.Contains("GTextField Input_Key \"13800000000\"", output);
         Assert.Contains("GButton Btn_A \"a\" [selected]", output);
         Assert.Contains("GTextInput Ipnut_BuildPhone \"13800000000\"", output);
         Assert.Contains("POST https://api.sample.example/api/Account/GetUnLoginSmsCode {\"Tel\":\"13800000000\"", output);
         Assert.Contains("content \"是否要退出\"", output);
         Assert.DoesNotContain("是否要退出", output.Substring(output.LastIndexOf("GComponent LoginView")));
+        Assert.Contains("GComponent TVKaung", output.Substring(output.LastIndexOf("GComponent LoginView")));
     }
 
     [Fact(Skip = "needs x/y for the home map's framed buttons in mainui.unity3d (issue 6's view): all sit at 0,0, so no arrow moves the focus")]

@@ -348,9 +348,9 @@ public class LoginView : FGUI
                 RemoveAllFarme();
                 if (IsTv)
                 {
-                    AddFarme(ForgetWordPanelUI.GetChild("Input_Phone"), false, 0f, 0f);
+                    AddFarme(ForgetWordPanelUI.GetChild("Ipnut_BuildPhone"), false, 0f, 0f);
                     AddFarme(ForgetWordPanelUI.GetChild("Input_Code"), false, 0f, 0f);
-                    AddFarme(ForgetWordPanelUI.GetChild("ForgetWordPanelUI"), false, 0f, 0f);
+                    AddFarme(ForgetWordPanelUI.GetChild("Input_Password"), false, 0f, 0f);
                     AddFarme(ForgetWordPanelUI.GetChild("Btn_Close"), false, 0f, 0f);
                     AddFarme(ForgetWordPanelUI.GetChild("Btn_SendCode"), false, 0f, 0f);
                     AddFarme(ForgetWordPanelUI.GetChild("Btn_Confirm"), false, 0f, 0f);
