@@ -43,7 +43,7 @@ public class TvTests
         Assert.Contains("GComponent TVKaung", output.Substring(output.LastIndexOf("GComponent LoginView")));
     }
 
-    [Fact(Skip = "needs x/y for the home map's framed buttons in mainui.unity3d (issue 6's view): all sit at 0,0, so no arrow moves the focus")]
+    [Fact]
     public void ArrowsReachTheHomeMapsAreasEnterOpensOneAndReturnBringsTheFocusBack()
     {
         string output = PlayerRun.Run(Agree + "key Return\nwait 3\nkey UpArrow\nkey Return\nwait 2\ntree\nkey UpArrow\nkey Return\ntree\n" +
@@ -52,5 +52,6 @@ public class TvTests
         Assert.True(back > 0);
         Assert.Contains("  GButton Btn_Setting \"设置\"\n  GComponent TVKaung\n", output.Substring(back));
         Assert.Contains("GComponent MyGuanZhu", output.Substring(output.LastIndexOf("GComponent MainUI")));
+        Assert.Contains("GComponent TangShiList", PlayerRun.Run(Agree + "key Return\nwait 3\nkey DownArrow\nkey LeftArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("qrlogin"))); // a map area
     }
 }
