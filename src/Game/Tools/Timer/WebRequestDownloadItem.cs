@@ -311,9 +311,9 @@ public class WebRequestDownloadItem : DownloadItem
 			{
 				Debug.Log("Download Error:" + m_webRequest.error);
 			}
-			else if (!DownLoadStr.ContainsKey(FromNameList[fromnum]))
+			else
 			{
-				DownLoadStr.Add(FromNameList[fromnum], m_webRequest.downloadHandler.text);
+				DownLoadStr[FromNameList[fromnum]] = m_webRequest.downloadHandler.text;
 			}
 		}
 		fromnum++;
@@ -426,11 +426,11 @@ public class WebRequestDownloadItem : DownloadItem
 		{
 			GlobalData.popTip.Show("连接服务器失败", PopType.POPTYPE_RIGTH_CLOSE);
 		}
-		else if (!DownLoadStr.ContainsKey(PostNameList[len]))
+		else
 		{
 			Debug.Log("PostNameList[len]" + PostNameList[len] + "  text:" + unityWebRequest.downloadHandler.text);
 			JsonMapper.ToObject(unityWebRequest.downloadHandler.text);
-			DownLoadStr.Add(PostNameList[len], unityWebRequest.downloadHandler.text);
+			DownLoadStr[PostNameList[len]] = unityWebRequest.downloadHandler.text;
 		}
 		postnum++;
 		if (postnum >= PostNameList.Count)
