@@ -9,6 +9,21 @@ public class FollowTests
     static readonly string Self = System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"); // the user follows himself
     const string Profile = Login + "send GlobalData SetWeiXinInstall 0\nclick MainUI/Btn_GuanZhu\nclick MyGuanZhu/List_Friend/ZP0\n";
 
+    // The commands, one a line; at the line `at` the web map gets `line` first, so the requests from then on get a second answer.
+    class SecondAnswer : System.IO.StringReader
+    {
+        readonly string at, map, line;
+
+        public SecondAnswer(string commands, string at, string map, string line) : base(commands) { this.at = at; this.map = map; this.line = line; }
+
+        public override string ReadLine()
+        {
+            string next = base.ReadLine();
+            if (next == at) System.IO.File.AppendAllText(map, line + "\n");
+            return next;
+        }
+    }
+
     // The last tree printed of a screen, up to the next screen.
     static string Last(string output, string name)
     {
@@ -81,8 +96,12 @@ public class FollowTests
     public void FlowersAndMessagesPageAndTheOwnerDeletesOne()
     {
         // OtherTSAllWork, which nothing opens, added on the user's own profile
-        string output = PlayerRun.Run(Profile + "add OtherTSAllWork\nclick OtherTSAllWork/Btn_PingJia\ntree\nclick AllZanUI/Btn_Next\ntree\n" +
-            "click AllZanUI/Btn_Return\nclick OtherTSAllWork/Btn_LiuYan\ntree\nclick AllLiuYanUI/List_Com/1/Liu502\n", "--web", Self);
+        // page 2 has other flowers than page 1: the map sends the requests from Btn_Next on to that answer
+        string map = System.IO.Path.Combine(PlayerRun.NewDataDir(), "map.txt");
+        System.IO.File.Copy(Self, map);
+        string output = PlayerRun.Run(new SecondAnswer(Profile + "add OtherTSAllWork\nclick OtherTSAllWork/Btn_PingJia\ntree\nclick AllZanUI/Btn_Next\ntree\n" +
+            "click AllZanUI/Btn_Return\nclick OtherTSAllWork/Btn_LiuYan\ntree\nclick AllLiuYanUI/List_Com/1/Liu502\n", "click AllZanUI/Btn_Next", map,
+            "https://api.sample.example/api/Works/GetUserAllFlowers tests/data/self/GetUserAllFlowers"), "--web", map);
         Assert.Contains("POST https://api.sample.example/api/Works/GetUserAllFlowers {\"pageindex\":1,\"UserId\":10001}", output);
         Assert.Contains("Text_AllZanCount \"18\"", output);
         Assert.Contains("Text_Name \"小刚\"\n      GTextField Text_Time \"2026-12-03\"\n      GImage Img_Zan2\n      GImage Img_Zan3\n", output);
@@ -90,6 +109,7 @@ public class FollowTests
         Assert.Contains("Text_Page \"1/2\"\n  GButton Btn_Next", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetUserAllFlowers {\"pageindex\":2,\"UserId\":10001}", output);
         Assert.Contains("Btn_Last \"上一页\"\n  GTextField Text_Page \"2/2\"", Last(output, "AllZanUI"));
+        Assert.Contains("Text_Name \"小明\"\n      GTextField Text_Time \"2026-12-06\"\n      GImage Img_Zan2\n      GImage Img_Zan3\n", Last(output, "AllZanUI"));
         string messages = Last(output, "AllLiuYanUI");
         Assert.Contains("Text_AllLiuYanCount \"8\"", messages);
         Assert.Contains("Text_Message \"我们一起加油吧！\"\n      GTextField Text_Time \"2026-12-04 16:20\"\n      GImage Img_Line\n      GButton Liu502 \"删除\"", messages);

@@ -10,14 +10,16 @@ static class PlayerRun
 {
     public static string Root = FindRoot();
 
-    public static string Run(string commands, params string[] args)
+    public static string Run(string commands, params string[] args) { return Run(new StringReader(commands), args); }
+
+    public static string Run(TextReader commands, params string[] args)
     {
         var context = new Isolated();
         var player = context.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Player");
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(output);
-        try { player.GetMethod("Run").Invoke(null, new object[] { args, new StringReader(commands) }); }
+        try { player.GetMethod("Run").Invoke(null, new object[] { args, commands }); }
         finally { Console.SetOut(console); context.Unload(); }
         return output.ToString();
     }

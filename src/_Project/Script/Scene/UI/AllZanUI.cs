@@ -83,6 +83,8 @@ public class AllZanUI : FGUI
 			{
 				(gComponent.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "default.png");
 			}
+			gComponent.GetChild("Img_Zan2").visible = true;
+			gComponent.GetChild("Img_Zan3").visible = true;
 			switch (jd["Data"]["item"].ValueAsArray()[i]["Stars"].ValueAsInt())
 			{
 			case 1:
