@@ -126,7 +126,7 @@ public class TSLDUI : FGUI {
                     gcom.width = contentPane.width;
                     gcom.height = contentPane.height;
                     contentPane.AddChild(gcom);
-                    XmlCommand.GetZuWorks(currentPage, zuid, 0, loader);
+                    XmlCommand.GetNewLingDu(currentPage, loader);
                     loader.StartDownAssetBundle(Init,false);
                 }
                 break;
@@ -144,7 +144,7 @@ public class TSLDUI : FGUI {
                     {
                         Btn_Next.visible = false;
                     }
-                    XmlCommand.GetZuWorks(currentPage, zuid, 0, loader);
+                    XmlCommand.GetNewLingDu(currentPage, loader);
                     loader.StartDownAssetBundle(Init, false);
                 }
                 break;

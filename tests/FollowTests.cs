@@ -39,7 +39,7 @@ public class FollowTests
         string output = PlayerRun.Run(Profile + "tree\nclick PlayerStateUI/Btn_GuanZhu\ntree\nclick PlayerStateUI/Btn_GuanZhu\n" +
             "click PlayerStateUI/Btn_Gift\nclick OtherAchievementUI/List_Achieve/JZ1\ntree\nclick OtherAchievementUI/AchieveOpen/Btn_Close\n" +
             "click OtherAchievementUI/Btn_Return\nclick PlayerStateUI/Btn_More\nclick OtherLeYuanWork/Btn_ErGe\ntree\n" +
-            "click OtherLeYuanWork/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Return\nclick OtherLeYuanWork/Btn_Return\n" +
+            "click OtherLeYuanWork/List_Work/ZP1\nwait 2\ntree\nclick OtherWorkTwo/Btn_Return\nclick OtherLeYuanWork/Btn_Return\n" +
             "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\nclick OtherWorkTwo/Btn_Return\nclick PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n");
         Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10002}", output);
         Assert.Contains("Text_Zan \"12\"\n  GTextField Text_HaoPing \"98\"", output);
@@ -59,7 +59,7 @@ public class FollowTests
         Assert.Contains("Btn_ErGe \"儿歌\" [selected]", output);
         Assert.Contains("Text_ZPCount \"13\"\n  GTextField Text_ZanCount \"21\"", output);
         Assert.Contains("Text_Page \"1/2\"", Last(output, "OtherLeYuanWork"));
-        Assert.Contains("GComponent MyWorkTwo", output);
+        Assert.DoesNotContain("MyWorkTwo", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":2001,\"SId\":0,\"UserId\":10002}", output);
         Assert.Contains("GComponent OtherWorkTwo", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":3001,\"SId\":0,\"UserId\":10002}", output);
@@ -102,7 +102,7 @@ public class FollowTests
     {
         // OtherTSAllWork and its copy OtherAllWork, which nothing opens, added on the profile
         string output = PlayerRun.Run(Profile + "add OtherTSAllWork\ntree\nclick OtherTSAllWork/Btn_Next\ntree\nclick OtherTSAllWork/List_Work/ZP0\nwait 2\ntree\n" +
-            "click OtherWork/Btn_Return\nclick OtherTSAllWork/Btn_Return\nadd OtherAllWork\ntree\n");
+            "click OtherWork/Btn_Return\nclick OtherTSAllWork/Btn_Return\nadd OtherAllWork\ntree\nclick OtherAlllWork/Btn_LiuYan\ntree\n");
         Assert.Contains("Loader_Img texture 1_2\n      GTextField Text_ShiName \"静夜思\"\n      GTextField Text_Zan \"6\"\n      GTextField Text_HaoPing \"96\"", output);
         Assert.Contains("Text_HaoPing \"99\"\n  GButton Btn_Next", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetUserWorks {\"pageindex\":2,\"UserId\":10002}", output);
@@ -110,5 +110,7 @@ public class FollowTests
         Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":3001,\"SId\":0,\"UserId\":10002}", output);
         Assert.Contains("GComponent OtherWork\n", output);
         Assert.Contains("Text_ShiName \"小燕子\"\n      GTextField Text_Zan \"15\"", Last(output, "OtherAlllWork"));
+        Assert.Contains("POST https://api.sample.example/api/Works/GetUserMessage {\"pageindex\":1,\"UserId\":10002}", output);
+        Assert.Contains("Text_Message \"小红唱得真好听！\"", Last(output, "AllLiuYanUI"));
     }
 }

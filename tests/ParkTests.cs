@@ -116,8 +116,9 @@ public class ParkTests
     {
         string output = PlayerRun.Run(Song + "send GlobalData SetWeiXinInstall 0\nclick ErGeUI/Btn_OtherWork\ntree\nclick OtherWrokErGe/Btn_NewPost\n" +
             "click OtherWrokErGe/Btn_Next\nclick OtherWrokErGe/List_Works/ZP0\nwait 6\ntree\nclick OtherWorkTwo/Com_DianZan/Com_Hua/Btn_Hua3\n" +
-            "click OtherWorkTwo/Btn_GuanZhu\nclick OtherWorkTwo/Btn_Friend\ntree\nclick OtherWorkTwo/Btn_Return\nclick OtherWrokErGe/Btn_LingDuBiaoZhun\n" +
-            "tree\nclick LingDuBiaoZhun/Btn_Confirm\nclick OtherWrokErGe/List_Works/ZP1\ntree\n", "--web", FirstWork);
+            "click OtherWorkTwo/Btn_GuanZhu\nclick OtherWorkTwo/BuildWeiXin/Btn_BuildWeiXin\nsend GlobalData GetWXToken code1\n" +
+            "click OtherWorkTwo/Btn_Friend\ntree\nclick OtherWorkTwo/Btn_Return\nclick OtherWrokErGe/Btn_LingDuBiaoZhun\n" +
+            "tree\nclick LingDuBiaoZhun/Btn_Confirm\nclick OtherWrokErGe/List_Works/ZP1\ntree\nclick MyWorkTwo/Btn_Return\ntree\n");
         Assert.Contains("Text_ZPCount \"15\"\n  GTextField Text_Introduce \"位同学上传了《小燕子》，加油！\"", output);
         Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
         Assert.Contains("Text_City \"未填写城市\"", output);
@@ -126,10 +127,20 @@ public class ParkTests
         Assert.Contains("GComponent Com_DianZan\n    GComponent Com_Hua", output);
         Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":2001,\"Stars\":3}", output);
         Assert.Contains("Text_Zan \"赞:15\"", output);
-        Assert.Contains("POST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"xbmsz\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("Btn_GuanZhu \"关注\" [selected]", Screen(output, "OtherWorkTwo"));
         Assert.Contains("OnWeiXinShareClick 0 https://wx.ixmenix.example/ReaderShareApp/2001/", output);
         Assert.Contains("POST https://api.sample.example/api/WeiXin/GetWeixinZan {\"zuopinid\":1001}", output);
         Assert.Contains("Btn_Confirm \"确定\"", Screen(output, "LingDuBiaoZhun"));
         Assert.Contains("Text_AddTime", Screen(output, "MyWorkTwo"));
+        Assert.Contains("\nGComponent OtherWrokErGe\n", output.Substring(output.LastIndexOf("GComponent MyWorkTwo")));
+    }
+
+    [Fact]
+    public void NurseryRhymesOthersWorksReturnToThePiecePage()
+    {
+        string output = PlayerRun.Run(Park + "click HappySquareUI/Btn_TongYao\nclick HappySquareUI/List_Works/ZP701\nclick TongYaoUI/Btn_OtherWork\n" +
+            "click OtherWrokTongYao/Btn_Return\ntree\n");
+        Assert.Contains("\nGComponent TongYaoUI\n", output);
     }
 }

@@ -92,15 +92,15 @@ public class TangPoemTests
     public void RecordingAPoemAsksForANameThenRecordsListensBackAndUploads()
     {
         string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\ntree\ntype TangShi/Com_ChangeName/Text_Name 小明\nclick TangShi/Com_ChangeName/Btn_Confirm\n" +
-            "wait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 2\ntree\n" +
-            "wait 10\nclick LeYuanLuYin/Btn_LuYin\ntree\nclick Popup/Btn_No\nclick LeYuanLuYin/Btn_Play\nwait 1\ntree\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n",
+            "wait 2\nclick LeYuanLuYin/Btn_LuYin\nsend GlobalData SetRecodePermission 0\nwait 4\ntree\n" +
+            "wait 8\nclick LeYuanLuYin/Btn_LuYin\ntree\nclick Popup/Btn_No\nclick LeYuanLuYin/Btn_Play\nwait 1\ntree\nclick LeYuanLuYin/Btn_PostLuYin\ntree\n",
             "--web", Map("firstwork"));
         string recording = output.Substring(output.IndexOf("GComponent LeYuanLuYin"));
         Assert.Contains("GComponent Com_ChangeName", output);
         Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"小明\"}", output);
         Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.SendRecodePremissisonsRequset", output);
-        Assert.Contains("Text_Zi \"衣\"\n      GImage Panel_Line", recording);
-        Assert.Contains("GTextField Text_Time \"00:02\"", recording);
+        Assert.Contains("Text_Zi \"衣\"\n      GImage Panel_Line", recording.Remove(recording.IndexOf("Text_Time"))); // title 1s, author 2s
+        Assert.Contains("GTextField Text_Time \"00:04\"", recording);
         Assert.Contains("content \"录音结束，快点击播放按钮听听自己的声音吧！\"", output);
         int stop = output.IndexOf("录音结束");
         Assert.Contains("GTextField Text_Time \"00:01\"", output.Substring(stop, output.IndexOf("Upload/Sound") - stop));
@@ -138,8 +138,8 @@ public class TangPoemTests
     public void OthersWorksHaveTabsAndPagesAndOneTakesFlowersAFollowAndAShare()
     {
         string output = PlayerRun.Run(Poem + "send GlobalData SetWeiXinInstall 0\nclick TangShi/Btn_OtherWork\ntree\nclick OtherTSWork/Btn_LingDu\nclick OtherTSWork/Btn_Next\ntree\n" +
-            "click OtherTSWork/List_Works/ZP0\nwait 7\ntree\nclick OtherWork/Com_DianZan/Com_Hua/Btn_Hua3\nclick OtherWork/Btn_GuanZhu\nclick OtherWork/Btn_FriendCircle\ntree\n",
-            "--web", Map("firstwork"));
+            "click OtherTSWork/List_Works/ZP0\nwait 7\ntree\nclick OtherWork/Com_DianZan/Com_Hua/Btn_Hua3\nclick OtherWork/Btn_GuanZhu\n" +
+            "click OtherWork/BuildWeiXin/Btn_BuildWeiXin\nsend GlobalData GetWXToken code1\nclick OtherWork/Btn_FriendCircle\ntree\n");
         Assert.Contains("GTextField Text_ZPCount \"15\"\n  GTextField Text_Introduce \"位同学上传了《小燕子》，加油！\"", output);
         Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":1,\"ZuId\":1,\"Type\":2}", output);
@@ -150,7 +150,7 @@ public class TangPoemTests
         Assert.Contains("GComponent Com_DianZan", output);
         Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":2001,\"Stars\":3}", output);
         Assert.Contains("GTextField Text_Zan \"赞:15\"", output);
-        Assert.Contains("POST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"xbmsz\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
         Assert.Contains("GButton Btn_GuanZhu \"关注\" [selected]", output);
         Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.OnWeiXinShareClick 1 https://wx.ixmenix.com/ReaderShareApp/2001/", output);
     }
@@ -158,13 +158,15 @@ public class TangPoemTests
     [Fact]
     public void ShowcaseListsLeadReadersAndAllWorks()
     {
-        string output = PlayerRun.Run(Login + "add TSShow\ntree\nclick TSShow/Btn_MoreLD\ntree\nclick TSLDUI/Btn_Return\nclick TSShow/Btn_AllZP\ntree\n" +
+        string output = PlayerRun.Run(Login + "add TSShow\ntree\nclick TSShow/Btn_MoreLD\ntree\nclick TSLDUI/Btn_Next\ntree\nclick TSLDUI/Btn_Return\nclick TSShow/Btn_AllZP\ntree\n" +
             "click ALLTSWork/List_Works/ZP1\n");
         Assert.Contains("GTextField Text_ZuoPinCount \"30\"\n  GTextField Text_HongHuaCount \"120\"", output);
         Assert.Contains("GComponent Uid0", output);
         Assert.Contains("Text_ShiName \"登鹳雀楼\"\n      GTextField Text_ShiTime \"2024-05-02 09:30:00\"", output);
         Assert.Contains("Text_Message \"小红上传了《登鹳雀楼》\"", output);
         Assert.Contains("GComponent TSLDUI\n  GTextField Text_LDZPCount \"25\"\n  GTextField Text_LDPeopleCount \"15\"", output);
+        Assert.Contains("POST https://api.sample.example/api/Works/GetNewLingDu {\"pageindex\":2}", output);
+        Assert.DoesNotContain("LoaderProgressTwo", output); // the next page loaded
         Assert.Contains("Text_ShiName \"静夜思\"\n      GTextField Text_UserName \"小刚\"", output);
         Assert.Contains("POST https://api.sample.example/api/Works/GetWorkUserInfo {\"ZId\":203,\"SId\":0,\"UserId\":10003}", output);
     }

@@ -21,7 +21,11 @@ public class AllLiuYanUI : FGUI {
 
     public override void Start() {
 
-        XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+        if (userid == GlobalData.Uid) {
+            XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+        } else {
+            XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
+        }
 
         if (IsWeb) {
             loader.AddList(LoadFileType.AssetBundles, GlobalData.WebServer + "allliuyanui.unity3d", "");
@@ -57,7 +61,7 @@ public class AllLiuYanUI : FGUI {
         if(gcom != null) {
             gcom.Dispose();
         }
-        jd = JsonMapper.ToObject(loader.GetString("GetMyWorkAllMessage"));
+        jd = JsonMapper.ToObject(loader.GetString(userid == GlobalData.Uid ? "GetMyWorkAllMessage" : "GetUserWorkAllMessage"));
 
         totalPage = (int)Mathf.Ceil((float)jd["Data"]["total"].ValueAsInt() / 6);
         Debug.Log("总页数:" + totalPage);
@@ -136,7 +140,11 @@ public class AllLiuYanUI : FGUI {
             gcom.width = contentPane.width;
             gcom.height = contentPane.height;
 
-            XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+            if (userid == GlobalData.Uid) {
+                XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+            } else {
+                XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
+            }
 
             loader.StartDownAssetBundle(Init);
 
@@ -156,7 +164,11 @@ public class AllLiuYanUI : FGUI {
             gcom.width = contentPane.width;
             gcom.height = contentPane.height;
 
-            XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+            if (userid == GlobalData.Uid) {
+                XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+            } else {
+                XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
+            }
 
             loader.StartDownAssetBundle(Init);
         }

@@ -298,6 +298,7 @@ public class OtherWrokTongYao : FGUI
             uI.isFollow = false;
             uI.ShowAllFarme();
             uI.StartCoroutine(uI.LingDu());
+            uI.contentPane.visible = true;
         }
     }
 }

@@ -812,6 +812,7 @@ public class OtherWorkTwo : FGUI
 
                 GlobalData.isBuildWeiXin = true;
 
+                Btn_GuanZhu.selected = !isguanzhu;
                 GuanZhuClick();
             }
             else

@@ -808,6 +808,7 @@ public class OtherWork : FGUI
                     BuildWeiXin.Dispose();
                 }
                 GlobalData.isBuildWeiXin = true;
+                Btn_GuanZhu.selected = !isguanzhu;
                 GuanZhuClick();
             }
             else

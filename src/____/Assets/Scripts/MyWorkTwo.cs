@@ -362,6 +362,24 @@ public class MyWorkTwo : FGUI
                         GlobalData.Instance.gameObject.GetComponent<MyRaoKouLingWork>().contentPane.visible = true;
                         return;
                     }
+                    if (GlobalData.Instance.gameObject.GetComponent<OtherErGeWork>() != null)
+                    {
+                        GlobalData.Instance.gameObject.GetComponent<OtherErGeWork>().ShowAllFarme();
+                        GlobalData.Instance.gameObject.GetComponent<OtherErGeWork>().contentPane.visible = true;
+                        return;
+                    }
+                    if (GlobalData.Instance.gameObject.GetComponent<OtherWrokTongYao>() != null)
+                    {
+                        GlobalData.Instance.gameObject.GetComponent<OtherWrokTongYao>().ShowAllFarme();
+                        GlobalData.Instance.gameObject.GetComponent<OtherWrokTongYao>().contentPane.visible = true;
+                        return;
+                    }
+                    if (GlobalData.Instance.gameObject.GetComponent<OtherWrokRaoKouLing>() != null)
+                    {
+                        GlobalData.Instance.gameObject.GetComponent<OtherWrokRaoKouLing>().ShowAllFarme();
+                        GlobalData.Instance.gameObject.GetComponent<OtherWrokRaoKouLing>().contentPane.visible = true;
+                        return;
+                    }
                     break;
                 }
             case "Btn_Play":

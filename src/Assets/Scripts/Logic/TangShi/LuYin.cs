@@ -3,4 +3,5 @@
 /// </summary>
 public class LuYin : LeYuanLuYin
 {
+    protected override int FirstLine { get { return 2; } }
 }

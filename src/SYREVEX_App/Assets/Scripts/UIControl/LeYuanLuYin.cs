@@ -324,6 +324,8 @@ public class LeYuanLuYin : FGUI
             Btn_PostLuYin.grayed = true;
         }
     }
+    //句子的时间从interval[FirstLine]开始：乐园是[1]，唐诗的[1]是作者，从[2]开始
+    protected virtual int FirstLine { get { return 1; } }
     public IEnumerator LingDu()
     {
         ShiScrollNum = -1;
@@ -340,6 +342,8 @@ public class LeYuanLuYin : FGUI
             List_Title.GetChildAt(i).asCom.GetChild("Panel_Zi").visible = true;
         }
         yield return new WaitForSeconds(float.Parse(interval.Split(new char[] { '|' })[0]));
+        for (int i = 1; i < FirstLine; i++)
+            yield return new WaitForSeconds(float.Parse(interval.Split(new char[] { '|' })[i]));
 
         for (int i = 0; i < jd["Data"]["ju1"].ValueAsString().Split(new char[] { '$' }).Length; i++)
         {
@@ -367,7 +371,7 @@ public class LeYuanLuYin : FGUI
             List_Shi.GetChildAt(ShiScrollNum).asCom.GetChild("Panel_Line").visible = true;
 
 
-            yield return new WaitForSeconds(float.Parse(interval.Split(new char[] { '|' })[1 + i]));
+            yield return new WaitForSeconds(float.Parse(interval.Split(new char[] { '|' })[FirstLine + i]));
 
 
         }

@@ -180,6 +180,22 @@ public class OtherLeYuanWork : FGUI
             
             HideAllFarme();
             int id = int.Parse(Regex.Replace(name, @"[^0-9.]+", ""));
+            if (GlobalData.Uid != userid)
+            {
+                if (jd["Data"]["item"].ValueAsArray()[id]["ZuId"].ValueAsInt() > 600)
+                {
+                    OtherWorkTwo otherWorkTwo = GlobalData.Instance.gameObject.AddComponent<OtherWorkTwo>();
+                    otherWorkTwo.userid = userid;
+                    otherWorkTwo.ZPObj = jd["Data"]["item"].ValueAsArray()[id];
+                }
+                else
+                {
+                    OtherWork otherWork = GlobalData.Instance.gameObject.AddComponent<OtherWork>();
+                    otherWork.userid = userid;
+                    otherWork.ZPObj = jd["Data"]["item"].ValueAsArray()[id];
+                }
+                return;
+            }
             if(jd["Data"]["item"].ValueAsArray()[id]["ZuId"].ValueAsInt()>600)
             GlobalData.Instance.gameObject.AddComponent<MyWorkTwo>().ZPObj = jd["Data"]["item"].ValueAsArray()[id];
             else
