@@ -12,7 +12,7 @@ public class HomeTests
     [Fact]
     public void HomeShowsProfileNoticesMedalAndMapPages()
     {
-        string output = PlayerRun.Run(Login + "tree\nclick MainUI/AchieveOpen/Btn_Close\ntree\nwait 5\ntree\nwait 5\ntree\nclick MainUI/List_Map/2/Btn_ChildStory\ntree\n");
+        string output = PlayerRun.Run(Login + "tree\nclick MainUI/AchieveOpen/Btn_Close\ntree\nwait 5\ntree\nwait 4\nswipe MainUI/List_Map left\ntree\nclick MainUI/List_Map/2/Btn_ChildStory\ntree\n");
         int closed = output.IndexOf("GComponent MainUI", output.IndexOf("Btn_Close \"关闭\""));
         Assert.Contains("Text_Introduce \"完成第一课的学习，获得“识字新星”勋章！\"", output.Substring(0, closed));
         foreach (string s in new[] { "岁  小明\"", "Text_Zan \"5\"", "Text_WXZan \"0\"", "学习进度:6/3240", "Btn_XB \"性别\" [selected]",
@@ -21,6 +21,9 @@ public class HomeTests
         foreach (string notice in new[] { "欢迎来到小笨猫识字！", "每天学六个字，坚持就是胜利。", "新的儿歌已上线，快去儿童乐园听听吧。" })
             Assert.Contains("Text_Notice \"" + notice, output);
         Assert.DoesNotContain("Btn_Vip", output);
+        Assert.Contains("GList List_Map page 2\n    GComponent Map1", output); // swiped to the second map
+        Assert.Contains("Text_Introduce \"连续学习三天，获得“坚持小达人”勋章！\"\n    MyGLoader Loader_Img texture 2_1\n    GButton Btn_Close",
+            PlayerRun.Run(Login + "tree\n", "--web", Map("medal2"))); // another unread medal, with its art
         Assert.Equal(4, output.Split("GComponent MainUI").Length - 1); // the map button hides the home screen
     }
 

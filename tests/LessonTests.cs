@@ -41,12 +41,12 @@ public class LessonTests
     static int Count(string output, string part) { return output.Split(part).Length - 1; }
 
     [Fact]
-    public void Step1ShowsTheGroupWithPinyinWordsAndSoundsThenStep2()
+    public void Step1ShowsTheGroupWithPinyinWholeWordsAndSoundsThenStep2()
     {
         string output = PlayerRun.Run(Learn + "tree\nwait 2\ntree\nclick LearnSetup1/Btn_Next\ntree\n");
         InOrder(output, "GComponent LearnSetup1", "Text_Zi1 \"日\"", "Text_Zi2 \"月\"", "Text_Zi6 \"石\"",
             "Text_PY \"rì\"", "Text_Ci \"日出\"", "Text_Ju \"太阳出来了。\"",
-            "Text_PY \"yuè\"", "Text_Ci \"月亮\"", "GComponent LearnSetup2", "Text_Zi \"山\"");
+            "Text_PY \"yuè\"", "Text_Ci \"月牙儿\"", "GComponent LearnSetup2", "Text_Zi \"山\"");
     }
 
     [Fact]

@@ -9,6 +9,7 @@ using System.Runtime.Loader;
 static class PlayerRun
 {
     public static string Root = FindRoot();
+    public static string Log = ""; // the last run's Debug.Log lines (the Player's stderr)
 
     public static string Run(string commands, params string[] args)
     {
@@ -16,9 +17,12 @@ static class PlayerRun
         var player = context.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Player");
         var output = new StringWriter();
         var console = Console.Out;
+        var log = new StringWriter();
+        var error = Console.Error;
         Console.SetOut(output);
+        Console.SetError(log);
         try { player.GetMethod("Run").Invoke(null, new object[] { args, new StringReader(commands) }); }
-        finally { Console.SetOut(console); context.Unload(); }
+        finally { Console.SetOut(console); Console.SetError(error); Log = log.ToString(); context.Unload(); }
         return output.ToString();
     }
 

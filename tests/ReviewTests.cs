@@ -135,23 +135,22 @@ public class ReviewTests
         Assert.Contains("Text_Tip \"共有3个错字需要消除\"", output.Substring(back));
     }
 
-    // Nothing in the code calls SZPublicLoader.WrongGame0Add/WrongGame0Load: they are sent to the GlobalData object.
+    // Nothing in the code calls SZPublicLoader.WrongGame0Add/WrongGame0Load: they are sent to the GlobalData object,
+    // once a group's 消除 on the wrong-characters screen has chosen its characters (日, 水).
     [Fact]
-    public void WrongCharacterGamesClearTheCharactersOnTheServer()
+    public void WrongCharacterGamesClearTheChosenCharactersOnTheServer()
     {
-        string game0 = string.Concat(new[] { 2, 3, 4, 3, 3, 1 }.Select(i => "click Game/Btn_Zi" + i + "\nwait 1\n"));
-        string game1 = string.Concat(new[] { "3_7", "4_8", "2_9", "4_10", "3_11", "3_12" }.Select(b => "click Game/Btn_Zi" + b + "\nclick Game/Btn_Zi" + b + "\nwait 1\n"));
-        string output = PlayerRun.Run(Review + "click ReserveUI/Btn_WrongZi\nwait 2\nsend GlobalData WrongGame0Add\nsend GlobalData WrongGame0Load\nwait 2\ntree\n" +
-            game0 + "wait 3\ntree\n" + game1 + "tree\nclick Popup2/Btn_Yes\ntree\n");
+        string output = PlayerRun.Run(Review + "click ReserveUI/Btn_WrongZi\nwait 2\nclick WrongZiClearUI/List_WrongZi/0/Zi0_7|9\nwait 2\n" +
+            "send GlobalData WrongGame0Add\nsend GlobalData WrongGame0Load\nwait 2\ntree\nclick Game/Btn_Zi2\nwait 1\nclick Game/Btn_Zi3\nwait 4\ntree\n" +
+            "click Game/Btn_Zi4_7\nclick Game/Btn_Zi4_7\nwait 1\nclick Game/Btn_Zi1_9\nclick Game/Btn_Zi1_9\nwait 1\ntree\n");
         string[] screens = output.Split("GComponent Game\n");
         Assert.Contains("GTextField Text_PinYin \"rì\"", screens[1]);
         Assert.Contains("GTextField Text_Zi2 \"日\"", screens[1]);
-        Assert.Contains("GTextField Text_Zi \"日\"\n  GButton Btn_Exit \"退出\"\n  GButton Btn_Zi1_10", screens[2]);
-        Assert.Contains("GTextField Text_Zi3 \"rì\"", screens[2]);
-        Assert.Contains(Api + "Review/RemoveCuoZi {\"CuoZiId\":\"7|8|9|10|11|12\"}", output);
+        Assert.Contains("GTextField Text_Zi \"日\"\n  GButton Btn_Exit \"退出\"\n  GButton Btn_Zi1_8", screens[2]);
+        Assert.Contains("GTextField Text_Zi4 \"rì\"", screens[2]);
+        Assert.Contains(Api + "Review/RemoveCuoZi {\"CuoZiId\":\"7|9\"}", output);
         Assert.Contains("content \"小朋友，恭喜你完成了错字复习！\"", screens[3]);
         Assert.Equal(2, Count(output, Api + "Review/GetMyCuoZi"));
         Assert.Equal(4, screens.Length);
-        Assert.Contains("GComponent Zi1_11", screens[3].Substring(screens[3].IndexOf("Popup2")));
     }
 }

@@ -70,6 +70,7 @@ public class StoryTests
         string output = PlayerRun.Run(Home + "add StoryListenUI\ntree\nwait 5\ntree\n");
         Assert.Contains("GComponent StoryListenUI\n  GButton Btn_Next \"下一段\"\nGComponent MainUI", output);
         Assert.DoesNotContain("StoryListenUI", After(output, "GComponent MainUI"));
+        Assert.Equal(6, PlayerRun.Log.Split("下载文件:https://lib.sample.example/StreamingAssets/Android/Movie/Story/_").Length); // each part once
     }
 
     [Fact]

@@ -132,7 +132,7 @@ public class LearnSetup1 : FGUI
 
         str = "";
         maches = reg.Matches(GlobalData.LearnJson["Data"]["Ciyu"].ValueAsString().Split('|')[CurrentZiLen]);//词语
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < maches.Count; i++)
         {
             str += maches[i].Value;
         }
@@ -190,7 +190,7 @@ public class LearnSetup1 : FGUI
 
         str = "";
         maches = reg.Matches(GlobalData.LearnJson["Data"]["Ciyu"].ValueAsString().Split('|')[CurrentZiLen]);
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < maches.Count; i++)
         {
             str += maches[i].Value;
         }

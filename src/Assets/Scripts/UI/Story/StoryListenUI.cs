@@ -167,6 +167,7 @@ public class StoryListenUI : FGUI
                 }
                 else
                 {
+                    isChange = true;
                     AddAssetbundle();
                 }
             });
