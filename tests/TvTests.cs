@@ -1,10 +1,13 @@
-// Issue 14: the TV version (--tv): focus frames moved by the remote's arrows and Enter, the TVKey keyboard, QR login.
+// Issues 14, 20: the TV version (--tv): focus frames moved by the remote's arrows and Enter, the TVKey keyboard, QR login.
 using Xunit;
 
 public class TvTests
 {
     // Enter on the agreement's focused 同意, then Down to the agree toggle, Enter, Up to 手机号登录.
     const string Agree = "wait 3\nkey Return\nkey DownArrow\nkey Return\nkey UpArrow\n";
+
+    // Enter on 手机号登录 shows the QR code, whose confirmed scan (qrlogin) logs in; Enter closes the start-up medal pop-up.
+    const string Home = Agree + "key Return\nwait 3\nkey Return\n";
 
     static int Count(string text, string part) { return text.Split(part).Length - 1; }
 
@@ -46,12 +49,42 @@ public class TvTests
     [Fact]
     public void ArrowsReachTheHomeMapsAreasEnterOpensOneAndReturnBringsTheFocusBack()
     {
-        string output = PlayerRun.Run(Agree + "key Return\nwait 3\nkey UpArrow\nkey Return\nwait 2\ntree\nkey UpArrow\nkey Return\ntree\n" +
+        string output = PlayerRun.Run(Home + "key UpArrow\nkey Return\nwait 2\ntree\nkey UpArrow\nkey Return\ntree\n" +
             "key RightArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("qrlogin"));
         int back = output.IndexOf("GComponent MainUI", output.IndexOf("GComponent AchievementUI"));
         Assert.True(back > 0);
         Assert.Contains("  GButton Btn_Setting \"设置\"\n  GComponent TVKaung\n", output.Substring(back));
         Assert.Contains("GComponent MyGuanZhu", output.Substring(output.LastIndexOf("GComponent MainUI")));
-        Assert.Contains("GComponent TangShiList", PlayerRun.Run(Agree + "key Return\nwait 3\nkey DownArrow\nkey LeftArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("qrlogin"))); // a map area
+        Assert.Contains("GComponent TangShiList", PlayerRun.Run(Home + "key DownArrow\nkey LeftArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("qrlogin"))); // a map area
+    }
+
+    // Each digit a game's right pick (1-4 from the left; the seeded shuffle is alike on every start): Right to it, then the press.
+    static string Picks(string places, string press)
+    {
+        string keys = "";
+        foreach (char p in places) keys += string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", p - '1')) + press + "wait 1\n";
+        return keys;
+    }
+
+    [Fact]
+    public void TheMedalPopUpTheLessonAndItsResultScreensGoByKeysAlone()
+    {
+        string next = "key DownArrow\nkey Return\nwait 2\n"; // to 下一步, Enter
+        // the medal pop-up (framed), 学习中心, steps 1-3, the story plays on, the games, the result, 返回
+        string output = PlayerRun.Run(Agree + "key Return\nwait 3\ntree\nkey Return\nkey Return\nwait 3\ntree\n" + next + next + next + "wait 12\n" +
+            Picks("142423", "key Return\n") + "key Return\nwait 8\n" + Picks("231133", "key Return\nkey Return\n") + "wait 10\n" +
+            Picks("443241", "key Return\n") + "wait 4\ntree\nkey Return\nwait 3\ntree\n", "--tv", "--web", Map("qrlogin"));
+        Assert.Contains("    GButton Btn_Close \"关闭\"\n  GComponent TVKaung\n", output);
+        Assert.Contains("GTextField Text_Zi6 \"石\"", output.Substring(output.IndexOf("GComponent LearnSetup1")));
+        Assert.Contains("POST https://api.sample.example/api/Home/FinishWords {\"ZuId\":2,", output);
+        Assert.Contains("\"RightRate\":100,\"Power\":100}\nGComponent LearnResult", output);
+        Assert.Contains("  GButton Btn_Return \"返回\"\n  GComponent TVKaung\n", output.Substring(output.IndexOf("GComponent LearnResult")));
+        Assert.Contains("  GButton Btn_Setting \"设置\"\n  GComponent TVKaung\n", output.Substring(output.LastIndexOf("GComponent MainUI")));
+
+        // today's task done: its steps framed, 听故事 and back (its frames shown again), 返回 home
+        output = PlayerRun.Run(Home + "key Return\nwait 3\ntree\nkey DownArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nwait 2\n" +
+            "key Return\ntree\nkey UpArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("todaydone"));
+        Assert.Equal(2, Count(output, "GButton Btn_Story \"听故事\"\n  GComponent TVKaung\n"));
+        Assert.Contains("GComponent MainUI", output.Substring(output.LastIndexOf("GComponent DayTaskLearnDoneUI")));
     }
 }

@@ -44,6 +44,8 @@ public class LearnSetup1 : FGUI
 	public override void Awake()
 	{
 		AddGuiResByLocal("learnsetup1");
+		if (IsTv)
+			GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>().LearnSetup1Load(ShowUI);
 	}
 
 	public override void Start()
@@ -249,7 +251,7 @@ public class LearnSetup1 : FGUI
                 GlobalData.Instance.StopAllCoroutines();
                 MonoBehaviour.Destroy(bihua);
                 MonoBehaviour.Destroy(swf);
-                AudioManager.Clear_AudioEffectBDic();
+                AudioManager.AudioManagerDispose();
                 isNextClick = true;
                 Dispose();
                 break;
@@ -261,6 +263,11 @@ public class LearnSetup1 : FGUI
     {
         if (isNextClick)
         {
+            if (IsTv)
+            {
+                GlobalData.Instance.gameObject.AddComponent<LearnSetup2>();
+                return;
+            }
             GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>().LearnSetup2Load();
             if (SZPublicLoader.learnSetup2Loader.GetIsRuning())
             {

@@ -445,7 +445,9 @@ public class MainUI:FGUI
 
                 }, false);
 
+                AddFarme(AchieveOpen.GetChild("Btn_Close"), false, 0, 0);
                 AchieveOpen.GetChild("Btn_Close").onClick.Add(() =>{
+                    RemoveAllFarme();
                     ((MyGLoader)AchieveOpen.GetChild("Loader_Img").asLoader).Dispose();
                     AchieveOpen.Dispose();
                     AchieveOpen = null;

@@ -38,6 +38,11 @@ public class DayTaskLearnDoneUI : FGUI
         contentPane.GetChild("Btn_LearnSetup2").onClick.Add(OnClick);
         contentPane.GetChild("Btn_LearnSetup3").onClick.Add(OnClick);
         contentPane.GetChild("Btn_Story").onClick.Add(OnClick);
+        AddFarme(contentPane.GetChild("Btn_Return"));
+        AddFarme(contentPane.GetChild("Btn_LearnSetup1"));
+        AddFarme(contentPane.GetChild("Btn_LearnSetup2"));
+        AddFarme(contentPane.GetChild("Btn_LearnSetup3"));
+        AddFarme(contentPane.GetChild("Btn_Story"));
     }
 
     private void OnClick(EventContext e)
@@ -58,7 +63,11 @@ public class DayTaskLearnDoneUI : FGUI
         switch (objName)
         {
             case "Btn_LearnSetup1":
-                if (SZPublicLoader.learnSetup1Loader.GetIsRuning())
+                if (IsTv)
+                {
+                    GlobalData.Instance.gameObject.AddComponent<LearnSetup1>();
+                }
+                else if (SZPublicLoader.learnSetup1Loader.GetIsRuning())
                 {
                     SZPublicLoader.learnSetup1Loader.ShowProgress();
                     sZPublicLoader.LearnSetup1LoadAdd();
@@ -69,7 +78,11 @@ public class DayTaskLearnDoneUI : FGUI
                 }
                 break;
             case "Btn_LearnSetup2":
-                if (SZPublicLoader.learnSetup2Loader.GetIsRuning())
+                if (IsTv)
+                {
+                    GlobalData.Instance.gameObject.AddComponent<LearnSetup2>();
+                }
+                else if (SZPublicLoader.learnSetup2Loader.GetIsRuning())
                 {
                     SZPublicLoader.learnSetup2Loader.ShowProgress();
                     sZPublicLoader.LearnSetup2LoadAdd();
@@ -80,7 +93,11 @@ public class DayTaskLearnDoneUI : FGUI
                 }
                 break;
             case "Btn_LearnSetup3":
-                if (SZPublicLoader.learnSetup3Loader.GetIsRuning())
+                if (IsTv)
+                {
+                    GlobalData.Instance.gameObject.AddComponent<LearnSetup3>();
+                }
+                else if (SZPublicLoader.learnSetup3Loader.GetIsRuning())
                 {
                     SZPublicLoader.learnSetup3Loader.ShowProgress();
                     sZPublicLoader.LearnSetup3LoadAdd();
@@ -92,7 +109,11 @@ public class DayTaskLearnDoneUI : FGUI
                 break;
             case "Btn_Story":
                 StoryLearnUI.step = 1;
-                if (SZPublicLoader.storyLearn1Load.GetIsRuning())
+                if (IsTv)
+                {
+                    GlobalData.Instance.gameObject.AddComponent<StoryLearnUI>();
+                }
+                else if (SZPublicLoader.storyLearn1Load.GetIsRuning())
                 {
                     SZPublicLoader.storyLearn1Load.ShowProgress();
                     sZPublicLoader.StoryLearn1LoadAdd();

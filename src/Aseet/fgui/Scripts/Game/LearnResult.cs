@@ -29,6 +29,8 @@ public class LearnResult : FGUI
         contentPane.GetChild("Text_Power").asTextField.text = "组词正确率：" + Game2.game2Rate + "%";
         contentPane.GetChild("Btn_DaKa").onClick.Add(OnClick);
         contentPane.GetChild("Btn_Return").onClick.Add(OnClick);
+        AddFarme(contentPane.GetChild("Btn_Return"));
+        AddFarme(contentPane.GetChild("Btn_DaKa"));
     }
 
     private void OnClick(EventContext e)
