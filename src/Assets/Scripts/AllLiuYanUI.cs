@@ -21,11 +21,7 @@ public class AllLiuYanUI : FGUI {
 
     public override void Start() {
 
-        if (userid == GlobalData.Uid) {
-            XmlCommand.GetMyWorkAllMessage(currentPage, loader);
-        } else {
-            XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
-        }
+        GetAllMessage();
 
         if (IsWeb) {
             loader.AddList(LoadFileType.AssetBundles, GlobalData.WebServer + "allliuyanui.unity3d", "");
@@ -140,11 +136,7 @@ public class AllLiuYanUI : FGUI {
             gcom.width = contentPane.width;
             gcom.height = contentPane.height;
 
-            if (userid == GlobalData.Uid) {
-                XmlCommand.GetMyWorkAllMessage(currentPage, loader);
-            } else {
-                XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
-            }
+            GetAllMessage();
 
             loader.StartDownAssetBundle(Init);
 
@@ -164,13 +156,17 @@ public class AllLiuYanUI : FGUI {
             gcom.width = contentPane.width;
             gcom.height = contentPane.height;
 
-            if (userid == GlobalData.Uid) {
-                XmlCommand.GetMyWorkAllMessage(currentPage, loader);
-            } else {
-                XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
-            }
+            GetAllMessage();
 
             loader.StartDownAssetBundle(Init);
+        }
+    }
+    //别人的留言用GetUserWorkAllMessage
+    void GetAllMessage() {
+        if (userid == GlobalData.Uid) {
+            XmlCommand.GetMyWorkAllMessage(currentPage, loader);
+        } else {
+            XmlCommand.GetUserWorkAllMessage(currentPage, userid, loader);
         }
     }
     public override void Update() {
