@@ -30,7 +30,6 @@ public class LearnResult : FGUI
         contentPane.GetChild("Btn_DaKa").onClick.Add(OnClick);
         contentPane.GetChild("Btn_Return").onClick.Add(OnClick);
         AddFarme(contentPane.GetChild("Btn_Return"));
-        AddFarme(contentPane.GetChild("Btn_DaKa"));
     }
 
     private void OnClick(EventContext e)
