@@ -87,4 +87,18 @@ public class TvTests
         Assert.Equal(2, Count(output, "GButton Btn_Story \"听故事\"\n  GComponent TVKaung\n"));
         Assert.Contains("GComponent MainUI", output.Substring(output.LastIndexOf("GComponent DayTaskLearnDoneUI")));
     }
+
+    [Fact]
+    public void ArrowsReachTheStoryListsReturnWhoseEnterBringsTheHomeBack()
+    {
+        // home: Down twice to 少儿故事, Enter; the list's start focus is its first story: Up to 返回, Enter
+        string output = PlayerRun.Run(Home + "key DownArrow\nkey DownArrow\nkey Return\nwait 2\ntree\nkey UpArrow\nkey Return\nwait 2\ntree\n",
+            "--tv", "--web", Map("qrlogin"));
+        int list = output.IndexOf("GComponent StoryListUI");
+        Assert.True(list > 0);
+        Assert.Contains("GComponent Story2", output.Substring(list));
+        string back = output.Substring(output.LastIndexOf("GComponent MainUI"));
+        Assert.True(output.LastIndexOf("GComponent MainUI") > list);
+        Assert.DoesNotContain("StoryListUI", back);
+    }
 }
