@@ -69,9 +69,10 @@ public class TvTests
     [Fact]
     public void TheMedalPopUpTheLessonAndItsResultScreensGoByKeysAlone()
     {
-        string next = "key DownArrow\nkey Return\nwait 2\n"; // to 下一步, Enter
+        string step1 = "key DownArrow\nkey DownArrow\nkey Return\nwait 2\n"; // step 1: down to 上一页, down to 下一步, Enter
+        string along = string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", 6)) + "key Return\nwait 2\n"; // steps 2, 3: right along the row to 下一步, Enter
         // the medal pop-up (framed), 学习中心, steps 1-3, the story plays on, the games, the result, 返回
-        string output = PlayerRun.Run(Agree + "key Return\nwait 3\ntree\nkey Return\nkey Return\nwait 3\ntree\n" + next + next + next + "wait 12\n" +
+        string output = PlayerRun.Run(Agree + "key Return\nwait 3\ntree\nkey Return\nkey Return\nwait 3\ntree\n" + step1 + along + along + "wait 12\n" +
             Picks("142423", "key Return\n") + "key Return\nwait 8\n" + Picks("231133", "key Return\nkey Return\n") + "wait 10\n" +
             Picks("443241", "key Return\n") + "wait 4\ntree\nkey Return\nwait 3\ntree\n", "--tv", "--web", Map("qrlogin"));
         Assert.Contains("    GButton Btn_Close \"关闭\"\n  GComponent TVKaung\n", output);
@@ -86,5 +87,12 @@ public class TvTests
             "key Return\ntree\nkey UpArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("todaydone"));
         Assert.Equal(2, Count(output, "GButton Btn_Story \"听故事\"\n  GComponent TVKaung\n"));
         Assert.Contains("GComponent MainUI", output.Substring(output.LastIndexOf("GComponent DayTaskLearnDoneUI")));
+
+        // step 2's 上一步: down from the first tile, Enter: step 1 again
+        output = PlayerRun.Run(Home + "key Return\nwait 3\n" + step1 + "tree\nkey DownArrow\nkey Return\nwait 2\ntree\n", "--tv", "--web", Map("qrlogin"));
+        string back = output.Substring(output.IndexOf("GComponent LearnSetup2"));
+        Assert.Contains("GButton Btn_Last \"上一步\"", back);
+        Assert.Contains("\nGComponent LearnSetup1\n  GButton Btn_DouZi1\n", back);
+        Assert.Equal(1, Count(output, "GComponent LearnSetup2"));
     }
 }
