@@ -71,10 +71,10 @@ public class TvTests
     {
         string step1 = "key DownArrow\nkey DownArrow\nkey Return\nwait 2\n"; // step 1: down to 上一页, down to 下一步, Enter
         string along = string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", 6)) + "key Return\nwait 2\n"; // steps 2, 3: right along the row to 下一步, Enter
-        // the medal pop-up (framed), 学习中心, steps 1-3, the story plays on, the games, the result, 返回
+        // the medal pop-up (framed), 学习中心, steps 1-3, the story plays on, the games, the result (打卡 unframed), 返回
         string output = PlayerRun.Run(Agree + "key Return\nwait 3\ntree\nkey Return\nkey Return\nwait 3\ntree\n" + step1 + along + along + "wait 12\n" +
             Picks("142423", "key Return\n") + "key Return\nwait 8\n" + Picks("231133", "key Return\nkey Return\n") + "wait 10\n" +
-            Picks("443241", "key Return\n") + "wait 4\ntree\nkey Return\nwait 3\ntree\n", "--tv", "--web", Map("qrlogin"));
+            Picks("443241", "key Return\n") + "wait 4\ntree\nkey RightArrow\nkey Return\nwait 3\ntree\n", "--tv", "--web", Map("qrlogin"));
         Assert.Contains("    GButton Btn_Close \"关闭\"\n  GComponent TVKaung\n", output);
         Assert.Contains("GTextField Text_Zi6 \"石\"", output.Substring(output.IndexOf("GComponent LearnSetup1")));
         Assert.Contains("POST https://api.sample.example/api/Home/FinishWords {\"ZuId\":2,", output);
