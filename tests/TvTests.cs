@@ -87,4 +87,28 @@ public class TvTests
         Assert.Equal(2, Count(output, "GButton Btn_Story \"听故事\"\n  GComponent TVKaung\n"));
         Assert.Contains("GComponent MainUI", output.Substring(output.LastIndexOf("GComponent DayTaskLearnDoneUI")));
     }
+
+    [Fact]
+    public void TheParentChecksKeypadTakesTheAnswerByKeysAndOpensTheSettings()
+    {
+        // 设置 from the home's 学习中心 by Up and Right; from 1: Down, Down, Right is 8; Down, Right is 确定 (a one-digit answer stays);
+        // Up three times, Left twice is 1, whose right answer 81 (39 + 42) opens the settings.
+        string output = PlayerRun.Run(Home + "key UpArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nwait 1\n" +
+            "key DownArrow\nkey DownArrow\nkey RightArrow\nkey Return\nkey DownArrow\nkey RightArrow\nkey Return\ntree\n" +
+            "key UpArrow\nkey UpArrow\nkey UpArrow\nkey LeftArrow\nkey LeftArrow\nkey Return\nwait 1\ntree\n", "--tv", "--web", Map("qrlogin"));
+        Assert.Contains("Text_Num1 \"39\"\n  GTextField Text_Num2 \"42\"\n  GTextField Text_Answer \"8\"\n", output);
+        int settings = output.LastIndexOf("GComponent SettingView");
+        Assert.True(settings > output.LastIndexOf("Text_Answer \"8\""));
+        Assert.DoesNotContain("JiaZhangQueRen", output.Substring(settings));
+    }
+
+    [Fact]
+    public void OnAPoemPageDownFromMyWorksReachesEveryonesWorks()
+    {
+        // the poem list by keys (the home's map area), Enter on its focused poem, Down from 我的作品 to 大家的作品, Enter
+        string output = PlayerRun.Run(Home + "key DownArrow\nkey LeftArrow\nkey Return\nwait 2\nkey Return\nwait 3\nkey DownArrow\nkey Return\nwait 2\ntree\n",
+            "--tv", "--web", Map("qrlogin"));
+        Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":1,\"ZuId\":2,\"Type\":0}", output);
+        Assert.Contains("GComponent OtherTSWork\n  GButton Btn_PaiHang \"排行\" [selected]", output);
+    }
 }
