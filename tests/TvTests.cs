@@ -87,4 +87,17 @@ public class TvTests
         Assert.Equal(2, Count(output, "GButton Btn_Story \"听故事\"\n  GComponent TVKaung\n"));
         Assert.Contains("GComponent MainUI", output.Substring(output.LastIndexOf("GComponent DayTaskLearnDoneUI")));
     }
+
+    [Fact]
+    public void ArrowsReachAParkTabWhoseEnterShowsItsList()
+    {
+        // the park's focus starts on its first piece: Up to 儿歌 above it, Right to 童谣, Enter
+        string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LeYuan\nwait 2\nkey UpArrow\nkey RightArrow\nkey Return\nwait 2\ntree\n",
+            "--tv", "--web", Map("qrlogin"));
+        Assert.Contains("POST https://api.sample.example/api/Home/GetLeYuanList {\"sclass\":1}", output);
+        string park = output.Substring(output.LastIndexOf("GComponent HappySquareUI"));
+        Assert.Contains("GTextField Text_Tip \"精选了12首童谣\"", park);
+        Assert.Contains("GButton Btn_TongYao \"童谣\" [selected]", park);
+        Assert.Contains("GComponent ZP702", park);
+    }
 }
