@@ -133,4 +133,17 @@ public class TvTests
         Assert.Contains("POST https://api.sample.example/api/Works/GetZuWorks {\"pageindex\":1,\"ZuId\":2,\"Type\":0}", output);
         Assert.Contains("GComponent OtherTSWork\n  GButton Btn_PaiHang \"排行\" [selected]", output);
     }
+
+    [Fact]
+    public void ArrowsReachAParkTabWhoseEnterShowsItsList()
+    {
+        // the park's focus starts on its first piece: Up to 儿歌 above it, Right to 童谣, Enter
+        string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LeYuan\nwait 2\nkey UpArrow\nkey RightArrow\nkey Return\nwait 2\ntree\n",
+            "--tv", "--web", Map("qrlogin"));
+        Assert.Contains("POST https://api.sample.example/api/Home/GetLeYuanList {\"sclass\":1}", output);
+        string park = output.Substring(output.LastIndexOf("GComponent HappySquareUI"));
+        Assert.Contains("GTextField Text_Tip \"精选了12首童谣\"", park);
+        Assert.Contains("GButton Btn_TongYao \"童谣\" [selected]", park);
+        Assert.Contains("GComponent ZP702", park);
+    }
 }
