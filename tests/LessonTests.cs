@@ -2,6 +2,8 @@
 // The tiles and answers are shuffled by UnityEngine.Random, which the engine stand-in seeds alike on every start,
 // so the right picks below are the same on every run.
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class LessonTests
@@ -25,6 +27,7 @@ public class LessonTests
         "click LearnGame/Btn_Zi3\nwait 1\nclick LearnGame/Btn_Zi3\nwait 1\nclick LearnGame/Btn_Zi3\nwait 1\nclick Popup2/Btn_Yes\nwait 1\n";
 
     static string TodayDone = System.IO.Path.Combine(PlayerRun.Root, "tests/data/todaydone/map.txt");
+    static string Peichen = System.IO.Path.Combine(PlayerRun.Root, "tests/data/peichen/map.txt"); // 12 matching characters
 
     // Each part is found after the one before it.
     static void InOrder(string output, params string[] parts)
@@ -50,6 +53,13 @@ public class LessonTests
     }
 
     [Fact]
+    public void Step1PageButtonsTurnToTheNextAndTheLastCharacter()
+    {
+        string output = PlayerRun.Run(Learn + "click LearnSetup1/Btn_NextPage\ntree\nclick LearnSetup1/Btn_NextPage\ntree\nclick LearnSetup1/Btn_LastPage\ntree\n");
+        InOrder(output, "Text_PY \"yuè\"", "Text_PY \"shuǐ\"", "Text_PY \"yuè\"");
+    }
+
+    [Fact]
     public void Step2WrongPickIsMarkedAndTheRightPicksLeadToStep3()
     {
         string output = PlayerRun.Run(Learn + "click LearnSetup1/Btn_Next\nclick LearnSetup2/Com_Zi1\ntree\nwait 1\n" +
@@ -58,6 +68,17 @@ public class LessonTests
         InOrder(output, "Text_Zi \"山\"", "Com_Zi1\n    GImage n0\n    GTextField Text_Zi \"石\"\n    GComponent Com_Movie\n      GImage Img_Wrong",
             "Com_Zi3\n    GImage n0\n    GTextField Text_Zi \"山\"\n    GComponent Com_Movie\n      GImage Img_Right",
             "content \"游戏通关\"", "GComponent LearnSetup3");
+    }
+
+    // Six of the twelve matching characters are shown; each pick shuffles them again, and the asked one is always among them.
+    [Fact]
+    public void Step2WithMoreThanSixMatchingCharactersAlwaysShowsTheAskedOne()
+    {
+        string output = PlayerRun.Run(Learn + "click LearnSetup1/Btn_Next\n" + string.Concat(Enumerable.Repeat("click LearnSetup2/Com_Zi1\nwait 2\ntree\n", 4)), "--web", Peichen);
+        string[] screens = output.Split("GComponent LearnSetup2\n").Skip(1).ToArray();
+        Assert.Equal(4, screens.Length);
+        foreach (string screen in screens)
+            Assert.Contains("    GTextField Text_Zi \"" + Regex.Match(screen, "^  GTextField Text_Zi \"(.)\"").Groups[1].Value + "\"", screen);
     }
 
     [Fact]

@@ -83,10 +83,15 @@ public class ReviewTests
         Assert.Contains("GComponent ReserveUI\n  GList List_Com\n    GComponent Unit", screens[3]);
     }
 
+    // 再来一次 speaks the characters in a new order; the seeded Random gives the same one on every run.
+    static readonly string[] Again = { "4_人", "16_禾", "15_木", "13_田", "17_竹", "10_火", "9_水", "3_三", "14_土", "18_米", "1_一", "11_山", "5_口", "8_月", "12_石", "2_二", "7_日", "6_手" };
+
     [Fact]
     public void ReviewTestWithoutMistakesShowsTheCleanResultAndExitRefreshesTheMap()
     {
-        string output = PlayerRun.Run(Unit1 + "click ReserveStartUI/Btn_Test\n" + Taps(SpokenOrder()) + "wait 2\ntree\nclick ReserveStartUI/Com_Result1/Btn_Exit\nwait 2\ntree\n");
+        string output = PlayerRun.Run(Unit1 + "click ReserveStartUI/Btn_Test\n" + Taps(SpokenOrder()) + "wait 2\ntree\nclick ReserveStartUI/Com_Result1/Btn_Again\n" +
+            Taps(Again) + "wait 2\nclick ReserveStartUI/Com_Result1/Btn_Exit\nwait 2\ntree\n");
+        Assert.Equal(2, Count(output, Api + "Review/CompleteReview"));
         Assert.Matches(Regex.Escape(Api) + @"Review/CompleteReview \{""Id"":1,""YTime"":\d+\.\d+,""Score"":100,""CuoZi"":"""",""CuoZiId"":""""\}", output);
         Assert.Matches("Com_Result1\n    GTextField Text_Time \"00分\\d\\d秒\"", output);
         Assert.Equal(2, Count(output, Api + "Review/GetUnitList"));

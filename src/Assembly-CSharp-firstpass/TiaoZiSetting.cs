@@ -70,6 +70,7 @@ public class TiaoZiSetting : FGUI
 		{
 			FairyGUI.GComponent asCom2 = asCom.GetChild("List_Zi").asList.GetChildAt(i).asCom;
 			asCom2.GetChild("Text_Zi").asTextField.color = Color.black;
+			asCom2.onClick.Remove(new FairyGUI.EventCallback1(this.OnClick));
 			if (GlobalData.ZiAllLearnDone)
 			{
 				asCom2.GetChild("Text_Zi").asTextField.text = array[i];

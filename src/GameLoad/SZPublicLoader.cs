@@ -360,6 +360,7 @@ public class SZPublicLoader : FGUI
         {
             Game1Loader.AddList(LoadFileType.AssetBundles, gameSound + "Web/learngame" + unit + "_" + (LearnZuId - 5 * (unit - 1)) + "_2" + ".unity3d", unit + "_" + (LearnZuId - 5 * (unit - 1)) + "_2" + ".unity3d");
         }
+        ziIdArray = GlobalData.LearnJson["Data"]["PeichenziId"].ValueAsString().Split('|');
         for (int i = 0; i < ziIdArray.Length; i++)
         {
             Game1Loader.AddList(LoadFileType.Audio, GlobalData.Zi(int.Parse(ziIdArray[i]), 1), "zi" + ziIdArray[i]); //拼音

@@ -255,6 +255,16 @@ public class LearnSetup1 : FGUI
                 isNextClick = true;
                 Dispose();
                 break;
+            case "Btn_NextPage":
+                if (CurrentZiLen < ZiLeranNum - 1) NextZi();
+                break;
+            case "Btn_LastPage":
+                if (CurrentZiLen > 0)
+                {
+                    CurrentZiLen = CurrentZiLen - 2;
+                    NextZi();
+                }
+                break;
 
         }
     }

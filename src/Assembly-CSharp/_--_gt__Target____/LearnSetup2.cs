@@ -208,7 +208,7 @@ public class LearnSetup2 : FGUI
 
             string peichenzi1 = "";//汉字
             int oldwordpos = -1;
-            for (int i = 0; i < randomword.Split('|').Length; i++)
+            for (int i = 0; i < newrightwords.Split('|').Length; i++)
             {
                 oldwordpos++;
                 if(newrightwords.Split('|')[i] == randomword.Split('|')[currentZiNum])

@@ -802,7 +802,7 @@ public class MainUI:FGUI
             AudioManager.Play_AudioEffectBDic();
             AchieveOpen.GetController("c1").SetSelectedIndex(0);
             AchieveOpen.GetChild("Text_Introduce").asTextField.text = "你承包了整个小笨猫识字，赠予你“识字贵宾”的勋章！";
-            Texture texture = loader.GetTextureData("chengjiu/pic/" + 28 + "_1.png");
+            Texture texture = loader.GetTextureData("chengjiu/pic/" + 30 + "_1.png");
             ((MyGLoader)AchieveOpen.GetChild("Loader_Img").asLoader).texture = new NTexture(texture);
           
         },false);
@@ -1003,7 +1003,7 @@ public class MainUI:FGUI
                                 } else {
                                     if (SZPublicLoader.storyLearn2Load.GetIsRuning()) {
                                         SZPublicLoader.storyLearn2Load.ShowProgress();
-                                        sZPublicLoader.StoryLearn1LoadAdd();
+                                        sZPublicLoader.StoryLearn2LoadAdd();
                                     } else {
                                         GlobalData.Instance.gameObject.AddComponent<StoryLearnUI>().ShowUI();
                                     }
@@ -1019,7 +1019,7 @@ public class MainUI:FGUI
                                 } else {
                                     if (SZPublicLoader.storyLearn3Load.GetIsRuning()) {
                                         SZPublicLoader.storyLearn3Load.ShowProgress();
-                                        sZPublicLoader.StoryLearn1LoadAdd();
+                                        sZPublicLoader.StoryLearn3LoadAdd();
                                     } else {
                                         GlobalData.Instance.gameObject.AddComponent<StoryLearnUI>().ShowUI();
                                     }
@@ -1190,7 +1190,7 @@ public class MainUI:FGUI
             {
                 loaderProgress.Dispose(false);
             }
-            for (int i = 0; i < GRoot.inst.numChildren; i++)
+            for (int i = GRoot.inst.numChildren - 1; i >= 0; i--)
             {
                 GRoot.inst.GetChildAt(i).Dispose();
             }
@@ -1202,7 +1202,7 @@ public class MainUI:FGUI
             //释放数据
             AudioManager.StopAllSound();
             Resources.UnloadUnusedAssets();
-            for (int i = 0; i < GRoot.inst.numChildren; i++)
+            for (int i = GRoot.inst.numChildren - 1; i >= 0; i--)
             {
                 GRoot.inst.GetChildAt(i).Dispose();
             }

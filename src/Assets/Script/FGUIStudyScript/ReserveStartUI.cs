@@ -576,14 +576,14 @@ public class ReserveStartUI : FGUI
                 Com_Result1.GetChild("Text_Time").asTextField.text = ChangeTime(time);
 
 
-                Com_Result1.GetChild("Btn_PaiHang").onClick.Add(() =>
+                Com_Result1.GetChild("Btn_PaiHang").onClick.Set(() =>
                 {
                     HideAllFarme();
                     GlobalData.Instance.gameObject.AddComponent<PaiHangUI>().id = Num + 1;
                 });
 
 
-                Com_Result1.GetChild("Btn_Again").onClick.Add(() =>
+                Com_Result1.GetChild("Btn_Again").onClick.Set(() =>
                 {
                     RemoveAllFarme();
 
@@ -598,7 +598,7 @@ public class ReserveStartUI : FGUI
 
                 });
 
-                Com_Result1.GetChild("Btn_Exit").onClick.Add(() =>
+                Com_Result1.GetChild("Btn_Exit").onClick.Set(() =>
                 {
                     Dispose(false);
                     GlobalData.Instance.gameObject.GetComponent<ReserveUI>().RefreshState();
@@ -633,7 +633,7 @@ public class ReserveStartUI : FGUI
 
 
 
-                Com_Result2.GetChild("Btn_PaiHang").onClick.Add(() =>
+                Com_Result2.GetChild("Btn_PaiHang").onClick.Set(() =>
                 {
 
                     HideAllFarme();
@@ -641,7 +641,7 @@ public class ReserveStartUI : FGUI
                 });
 
 
-                Com_Result2.GetChild("Btn_Again").onClick.Add(() =>
+                Com_Result2.GetChild("Btn_Again").onClick.Set(() =>
                 {
                     RemoveAllFarme();
 
@@ -655,7 +655,7 @@ public class ReserveStartUI : FGUI
 
                 });
 
-                Com_Result2.GetChild("Btn_Exit").onClick.Add(() =>
+                Com_Result2.GetChild("Btn_Exit").onClick.Set(() =>
                 {
                     Dispose(false);
 

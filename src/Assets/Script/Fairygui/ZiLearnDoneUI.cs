@@ -79,6 +79,7 @@ public class ZiLearnDoneUI : FGUI
             {
                 List_Zi.GetChildAt(i).asCom.GetChild("Text_Zi").asTextField.text = "Null";
             }
+            obj.asCom.onClick.Remove(OnClick);
         }
 
     }

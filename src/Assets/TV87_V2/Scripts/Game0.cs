@@ -156,6 +156,10 @@ public class Game0 : FGUI
         {
             zu=GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
         }
+        if(GlobalData.TestLearnay!=0)
+        {
+            zu=GlobalData.TestLearnay;
+        }
         group=(int)Mathf.Ceil(zu/5.0f);
         
         Debug.Log(zu);
@@ -331,7 +335,7 @@ public class Game0 : FGUI
             AudioManager.AudioManagerDispose();
             Dispose();
         }
-        else if(s=="Btn_Laba")      //喇叭按钮
+        else if(s=="Btn_Laba"&&currentZiNum<GlobalData.LearnZiCount)      //喇叭按钮
         {
            AddMp3();
         }

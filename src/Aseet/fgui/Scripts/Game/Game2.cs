@@ -189,6 +189,11 @@ public class Game2 : FGUI
             learnDay = GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
         }
 
+        if (GlobalData.TestLearnay != 0)
+        {
+            learnDay = GlobalData.TestLearnay;
+        }
+
         group = (int)Mathf.Ceil(learnDay / (float)5);
         UIPackage.AddPackage(loader.GetAssetBundle(group + "_" + (learnDay - 5 * (group - 1)) + "_3.unity3d"));
         AddGuiToScreen("LearnGame" + group + "_" + (learnDay - 5 * (group - 1)) + "_3", "LearnGame");

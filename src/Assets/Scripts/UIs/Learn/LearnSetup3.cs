@@ -190,7 +190,7 @@ public class LearnSetup3 : FGUI
         ziIdArray = GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|');
         string str = GlobalData.LearnJson["Data"]["Zipingyinc"].ValueAsString().Split('$')[currentZiNum];
         
-        Debug.Log(loader.GetAudio(GlobalData.PinYin(str.Split('|')[num]),false).length);
+        Debug.Log(loader.GetAudio(str.Split('|')[num],false).length);
         AudioManager.PlayAudioEffectB(
             loader.GetAudio(str.Split('|')[num],false),
             () =>

@@ -59,7 +59,7 @@ public class Game1 : FGUI
     {
         if (IsTv)
         {
-            ziIdArray = GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|');
+            ziIdArray = GlobalData.LearnJson["Data"]["PeichenziId"].ValueAsString().Split('|');
 
             int temp = 1;
             if (GlobalData.IsReview)
@@ -150,6 +150,10 @@ public class Game1 : FGUI
         else
         {
             temp = GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
+        }
+        if (GlobalData.TestLearnay != 0)
+        {
+            temp = GlobalData.TestLearnay;
         }
         group = (int)Mathf.Ceil((float)temp / 5f);
         UIPackage.AddPackage(loader.GetAssetBundle("" + group + "_" + (temp - 5 * (group - 1)) + "_2.unity3d", false));

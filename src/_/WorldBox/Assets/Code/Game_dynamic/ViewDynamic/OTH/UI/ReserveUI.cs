@@ -73,7 +73,7 @@ public class ReserveUI : FGUI
             {
                 if (asd == -1)
                 {
-                    asd = i;
+                    asd = i - min;
                 }
                 GC.GetChild("Text_AddTime").asTextField.text ="没有数据";
             }
@@ -166,12 +166,13 @@ public class ReserveUI : FGUI
             yield break;
         }
         yield return new WaitForEndOfFrame();
+        int min = (GlobalData.Session - 1) * (int)Mathf.Ceil(30);
         for (int i = 0; i < List_Com.numChildren; i++)
         {
-            AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30, 140);
-            AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20, 140);
+            AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30, 140);
+            AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20, 140);
         }
-        int len = GlobalData.Session * (int)Mathf.Ceil(30);
+        int len = List_Com.numChildren;
         RightDownAction = () =>
         {
             if (raycom.name.Substring(0, 2) == "ZP")
@@ -186,12 +187,12 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + num));
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + (num + min)));
             }
             else if (raycom.name.Length >= 5 && raycom.name.Substring(0, 5) == "Grade")
             {
@@ -205,20 +206,20 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num]["Id"]));
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"]));
             }
             else if (raycom.name == "Btn_Return")
             {
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
@@ -238,12 +239,12 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + num));
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + (num + min)));
             }
             else if (raycom.name.Length >= 5 && raycom.name.Substring(0, 5) == "Grade")
             {
@@ -256,20 +257,20 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num]["Id"])); ;
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"])); ;
             }
             else if (raycom.name == "Btn_WrongZi")
             {
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
@@ -288,12 +289,12 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), false, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num]["Id"]));;
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"]));;
             }
             else if (raycom.name == "Btn_Return" || raycom.name == "Btn_WrongZi")
             {
@@ -304,12 +305,12 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), false, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + num));
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + (num + min)));
             }
         };
         UpDownAction = () =>
@@ -324,20 +325,20 @@ public class ReserveUI : FGUI
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), false, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + num));
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("ZP" + (num + min)));
             }
             else if (raycom.name.Substring(0, 2) == "ZP")
             {
                 RemoveAllFarme();
                 for (int i = 0; i < List_Com.numChildren; i++)
                 {
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + i), true, 30 - List_Com.scrollPane.posX, 140);
-                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("ZP" + (i + min)), true, 30 - List_Com.scrollPane.posX, 140);
+                    AddFarme(List_Com.GetChildAt(i).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[i + min]["Id"]), true, 20 - List_Com.scrollPane.posX, 140);
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), false, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
@@ -366,7 +367,7 @@ public class ReserveUI : FGUI
             int min = (GlobalData.Session - 1) * (int)Mathf.Ceil(30);
             for (int i = min; i < len; i++)
             {
-                GComponent GC = List_Com.GetChildAt(i).asCom;
+                GComponent GC = List_Com.GetChildAt(i - min).asCom;
                 if (jd["Data"].ValueAsArray()[i]["AddTime"] != null)
                 {
                     GC.GetChild("Text_AddTime").asTextField.text = jd["Data"].ValueAsArray()[i]["AddTime"].ValueAsString();
