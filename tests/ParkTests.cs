@@ -51,6 +51,14 @@ public class ParkTests
     }
 
     [Fact]
+    public void PlayPausesAndGoesOnFromThere()
+    {
+        string output = PlayerRun.Run(Song + "wait 1\nclick ErGeUI/Btn_Play\nwait 2\ntree\nclick ErGeUI/Btn_Play\nwait 1\ntree\n");
+        Assert.Contains("Text_Time \"00:01\"", Screen(output, "ErGeUI", 1));
+        Assert.Contains("Text_Time \"00:03\"", Screen(output, "ErGeUI", 2));
+    }
+
+    [Fact]
     public void RecordingAsksANameRecordsPlaysBackUploadsAndAwardsTheFirstMedal()
     {
         string data = PlayerRun.NewDataDir();
@@ -134,6 +142,23 @@ public class ParkTests
         Assert.Contains("Btn_Confirm \"确定\"", Screen(output, "LingDuBiaoZhun"));
         Assert.Contains("Text_AddTime", Screen(output, "MyWorkTwo"));
         Assert.Contains("\nGComponent OtherWrokErGe\n", output.Substring(output.LastIndexOf("GComponent MyWorkTwo")));
+    }
+
+    [Fact]
+    public void AnotherTabOfTwistersAndRhymesOthersWorksStartsAtItsFirstPage()
+    {
+        string output = PlayerRun.Run(Park + "click HappySquareUI/Btn_RaoKouLing\nclick HappySquareUI/List_Works/ZP701\nclick RaoKouLingUI/Btn_OtherWork\n" +
+            "click OtherWrokRaoKouLing/Btn_Next\nclick OtherWrokRaoKouLing/Btn_NewPost\ntree\nclick OtherWrokRaoKouLing/Btn_Return\nclick RaoKouLingUI/Btn_Return\n" +
+            "click HappySquareUI/Btn_TongYao\nclick HappySquareUI/List_Works/ZP701\nclick TongYaoUI/Btn_OtherWork\nclick OtherWrokTongYao/Btn_Next\n" +
+            "click OtherWrokTongYao/Btn_NewPost\ntree\n", "--web", Path.Combine(PlayerRun.Root, "tests/data/nobirthday/map.txt"));
+        Assert.Equal(2, Regex.Matches(output, "GetZuWorks \\{\"pageindex\":2,\"ZuId\":701,\"Type\":0\\}").Count);
+        Assert.Equal(2, Regex.Matches(output, "GetZuWorks \\{\"pageindex\":1,\"ZuId\":701,\"Type\":1\\}").Count);
+        foreach (string name in new[] { "OtherWrokRaoKouLing", "OtherWrokTongYao" })
+        {
+            string screen = Screen(output, name);
+            Assert.Contains("Text_AgeAndName \"小红\"", screen); // a user without a birthday
+            Assert.Contains("Text_Page \"1/2\"\n  GButton Btn_Next", screen);
+        }
     }
 
     [Fact]

@@ -89,6 +89,19 @@ public class TangPoemTests
     }
 
     [Fact]
+    public void AWordOfALaterStepPlaysThatStepsWordOnly()
+    {
+        PlayerRun.Run(Poem + "click TangShi/Btn_Listen\n" + Next + Next + Next + "wait 2\nclick TSLearnUI/List_Zi/0\n");
+        Assert.Contains("\n14\n", PlayerRun.Log); // 春 of the second line, not 燕 of the title or the first line
+        Assert.DoesNotContain("\n13\n", PlayerRun.Log);
+
+        const string NextLine = "click TSLeranCanvasSimple/Panel/Btn_Next\n";
+        PlayerRun.Run(Poem + "add TSLearnSimple\n" + NextLine + NextLine + NextLine + "wait 2\nclick TSLeranCanvasSimple/Panel/Btn_Zi6\n");
+        Assert.Contains("\n14\n", PlayerRun.Log);
+        Assert.DoesNotContain("\n13\n", PlayerRun.Log);
+    }
+
+    [Fact]
     public void RecordingAPoemAsksForANameThenRecordsListensBackAndUploads()
     {
         string output = PlayerRun.Run(Poem + "click TangShi/Btn_PostLuYin\ntree\ntype TangShi/Com_ChangeName/Text_Name 小明\nclick TangShi/Com_ChangeName/Btn_Confirm\n" +
@@ -153,6 +166,14 @@ public class TangPoemTests
         Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"xbmsz\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
         Assert.Contains("GButton Btn_GuanZhu \"关注\" [selected]", output);
         Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.OnWeiXinShareClick 1 https://wx.ixmenix.com/ReaderShareApp/2001/", output);
+    }
+
+    [Fact]
+    public void OthersWorksListAUserWithoutABirthday()
+    {
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_OtherWork\ntree\n", "--web", Map("nobirthday"));
+        Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
+        Assert.Contains("Text_AgeAndName \"小明\"", output);
     }
 
     [Fact]

@@ -102,7 +102,7 @@ public class OtherWrokRaoKouLing : FGUI
             else
                 (com.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "default.png", false);
             int age = 1;
-           if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null)
+           if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 int year = DateTime.Now.Year;
                 age = year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
@@ -212,6 +212,9 @@ public class OtherWrokRaoKouLing : FGUI
                 Dispose(false);
                 break;
             case "Btn_PaiHang":
+                CurrentPage = 1;
+                Btn_Last.visible = false;
+                Btn_Next.visible = true;
                 PlayClickSound();
                 if (SelectBtn != null)
                 {
@@ -228,6 +231,9 @@ public class OtherWrokRaoKouLing : FGUI
                 loader.StartDownAssetBundle(Init, false);
                 break;
             case "Btn_NewPost":
+                CurrentPage = 1;
+                Btn_Last.visible = false;
+                Btn_Next.visible = true;
                 PlayClickSound();
                 if (SelectBtn != null)
                 {
@@ -243,6 +249,9 @@ public class OtherWrokRaoKouLing : FGUI
                 loader.StartDownAssetBundle(Init, false);
                 break;
             case "Btn_LingDuYuan":
+                CurrentPage = 1;
+                Btn_Last.visible = false;
+                Btn_Next.visible = true;
                 PlayClickSound();
                 if (SelectBtn != null)
                 {

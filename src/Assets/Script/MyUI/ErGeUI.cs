@@ -308,7 +308,7 @@ public class ErGeUI : FGUI
             {
 
                 ShiScrollNum++;
-                dealyTime = loader.GetAudio("TSJu" + zuid + (ShiScrollNum + 1)).length + 2;
+                dealyTime = loader.GetAudio("TSJu" + zuid + "_" + (ShiScrollNum + 1)).length + 2;
 
                 if (ShiScrollNum == 0)
                 {
@@ -545,6 +545,10 @@ public class ErGeUI : FGUI
                     {
                         StopAllCoroutines();
                         StartCoroutine(LingDu());
+                    }
+                    else
+                    {
+                        audioSource.Play();
                     }
                 }
                 break;

@@ -108,6 +108,7 @@ public class TSIntroduce : FGUI
                     ShowFarme(Btn_ZhuShi);
                     selectedBtn.touchable = false;
                     Text_Introduce.text = jd["Data"]["zhushi"].ValueAsString();
+                    SetIntroduceHeight();
                     break;
                 }
 
@@ -123,6 +124,7 @@ public class TSIntroduce : FGUI
                     ShowFarme(Btn_YiWen);
                     selectedBtn.touchable = false;
                     Text_Introduce.text = jd["Data"]["yiwen"].ValueAsString();
+                    SetIntroduceHeight();
                     break;
                 }
 
@@ -138,6 +140,7 @@ public class TSIntroduce : FGUI
                     selectedBtn = Btn_ShangXi;
                     selectedBtn.touchable = false;
                     Text_Introduce.text = jd["Data"]["jianshang"].ValueAsString();
+                    SetIntroduceHeight();
                     break;
                 }
 

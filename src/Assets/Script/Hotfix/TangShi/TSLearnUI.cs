@@ -120,7 +120,7 @@ public class TSLearnUI:FGUI
             addCount++;
             GComponent item2 = List_Zi.AddItemFromPool().asCom;
             int id = pointId[pointZi.Count - 1 - i];
-            item2.onClick.Add(()=> {
+            item2.onClick.Set(()=> {
                 OnZiClick(id);
             });
             item2.GetChild("Text_Zi").asTextField.text = pointZi[pointZi.Count - 1 - i];
@@ -208,7 +208,7 @@ public class TSLearnUI:FGUI
                         addCount++;
                         GComponent item2 = List_Zi.AddItemFromPool().asCom;
                         int id = pointId[pointZi.Count - 1 - i];
-                        item2.onClick.Add(() => {
+                        item2.onClick.Set(() => {
                             OnZiClick(id);
                         });
                         item2.GetChild("Text_Zi").asTextField.text = pointZi[pointZi.Count - 1 - i];
@@ -257,7 +257,7 @@ public class TSLearnUI:FGUI
                         addCount++;
                         GComponent item2 = List_Zi.AddItemFromPool().asCom;
                         int id = pointId[pointZi.Count - 1 - i];
-                        item2.onClick.Add(() => {
+                        item2.onClick.Set(() => {
                             OnZiClick(id);
                         });
                         item2.GetChild("Text_Zi").asTextField.text = pointZi[pointZi.Count - 1 - i];
@@ -306,7 +306,7 @@ public class TSLearnUI:FGUI
                         addCount++;
                         GComponent item2 = List_Zi.AddItemFromPool().asCom;
                         int id = pointId[pointZi.Count - 1 - i];
-                        item2.onClick.Add(() => {
+                        item2.onClick.Set(() => {
                             OnZiClick(id);
                         });
                         item2.GetChild("Text_Zi").asTextField.text = pointZi[pointZi.Count - 1 - i];
@@ -373,7 +373,7 @@ public class TSLearnUI:FGUI
                         addCount++;
                         GComponent item2 = List_Zi.AddItemFromPool().asCom;
                         int id = pointId[pointZi.Count - 1 - i];
-                        item2.onClick.Add(() => {
+                        item2.onClick.Set(() => {
                             OnZiClick(id);
                         });
                         item2.GetChild("Text_Zi").asTextField.text = pointZi[pointZi.Count - 1 - i];
@@ -422,7 +422,7 @@ public class TSLearnUI:FGUI
                         addCount++;
                         GComponent item2 = List_Zi.AddItemFromPool().asCom;
                         int id = pointId[pointZi.Count - 1 - i];
-                        item2.onClick.Add(() => {
+                        item2.onClick.Set(() => {
                             OnZiClick(id);
                         });
                         item2.GetChild("Text_Zi").asTextField.text = pointZi[pointZi.Count - 1 - i];

@@ -160,7 +160,7 @@ public class TSShow : FGUI
             }
            
             int age = 1;
-            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null)
+            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 age = dt.Year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0,4))+1;
             }

@@ -139,6 +139,7 @@ public class TSLearnSimple : FGUI
         {
             count++;
             int id = pointId[i];
+            TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.RemoveAllListeners();
             TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.AddListener(delegate { OnZiClick(id); });
             TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).gameObject.SetActive(true);
             TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).transform.Find("Text").GetComponent<Text>().text = pointZi[i];
@@ -374,6 +375,7 @@ public class TSLearnSimple : FGUI
             {
                 count++;
                 int id = pointId[i];
+                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.RemoveAllListeners();
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.AddListener(delegate { OnZiClick(id); });
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).gameObject.SetActive(true);
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).transform.Find("Text").GetComponent<Text>().text = pointZi[i];
@@ -423,6 +425,7 @@ public class TSLearnSimple : FGUI
             {
                 count++;
                 int id = pointId[i];
+                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.RemoveAllListeners();
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.AddListener(delegate { OnZiClick(id); });
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).gameObject.SetActive(true);
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).transform.Find("Text").GetComponent<Text>().text = pointZi[i];
@@ -472,6 +475,7 @@ public class TSLearnSimple : FGUI
             {
                 count++;
                 int id = pointId[i];
+                TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.RemoveAllListeners();
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.AddListener(delegate { OnZiClick(id); });
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).gameObject.SetActive(true);
                 TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).transform.Find("Text").GetComponent<Text>().text = pointZi[i];
@@ -544,6 +548,7 @@ public class TSLearnSimple : FGUI
                 {
                     count++;
                     int id = pointId[i];
+                    TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.RemoveAllListeners();
                     TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.AddListener(delegate { OnZiClick(id); });
                     TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).gameObject.SetActive(true);
                     TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).transform.Find("Text").GetComponent<Text>().text = pointZi[i];
@@ -593,6 +598,7 @@ public class TSLearnSimple : FGUI
                 {
                     count++;
                     int id = pointId[i];
+                    TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.RemoveAllListeners();
                     TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).GetComponent<Button>().onClick.AddListener(delegate { OnZiClick(id); });
                     TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).gameObject.SetActive(true);
                     TSCanvas.transform.Find("Panel").Find("Btn_Zi" + (6 - pointZi.Count + count)).transform.Find("Text").GetComponent<Text>().text = pointZi[i];

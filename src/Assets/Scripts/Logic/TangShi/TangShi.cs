@@ -103,7 +103,7 @@ public class TangShi : FGUI {
             com.onClick.Add(OnClick);
             com.name = "Zi" + jd["Data"]["WordId"].ValueAsString().Split('|')[i];
         }
-        var tishuFuhao = new char[] { '》', '《', '>', '<', '！', '？', '）', '（', ')', ')', '】', '【', ' ', ']', '[', ',', '.', '?', '!', '\'', '"' ,'·'};
+        var tishuFuhao = new char[] { '》', '《', '>', '<', '！', '？', '）', '（', ')', '(', '】', '【', ' ', ']', '[', ',', '.', '?', '!', '\'', '"' ,'·'};
         int txt_py_num = 0;
         string Title = jd["Data"]["biaoti"].ValueAsString();
         for (int i = 0; i < Title.Length; i++) {

@@ -820,6 +820,12 @@ public class LeYuanLuYin : FGUI
         if (recordTimer < 10)
         {
             recordedClip = null;
+            //结束录音
+            Microphone.End(null);
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+            {
+                StopRecode();
+            }
             GlobalData.popTip.Show("录音时间太短了,请重新录制", PopType.POPTYPE_RIGTH_CLOSE);
             Btn_Play.touchable = false;
             Btn_Play.grayed = true;
@@ -830,40 +836,44 @@ public class LeYuanLuYin : FGUI
             return;
         }
 
-        //修改数据长度
-        lastTime = Microphone.GetPosition(null);
-        float[] data = new float[recordedClip.samples * recordedClip.channels];
-        recordedClip.GetData(data, 0);
-
-        float[] data2 = new float[lastTime * recordedClip.channels];
-
-
-        for (int i = 0; i < data2.Length; i++)
+        //iOS用原生录音，结束和转档在下面的iOS分支
+        if (Application.platform != RuntimePlatform.IPhonePlayer)
         {
-            data2[i] = data[i];
+            //修改数据长度
+            lastTime = Microphone.GetPosition(null);
+            float[] data = new float[recordedClip.samples * recordedClip.channels];
+            recordedClip.GetData(data, 0);
+
+            float[] data2 = new float[lastTime * recordedClip.channels];
+
+
+            for (int i = 0; i < data2.Length; i++)
+            {
+                data2[i] = data[i];
+            }
+
+            recordedClip = AudioClip.Create("SI" + GlobalData.Uid, lastTime, recordedClip.channels,
+                                           recordedClip.frequency, false);
+            recordedClip.SetData(data2, 0);
+
+            Debug.Log("recordedClip:" + recordedClip + "\n");
+
+            //finish recording
+            Microphone.End(null);
+
+            //保存为wav文件
+            string path = Application.persistentDataPath;
+
+
+            WavUtility.FromAudioClip("SI" + GlobalData.Uid, recordedClip, out path, true, "recordings");
+
+            LAMEPreset preset = LAMEPreset.ABR_128;
+
+            WaveToMP3(wavPath, saveMp3Path, preset);
+
+
+            mp3url = "File://" + saveMp3Path;
         }
-
-        recordedClip = AudioClip.Create("SI" + GlobalData.Uid, lastTime, recordedClip.channels,
-                                       recordedClip.frequency, false);
-        recordedClip.SetData(data2, 0);
-
-        Debug.Log("recordedClip:" + recordedClip + "\n");
-
-        //finish recording
-        Microphone.End(null);
-
-        //保存为wav文件
-        string path = Application.persistentDataPath;
-
-
-        WavUtility.FromAudioClip("SI" + GlobalData.Uid, recordedClip, out path, true, "recordings");
-
-        LAMEPreset preset = LAMEPreset.ABR_128;
-
-        WaveToMP3(wavPath, saveMp3Path, preset);
-
-
-        mp3url = "File://" + saveMp3Path;
 
 
         audioSource.clip = null;

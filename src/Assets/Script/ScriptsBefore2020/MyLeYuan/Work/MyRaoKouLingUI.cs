@@ -89,6 +89,7 @@ public class MyRaoKouLingWork : FGUI
             gc.GetChild("Text_ShiName").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["biaoti"].ValueAsString();
             gc.GetChild("Text_Zan").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["Zan"].ValueAsInt().ToString();
             gc.GetChild("Text_HaoPing").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["GoodRate"].ValueAsInt().ToString();
+            gc.GetChild("Img_LingDu").visible = false;
             if (jd["Data"]["item"].ValueAsArray()[i]["IsLingDu"] != null)
             {
                 if (jd["Data"]["item"].ValueAsArray()[i]["IsLingDu"].ValueAsBoolean())

@@ -141,7 +141,7 @@ public class OtherTSWork : FGUI
                     AddUrl(GlobalData.LibRemote + "default.png",false);
             }
 
-            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null)
+            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 int nowYear = System.DateTime.Now.Year;
                 int birthYear = int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4));
