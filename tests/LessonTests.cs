@@ -143,4 +143,21 @@ public class LessonTests
         InOrder(output.Substring(before), "GetZuWordInfo {\"ZuId\":2}", "GComponent StoryLearnUI");
         Assert.DoesNotContain("GComponent ZiLearnDoneUI", output.Substring(before));
     }
+
+    [Fact]
+    public void TvStoryFetchesTheLessonsOwnPagesAllFiveByItsPlaceInTheGroup()
+    {
+        // TV: the agreement, the QR login (qrlogin answers), the medal pop-up closed, 学习中心
+        string home = "wait 3\nkey Return\nkey DownArrow\nkey Return\nkey UpArrow\nkey Return\nwait 3\nkey Return\nkey Return\nwait 3\n";
+        // lesson 6, the first of the second group, today's task done: 听故事
+        string output = PlayerRun.Run(home + "key DownArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nwait 2\ntree\n",
+            "--tv", "--web", System.IO.Path.Combine(PlayerRun.Root, "tests/data/lesson6/map.txt"));
+        Assert.Contains("GComponent StoryLearnUI\n  GList List_Story\n    GComponent StoryPage\n      MyGLoader Loader_Story texture 2_1_1\n", output);
+        // lesson 2: steps 1-3 by keys, the story's pages 1-3, Game0 by its right picks (1 4 2 4 2 3 from the left), then the story's page 4
+        string along = string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", 6)) + "key Return\nwait 2\n";
+        string picks = string.Concat(System.Linq.Enumerable.Select("142423", p => string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", p - '1')) + "key Return\nwait 1\n"));
+        output = PlayerRun.Run(home + "key DownArrow\nkey DownArrow\nkey Return\nwait 2\n" + along + along + "wait 12\n" + picks + "key Return\ntree\n",
+            "--tv", "--web", System.IO.Path.Combine(PlayerRun.Root, "tests/data/qrlogin/map.txt"));
+        Assert.Contains("GComponent StoryLearnUI\n  GList List_Story\n    GComponent StoryPage\n      MyGLoader Loader_Story texture 1_2_4\n", output);
+    }
 }

@@ -119,6 +119,7 @@ public class VideoPlayerUI : FGUI
             return;
 
         videoPlayer.Play();
+        Btn_Play.selected = false;
         videoPlayer.time = (Slider.value * movieLength) / 100;
     }
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Video;
 
-public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IDropHandler
+public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     //左右翻动事件
     public delegate void TouchDele();
@@ -101,7 +101,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IDropHand
                 m_DragingX += Mathf.Abs(eventData.delta.x / Screen.width) * 2;
             }
             //右翻动
-            if (m_DragingX >= 0)
+            if (m_DragState ? m_DragingX >= 0 : m_DragDirection)
             {
                 bool next = OnDragRightPage();
                 if (next == false)
@@ -142,7 +142,9 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IDropHand
         m_DragingX = 0.0f;
         m_DragState = true;
         SetPageRootVisible(true);
-        OnDragRightPage();
+        bool next = OnDragRightPage();
+        if (next == false)
+            return;
 
         StartCoroutine(UpdateRightPageTurning(true));
         if (audioClip == null)
@@ -162,9 +164,11 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IDropHand
         m_DragingX = 0.0f;
         m_DragState = true;
         SetPageRootVisible(true);
-        OnDragLeftPage();
+        bool next = OnDragLeftPage();
+        if (next == false)
+            return;
 
-        StartCoroutine(UpdateLeftPageTurning(true));
+        StartCoroutine(UpdateLeftPageTurning(false));
         if (audioClip == null)
         {
             audioClip = Resources.Load<AudioClip>("book1");
@@ -172,7 +176,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IDropHand
         AudioManager.PlayAudioEffectA(audioClip);
     }
 
-    public void OnDrop(PointerEventData eventData)
+    public void OnEndDrag(PointerEventData eventData)
     {
         if (m_State == 0)
         {
@@ -324,7 +328,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IDropHand
     /// <returns></returns>
     IEnumerator TurnLeftCoroutine()
     {
-        TsDrogLeftEvents();
+        TsDrogRightEvents();
         m_isTurning = true;
         int pp = m_CurrentPageIndex;
         m_NextPage.sprite = m_PageSprites[pp];

@@ -69,13 +69,14 @@ public class StoryBookUI : FGUI
         AudioManager.AddAudioEffectBAudio(loader.GetAudio(GlobalData.LibRemote + "gushi/mp3/" + tempstr + "begin.mp3"), 0f, null);
         AudioManager.Play_AudioEffectBDic(PlayMp3);
         pageTurningTouch.gameObject.GetComponent<Image>().raycastTarget = false;
+        int next = step;
         loader.Init();
         loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + tempstr + "_" + (step + 1) + ".mp3", "storyMp3" + tempstr + "_" + (step + 1));
         loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "gushi/pic/" + tempstr + "_" + (step + 1) + ".png", "storyImg" + tempstr + "_" + (step + 1));
         loader.StartDownAssetBundle(() =>
         {
             pageTurningTouch.gameObject.GetComponent<Image>().raycastTarget = true;
-            pageTurningTouch.m_PageSprites[step] = TextureToSprite(loader.GetTextureData("storyImg" + tempstr + "_" + (step + 1)));
+            pageTurningTouch.m_PageSprites[next] = TextureToSprite(loader.GetTextureData("storyImg" + tempstr + "_" + (next + 1)));
         });
         if(IsTv)
         {
@@ -133,13 +134,14 @@ public class StoryBookUI : FGUI
             if (pageTurningTouch.m_PageSprites[step] == null)
             {
                 pageTurningTouch.gameObject.GetComponent<Image>().raycastTarget = false;
+                int next = step;
                 loader.Init();
                 loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + tempstr + "_" + (step + 1) + ".mp3", "storyMp3" + tempstr + "_" + (step + 1));
                 loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "gushi/pic/" + tempstr + "_" + (step + 1) + ".png", "storyImg" + tempstr + "_" + (step + 1));
                 loader.StartDownAssetBundle(() =>
                 {
                     pageTurningTouch.gameObject.GetComponent<Image>().raycastTarget = true;
-                    pageTurningTouch.m_PageSprites[step] = TextureToSprite(loader.GetTextureData("storyImg" + tempstr + "_" + (step + 1)));
+                    pageTurningTouch.m_PageSprites[next] = TextureToSprite(loader.GetTextureData("storyImg" + tempstr + "_" + (next + 1)));
                 });
             }
         }
@@ -248,6 +250,8 @@ public class StoryBookUI : FGUI
         }
         pageTurningTouch.TsDrogRightEvents -= OnNextSet;
         pageTurningTouch.TsDrogLeftEvents -= OnLastSet;
+        Btn_Listen.onClick.RemoveListener(OnListenClick);
+        Btn_Return.onClick.RemoveListener(OnReturnClick);
         StoryCanvas.gameObject.SetActive(false);
     }
 

@@ -22,12 +22,12 @@ public class StoryLearnUI : FGUI
             AddGuiResByLocal("storylearnui");
             if (IsTv)
             {              
-                loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + GlobalData.LearnZuId + "begin.mp3", "");
-                loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + GlobalData.LearnZuId + "end.mp3", "");
-                for (int i = 1; i < 4; i++)
+                loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "begin.mp3", "");
+                loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "end.mp3", "");
+                for (int i = 1; i < 6; i++)
                 {
-                    loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + i + ".mp3", "storyMp3" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + GlobalData.LearnZuId + "_" + i);
-                loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "gushi/pic/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + GlobalData.LearnZuId + "_" + i + ".png", "storyImg" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + GlobalData.LearnZuId + "_" + i);
+                    loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_" + i + ".mp3", "storyMp3" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_" + i);
+                loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "gushi/pic/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_" + i + ".png", "storyImg" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_" + i);
                 }
                 loader.StartDownAssetBundle(ShowUI, true);
             }
@@ -112,7 +112,7 @@ public class StoryLearnUI : FGUI
         Debug.Log(str);
         if (str == "Btn_Return")
         {
-            CancelInvoke("OnMpePlayDone");
+            CancelInvoke("OnMp3PlayDone");
             GlobalData.Instance.StopAllCoroutines();
             for (int i = 0; i < List_Story.numChildren; i++)
             {

@@ -168,7 +168,15 @@ public class StoryListenUI : FGUI
                 else
                 {
                     isChange = true;
-                    AddAssetbundle();
+                    if (WebRequestDownloadItem.DownLoadAss.TryGetValue("story" + resName + "_" + CurrentLen, out assetBundle) && assetBundle != null)
+                    {
+                        AddAssetbundle();
+                    }
+                    else
+                    {
+                        loader.ShowProgress();
+                        loader.OnLoadDownEvent += AddAssetbundle;
+                    }
                 }
             });
         }
