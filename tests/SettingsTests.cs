@@ -83,6 +83,36 @@ public class SettingsTests
     }
 
     [Fact]
+    public void CameraIsLetGoOnSwitchAndCloseAndADeviceWithoutOneKeepsTheScreen()
+    {
+        string output = PlayerRun.Run(Camera + "click CameraCanvas/Panel/Btn_Change\nclick CameraCanvas/Panel/Btn_Change\nclick CameraCanvas/Panel/Btn_Close\n" +
+            "click MainUI/Com_Head/Com_HeadMask/Loader_Head\nclick JiaZhangQueRen/Num_7\nclick JiaZhangQueRen/Num_2\ntree\n", "--camera", Path.Combine(PlayerRun.Root, "tests/data/qr.png"));
+        Assert.Contains("CameraCanvas\n  Panel\n    RawImage", output);
+        Assert.DoesNotContain("it is in use", PlayerRun.Log);
+
+        // no camera: the settings' avatar opens the screen without a preview, and its close closes it
+        output = PlayerRun.Run(Settings + "click SettingView/Loader_Head\ntree\nclick CameraCanvas/Panel/Btn_Close\nwait 2\ntree\n", "--camera", Path.Combine(PlayerRun.Root, "tests/data/no-camera.png"));
+        Assert.Contains("CameraCanvas", output);
+        Assert.DoesNotContain("CameraCanvas", output.Substring(output.LastIndexOf("GComponent SettingView")));
+    }
+
+    [Fact]
+    public void AlbumPictureUploadsAsTheHeadAndAMissingOneGoesBackToTheCamera()
+    {
+        string output = PlayerRun.Run("send GlobalData SetWeiXinInstall 0\n" + Camera + "click CameraCanvas/Panel/Btn_Photo\nsend GlobalData SetWritePermission 0\n" +
+            "send GlobalData GetImagePath " + Path.Combine(PlayerRun.Root, "tests/data/qr.png") + "\nclick UploadHead/Btn_sure\n" +
+            "click UploadHead/BuildWeiXin/Btn_BuildWeiXin\nsend GlobalData GetWXToken wx003\ntree\n");
+        Assert.Contains("POST https://image.company.example/api/Upload/Face txtfile=face10001.jpg&Uid=10001", output);
+        Assert.Contains("content \"头像上传完成！\"", output);
+        Assert.DoesNotContain("out of bounds", PlayerRun.Log);
+
+        output = PlayerRun.Run(Camera + "click CameraCanvas/Panel/Btn_Photo\nsend GlobalData SetWritePermission 0\nsend GlobalData GetImagePath missing.jpg\nwait 2\ntree\n");
+        string back = output.Substring(output.LastIndexOf("PhotoClick"));
+        Assert.Contains("CameraCanvas", back);
+        Assert.DoesNotContain("UploadHead", back);
+    }
+
+    [Fact]
     public void WeChatBindingAsksTheNativeLoginAndBindsItsCode()
     {
         string output = PlayerRun.Run("send GlobalData SetWeiXinInstall 0\n" + Login + "click MainUI/Btn_XiaoGuo\ntree\nclick XiaoGuoJiaBei1/Btn_Build\n" +
@@ -97,10 +127,11 @@ public class SettingsTests
     [Fact]
     public void ScanDecodesTheCamerasQRCodeAndSendsItWithTheUser()
     {
-        string output = PlayerRun.Run(Login + "click MainUI/Btn_SaoSao\ntree\nclick QRCodeCanvas/Panel/Btn_Close\ntree\n",
+        string output = PlayerRun.Run(Login + "click MainUI/Btn_SaoSao\ntree\nwait 3\nclick QRCodeCanvas/Panel/Btn_Close\ntree\n",
             "--camera", Path.Combine(PlayerRun.Root, "tests/data/qr.png"));
         Assert.Contains("Text \"用于智能电视版扫码登录,请扫描智能电视上的二维码进行登录！\"", output);
         Assert.Contains("SEND wss://api.scanlogin.example/ws/scanlogin {\"Id\":\"\",\"Type\":\"postkey\",\"Data\":{\"Uid\":\"10001\",\"Token\":\"tk10001\",\"Key\":\"tvkey123\"}}", output);
+        Assert.Equal(output.IndexOf("SEND "), output.LastIndexOf("SEND ")); // the decoded code is sent once
         Assert.DoesNotContain("QRCodeCanvas", output.Substring(output.LastIndexOf("GComponent MainUI")));
     }
 }

@@ -146,4 +146,14 @@ public class TvTests
         Assert.Contains("GButton Btn_TongYao \"童谣\" [selected]", park);
         Assert.Contains("GComponent ZP702", park);
     }
+
+    [Fact]
+    public void AReloadedQRCodeClosesTheOldSocket()
+    {
+        // the server asks for a new code: the old socket closes; 其他方式登录 closes the new one
+        string output = PlayerRun.Run(Agree + "key Return\nwait 1\nkey DownArrow\nkey Return\ntree\n", "--tv", "--web", Map("qrreload"));
+        int sent = Count(output, "SEND wss://api.scanlogin.example/ws/scanlogin {\"Id\":\"\",\"Type\":\"getimg\"");
+        Assert.True(sent > 1);
+        Assert.Equal(sent, Count(output, "CLOSE wss://api.scanlogin.example/ws/scanlogin"));
+    }
 }

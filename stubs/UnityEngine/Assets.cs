@@ -93,10 +93,12 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        // Copies a region of RenderTexture.active (the screen when null: blank) to (destX, destY).
+        // Copies a region of RenderTexture.active (the screen when null: blank) to (destX, destY); a region outside it is an error.
         public void ReadPixels(Rect source, int destX, int destY)
         {
             var src = RenderTexture.active;
+            if (source.x < 0 || source.y < 0 || source.x + source.width > (src != null ? src.width : Screen.width) || source.y + source.height > (src != null ? src.height : Screen.height))
+                Debug.Log("Trying to read pixel out of bounds");
             var dst = Pixels();
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++)

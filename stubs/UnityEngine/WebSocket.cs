@@ -2,6 +2,7 @@
 // this one), as the scan-login server's socket: no network. The URL finds a folder through the web map, as for
 // UnityWebRequest (none: the connection fails). A message sent prints one line "SEND url message"; the file in that
 // folder named as the message's "Type" is the server's answer, received next. With nothing to receive, it waits.
+// Disposing a connected socket prints one line "CLOSE url".
 using System.IO;
 using System.Text;
 using System.Text.Json;
@@ -41,6 +42,10 @@ namespace System.Net.WebSockets
             return Task.FromResult(new WebSocketReceiveResult(n, WebSocketMessageType.Text, true));
         }
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            if (folder != null) Console.WriteLine("CLOSE " + url);
+            folder = null;
+        }
     }
 }

@@ -667,8 +667,15 @@ public class LoginView : FGUI
         {
             if (PlayerPrefs.GetInt("WeiXinLogin") == 1)
             {
-                new AndroidJavaClass("com.ixmenix.sz.MainActivity").CallStatic<AndroidJavaObject>(
-                    "GetInstance", Array.Empty<object>()).Call("OnWeiXinLoginClick", Array.Empty<object>());
+                if (Application.platform == RuntimePlatform.Android)
+                {
+                    new AndroidJavaClass("com.ixmenix.sz.MainActivity").CallStatic<AndroidJavaObject>(
+                        "GetInstance", Array.Empty<object>()).Call("OnWeiXinLoginClick", Array.Empty<object>());
+                }
+                else if (Application.platform == RuntimePlatform.IPhonePlayer)
+                {
+                    WeiXinLogin();
+                }
             }
             else if (!string.IsNullOrEmpty(PlayerPrefs.GetString("UserAccount")) &&
                     !string.IsNullOrEmpty(PlayerPrefs.GetString("UserPass")))

@@ -201,6 +201,14 @@ public class UploadHead : FGUI
 
             gcom.Dispose();
             texture = DownloadHandlerTexture.GetContent(request);
+            if (texture == null)
+            {
+                //图片载入失败，如同返回键回到相机界面
+                Dispose(false);
+                GlobalData.Instance.CameraCanvas.gameObject.SetActive(true);
+                GRoot.inst.touchable = false;
+                yield break;
+            }
 
             _simg.width = texture.width;
             _simg.height = texture.height;
@@ -340,7 +348,7 @@ public class UploadHead : FGUI
             Directory.CreateDirectory(Application.persistentDataPath + "/Head");
         }
         string shotPath = Application.persistentDataPath + "/Head/" + GlobalData.Uid + ".jpg";
-        Rect rect = new Rect(0, 0, Screen.width, Screen.height);
+        Rect rect = new Rect(0, 0, 400, 400);
 
         RenderTexture rttemp = new RenderTexture(400, 400, 0);
 

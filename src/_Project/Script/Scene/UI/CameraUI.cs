@@ -249,11 +249,15 @@ public class CameraUI : FGUI
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length == 0)
 		{
-			Dispose(isRemove: false);
-			GlobalData.Instance.gameObject.AddComponent<CameraUI>();
+			//设备没有摄像头：不开预览，界面留给相册和关闭
+			yield break;
 		}
 		else if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length != 0)
 		{
+			if (currentWebCam != null)
+			{
+				currentWebCam.Stop();
+			}
 			currentWebCam = new WebCamTexture(WebCamTexture.devices[0].name, 800, 800, 60);
 			rawImage.texture = currentWebCam;
 			currentWebCam.Play();
@@ -273,6 +277,10 @@ public class CameraUI : FGUI
 		yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length != 0)
 		{
+			if (currentWebCam != null)
+			{
+				currentWebCam.Stop();
+			}
 			currentWebCam = new WebCamTexture(WebCamTexture.devices[1].name, 800, 800, 60);
 			rawImage.texture = currentWebCam;
 			currentWebCam.Play();
@@ -297,5 +305,9 @@ public class CameraUI : FGUI
 
 	public override void OnDestroy()
 	{
+		if (currentWebCam != null)
+		{
+			currentWebCam.Stop();
+		}
 	}
 }

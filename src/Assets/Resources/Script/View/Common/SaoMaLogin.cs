@@ -198,6 +198,10 @@ public class SaoMaLogin : FGUI {
     {
         try
         {
+            if (ws != null)
+            {
+                ws.Dispose();
+            }
             ws = new ClientWebSocket();
             CancellationToken ct = new CancellationToken();
             Uri serverUri = new Uri("wss://api.scanlogin.example/ws/scanlogin");
@@ -226,10 +230,9 @@ public class SaoMaLogin : FGUI {
     {
         yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
         //获取摄像头
-        if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length == 0)//设备没有摄像头
+        if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length == 0)//设备没有摄像头：不开预览，界面留给关闭
         {
-            Dispose(false);
-            GlobalData.Instance.gameObject.AddComponent<SaoMaLogin>().ShowSaoSao();
+            yield break;
         }
         else if (Application.HasUserAuthorization(UserAuthorization.WebCam) && WebCamTexture.devices.Length != 0)
         {
@@ -274,6 +277,8 @@ public class SaoMaLogin : FGUI {
         if (result != null)
         {
             Debug.Log("二维码信息:" + result.Text);
+            //扫到二维码后停止扫描
+            CancelInvoke("CheckQRCode");
             JsonData json = new JsonData
             {
                 ["Id"] = "",
