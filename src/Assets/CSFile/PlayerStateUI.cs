@@ -335,6 +335,7 @@ public class PlayerStateUI : FGUI
                     }
                     else
                     {
+                        if (gcom != null) gcom.Dispose();
                         GlobalData.popTip.Show(_senMessJd["Msg"] + "",PopType.POPTYPE_RIGTH_CLOSE);
                     }
                 }, false);

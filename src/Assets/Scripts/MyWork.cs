@@ -55,7 +55,7 @@ public class MyWork : FGUI
         zuid = ZPObj["ZuId"].ValueAsInt();
         mp3url = ZPObj["FileUrl"].ValueAsString();
         string url = "https://share.example/ReaderShareApp/" + zpid + "/";
-        shareurl = url + "&sign=" + WebRequestDownloadItem.BuildMd5("id=zpid");
+        shareurl = url + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
         XmlCommand.GetZuWordInfo(zuid, loader);
         XmlCommand.GetWorkUserInfo(GlobalData.Uid, loader, 0, zuid);
         XmlCommand.GetWorkAllFlowers(zpid, loader);

@@ -27,7 +27,7 @@ public class MyGLoader : GLoader
 
     public void AddUrl(string url,bool isClear = false)
     {
-        if (isRun)
+        if (isRun && this.url == url)
         {
             return;
         }
@@ -37,7 +37,7 @@ public class MyGLoader : GLoader
             try
             {
                 unityWebRequest = UnityWebRequestTexture.GetTexture(url);
-                GlobalData.Instance.StartCoroutine(DownFileFinish(isClear));
+                GlobalData.Instance.StartCoroutine(DownFileFinish(unityWebRequest, url, isClear));
             }
             catch
             {
@@ -51,13 +51,18 @@ public class MyGLoader : GLoader
         }
     }
 
-    IEnumerator DownFileFinish(bool isClear = false)
+    IEnumerator DownFileFinish(UnityWebRequest unityWebRequest, string url, bool isClear = false)
     {
         isRun = true;
 
         unityWebRequest.timeout = 30;
         yield return unityWebRequest.SendWebRequest();
         isRun = false;
+        if (url != this.url)
+        {//下载期间已换了地址（如翻页后复用的条目），旧图不再显示
+            unityWebRequest.Dispose();
+            yield break;
+        }
         if (unityWebRequest.isNetworkError)
         {
 

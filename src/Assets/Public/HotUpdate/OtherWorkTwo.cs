@@ -85,7 +85,7 @@ public class OtherWorkTwo : FGUI
 
         mp3url = ZPObj["FileUrl"].ValueAsString();
         string a = "https://wx.ixmenix.example/ReaderShareApp/";
-        shareurl = a + zpid + "/" + "&sign=" + WebRequestDownloadItem.BuildMd5("id=zpid");
+        shareurl = a + zpid + "/" + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
 
         Debug.Log("mp3url:" + mp3url);
 
@@ -375,7 +375,7 @@ public class OtherWorkTwo : FGUI
 
         playTime = 0;
 
-        yield return new WaitUntil(() => playTime > float.Parse(interval.Split('|')[1]));
+        yield return new WaitUntil(() => playTime > float.Parse(interval.Split('|')[0]));
 
         for (int i=0;i<jd["Data"]["ju1"].ValueAsString().Split('$').Length;i++)
         {

@@ -75,7 +75,7 @@ public class OtherWork : FGUI
         string temSign = "id=" + zpid;
         string sign = WebRequestDownloadItem.BuildMd5(temSign);
         string tempUrl = "https://wx.ixmenix.com/ReaderShareApp/" + zpid + "/";
-        shareurl = tempUrl + "&sign=" + sign;
+        shareurl = tempUrl + "?sign=" + sign;
         Debug.Log(tempUrl);
         Debug.Log(shareurl);
         Debug.Log("mp3url:" + mp3url);

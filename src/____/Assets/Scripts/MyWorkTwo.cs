@@ -51,7 +51,7 @@ public class MyWorkTwo : FGUI
         mp3url = ZPObj["FileUrl"].ValueAsString();
         var urldd = "https://wx.ixmenix.example/ReaderShareApp/";
         urldd = urldd + zpid + "/";
-        shareurl = urldd + "&sign=" + WebRequestDownloadItem.BuildMd5("id=zpid");
+        shareurl = urldd + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
         XmlCommand.GetZuWordInfo(zuid, loader);
         XmlCommand.GetWorkUserInfo(GlobalData.Uid, loader, 0, zuid);
         XmlCommand.GetWorkAllFlowers(zpid, loader);
@@ -200,6 +200,10 @@ public class MyWorkTwo : FGUI
     }
     void AddLiuYan()
     {
+        if (gcom != null)
+        {
+            gcom.Dispose();
+        }
         JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("GetWorkMessage"));
         List_ZanCom = contentPane.GetChild("List_Message").asList;
         List_ZanCom.visible = true;

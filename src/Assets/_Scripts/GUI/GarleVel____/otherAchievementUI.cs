@@ -94,7 +94,11 @@ public class OtherAchievementUI : FGUI
         {
             if(raycom.parent == List_Achieve)
             {
-                num++;
+                num--;
+                if(num <= 0)
+                {
+                    num = 0;
+                }
             }
         };
 
