@@ -61,6 +61,13 @@ public class AllLiuYanUI : FGUI {
 
         totalPage = (int)Mathf.Ceil((float)jd["Data"]["total"].ValueAsInt() / 6);
         Debug.Log("总页数:" + totalPage);
+        if (currentPage > totalPage && totalPage > 0) {//删除后总页数变少，重新取最后一页
+            currentPage = totalPage;
+            Btn_Last.visible = currentPage > 1;
+            GetAllMessage();
+            loader.StartDownAssetBundle(Init);
+            return;
+        }
         Text_Page.text = currentPage + "/" + totalPage;
         Text_AllLiuYanCount.text = jd["Data"]["total"].ValueAsInt() + "";
        
