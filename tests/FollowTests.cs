@@ -24,6 +24,12 @@ public class FollowTests
         }
     }
 
+    // A share link's sign: the MD5 of its text, as the app computes it.
+    static string Sign(string text)
+    {
+        return System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(text))).ToLower();
+    }
+
     // The last tree printed of a screen, up to the next screen.
     static string Last(string output, string name)
     {
@@ -84,12 +90,36 @@ public class FollowTests
     [Fact]
     public void OwnProfilesWorkOpensAsMyWork()
     {
-        string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Return\nclick PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n", "--web",
-            System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"));
+        string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Friend\nclick MyWorkTwo/Btn_Return\n" +
+            "click PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n", "--web", System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"));
         Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10001}", output);
         Assert.Contains("GComponent MyWorkTwo", output);
+        Assert.Contains("OnWeiXinShareClick 0 https://wx.ixmenix.example/ReaderShareApp/2001/?sign=" + Sign("id=2001") + " ", output);
         Assert.Contains("GComponent MyWork\n", output);
         Assert.DoesNotContain("OtherWork", output);
+    }
+
+    [Fact]
+    public void AHighlightedWorkLightsItsFirstLineWhenTheTitlesTimeIsUpAndSharesALinkSignedForItself()
+    {
+        // the work reads with highlighting; its piece's intervals are 1|2|2|2|2 (the title, then each line)
+        string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\ntree\ntree\nclick OtherWorkTwo/Btn_Friend\n", "--web",
+            System.IO.Path.Combine(PlayerRun.Root, "tests/data/lingdu/map.txt"));
+        string work = Last(output, "OtherWorkTwo");
+        Assert.Contains("Text_Time \"00:01\"", work);
+        Assert.Contains("Text_Zi \"衣\"\n      GImage Panel_Line", work);
+        Assert.DoesNotContain("Panel_Zi", work);
+        Assert.Contains("OnWeiXinShareClick 0 https://wx.ixmenix.example/ReaderShareApp/2001/?sign=" + Sign("id=2001") + " ", output);
+    }
+
+    [Fact]
+    public void AMessageTheServerRefusesShowsWhyAndLeavesNoLoadingCover()
+    {
+        string output = PlayerRun.Run(Profile + "click PlayerStateUI/Btn_LiuYan\ntype PlayerStateUI/Com_LiuYan/Text_Message 你读得真好听呀\n" +
+            "click PlayerStateUI/Com_LiuYan/Btn_Send\ntree\n", "--web", System.IO.Path.Combine(PlayerRun.Root, "tests/data/sendfail/map.txt"));
+        Assert.Contains("POST https://api.sample.example/api/Friends/SendMessage {\"UserId\":10002,\"Message\":\"你读得真好听呀\"}", output);
+        Assert.Contains("content \"今天的留言次数已用完\"", output);
+        Assert.DoesNotContain("LoaderProgressTwo", Last(output, "PlayerStateUI"));
     }
 
     [Fact]

@@ -146,4 +146,13 @@ public class TvTests
         Assert.Contains("GButton Btn_TongYao \"童谣\" [selected]", park);
         Assert.Contains("GComponent ZP702", park);
     }
+
+    [Fact]
+    public void LeftOnAUsersMedalsCountsBackSoDownFocusesTheMedalBelowTheRightOne()
+    {
+        // a user with ten medals, five a row: Right, Right, Left leaves the second medal; Down is the seventh, Enter opens it
+        string output = PlayerRun.Run(Home + "click MainUI/Btn_GuanZhu\nclick MyGuanZhu/List_Friend/ZP0\nclick PlayerStateUI/Btn_Gift\nwait 1\n" +
+            "key RightArrow\nkey RightArrow\nkey LeftArrow\nkey DownArrow\nkey Return\nwait 1\ntree\n", "--tv", "--web", Map("othermedals"));
+        Assert.Contains("Text_Introduce \"获得“童谣小百灵”勋章！\"\n    MyGLoader Loader_Img texture 7_1", output);
+    }
 }
