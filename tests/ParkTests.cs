@@ -145,15 +145,16 @@ public class ParkTests
     }
 
     [Fact]
-    public void AnotherTabOfTwistersAndRhymesOthersWorksStartsAtItsFirstPage()
+    public void AnotherTabOfSongsTwistersAndRhymesOthersWorksStartsAtItsFirstPage()
     {
-        string output = PlayerRun.Run(Park + "click HappySquareUI/Btn_RaoKouLing\nclick HappySquareUI/List_Works/ZP701\nclick RaoKouLingUI/Btn_OtherWork\n" +
+        string output = PlayerRun.Run(Song + "click ErGeUI/Btn_OtherWork\nclick OtherWrokErGe/Btn_Next\nclick OtherWrokErGe/Btn_NewPost\ntree\n" +
+            "click OtherWrokErGe/Btn_Return\nclick ErGeUI/Btn_Return\nclick HappySquareUI/Btn_RaoKouLing\nclick HappySquareUI/List_Works/ZP701\nclick RaoKouLingUI/Btn_OtherWork\n" +
             "click OtherWrokRaoKouLing/Btn_Next\nclick OtherWrokRaoKouLing/Btn_NewPost\ntree\nclick OtherWrokRaoKouLing/Btn_Return\nclick RaoKouLingUI/Btn_Return\n" +
             "click HappySquareUI/Btn_TongYao\nclick HappySquareUI/List_Works/ZP701\nclick TongYaoUI/Btn_OtherWork\nclick OtherWrokTongYao/Btn_Next\n" +
             "click OtherWrokTongYao/Btn_NewPost\ntree\n", "--web", Path.Combine(PlayerRun.Root, "tests/data/nobirthday/map.txt"));
-        Assert.Equal(2, Regex.Matches(output, "GetZuWorks \\{\"pageindex\":2,\"ZuId\":701,\"Type\":0\\}").Count);
-        Assert.Equal(2, Regex.Matches(output, "GetZuWorks \\{\"pageindex\":1,\"ZuId\":701,\"Type\":1\\}").Count);
-        foreach (string name in new[] { "OtherWrokRaoKouLing", "OtherWrokTongYao" })
+        Assert.Equal(3, Regex.Matches(output, "GetZuWorks \\{\"pageindex\":2,\"ZuId\":701,\"Type\":0\\}").Count);
+        Assert.Equal(3, Regex.Matches(output, "GetZuWorks \\{\"pageindex\":1,\"ZuId\":701,\"Type\":1\\}").Count);
+        foreach (string name in new[] { "OtherWrokErGe", "OtherWrokRaoKouLing", "OtherWrokTongYao" })
         {
             string screen = Screen(output, name);
             Assert.Contains("Text_AgeAndName \"小红\"", screen); // a user without a birthday

@@ -119,7 +119,7 @@ public class MyWork : FGUI
 
 
         biaoti = jd["Data"]["biaoti"].ValueAsString();
-        char[] array1 = new char[22] { '》', '《', '>', '<', '！', '？', '）', '（', ')', ')', '】', '【', ' ', ']', '[', ',', '.', '?', '!', '\'', '"', '·' };
+        char[] array1 = new char[22] { '》', '《', '>', '<', '！', '？', '）', '（', ')', '(', '】', '【', ' ', ']', '[', ',', '.', '?', '!', '\'', '"', '·' };
         int index = 0;
         for (int i = 0; i < biaoti.Length; i++)
         {

@@ -107,7 +107,7 @@ public class OtherErGeWork : FGUI
                 (com.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "default.png");
             }
 
-            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null)
+            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 int year = System.DateTime.Now.Year;
                 int birthdayyear = int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4));
@@ -223,6 +223,9 @@ public class OtherErGeWork : FGUI
                 Dispose(false);
                 break;
             case "Btn_PaiHang":
+                CurrentPage = 1;
+                Btn_Last.visible = false;
+                Btn_Next.visible = true;
                 PlayClickSound();
 
                 if (SelectBtn != null)
@@ -240,6 +243,9 @@ public class OtherErGeWork : FGUI
                 loader.StartDownAssetBundle(Init, false);
                 break;
             case "Btn_NewPost":
+                CurrentPage = 1;
+                Btn_Last.visible = false;
+                Btn_Next.visible = true;
                 PlayClickSound();
 
                 if (SelectBtn != null)
@@ -257,6 +263,9 @@ public class OtherErGeWork : FGUI
                 loader.StartDownAssetBundle(Init, false);
                 break;
             case "Btn_LingDuYuan":
+                CurrentPage = 1;
+                Btn_Last.visible = false;
+                Btn_Next.visible = true;
                 PlayClickSound();
 
                 if (SelectBtn != null)
