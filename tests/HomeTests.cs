@@ -47,6 +47,15 @@ public class HomeTests
     }
 
     [Fact]
+    public void AfterADateChangeReloadTheLessonsGameOpensAgain()
+    {
+        string game = "click MainUI/List_Map/0/Btn_LearnCenter\nclick LearnSetup1/Btn_Next\nclick LearnSetup2/Btn_Next\nclick LearnSetup3/Btn_Next\n" +
+            "click StoryLearnUI/Btn_Next\nclick StoryLearnUI/Btn_Next\nwait 1\n";
+        string output = PlayerRun.Run(Home + game + "send GlobalData ReLoadGame\nwait 5\nclick MainUI/AchieveOpen/Btn_Close\n" + game + "tree\n");
+        Assert.Contains("GComponent LearnGame", output.Substring(output.LastIndexOf("POST https://api.sample.example/api/Account/TokenLogin")));
+    }
+
+    [Fact]
     public void NicknamePopupRefusesAnEmptyNameThenSendsAndShowsTheNewOne()
     {
         string output = PlayerRun.Run(Home + "click MainUI/List_Map/0/Btn_LeYuan\nclick HappySquareUI/List_Works/ZP701\nclick ErGeUI/Btn_Try\n" +
@@ -57,6 +66,14 @@ public class HomeTests
         Assert.DoesNotContain("UpdateUserName", output.Substring(0, empty));
         Assert.Contains("POST https://api.sample.example/api/Account/UpdateUserName {\"NickName\":\"豆豆\"}", output);
         Assert.Contains("Text_AgeAndName \"8岁  豆豆\"", output.Substring(output.LastIndexOf("GComponent MainUI")));
+    }
+
+    [Fact]
+    public void ASecondMedalWhosePictureFailsToDownloadShowsItsTextWithoutTheFirstsPicture()
+    {
+        string output = PlayerRun.Run(Login + "click MainUI/AchieveOpen/Btn_Close\ntree\n", "--web", Map("medalnoart"));
+        Assert.Contains("Text_Introduce \"连续学习三天，获得“坚持小达人”勋章！\"\n    MyGLoader Loader_Img\n    GButton Btn_Close", output);
+        Assert.DoesNotContain("LoaderProgressTwo", output);
     }
 
     [Fact]

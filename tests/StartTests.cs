@@ -16,6 +16,7 @@ public class StartTests
         Assert.Contains("GComponent LoginView", screen);
         Assert.Contains("GComponent XieYi1", screen);
         Assert.DoesNotContain("StartLogoCanvas", screen);
+        Assert.Contains("GComponent LoginView", PlayerRun.Run("wait 3\ntree\n", "--web", Map("nosplashsound"))); // its sound fails to download
     }
 
     [Fact]
@@ -69,6 +70,14 @@ public class StartTests
         string output = PlayerRun.Run(Login + "tree\n", "--web", Map("wronglogin"));
         Assert.Contains("content \"密码错误\"", output);
         Assert.DoesNotContain("GetUserInfo", output);
+    }
+
+    [Fact]
+    public void LoginAnsweredByAnErrorPageSaysTheConnectionFailed()
+    {
+        string output = PlayerRun.Run(Login + "tree\n", "--web", Map("loginerrorpage"));
+        Assert.Contains("content \"连接服务器失败\"", output);
+        Assert.DoesNotContain("ProgressPage", output);
     }
 
     [Fact]

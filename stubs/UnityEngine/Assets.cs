@@ -205,8 +205,14 @@ namespace UnityEngine
         public byte[] bytes { get; internal set; }
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 
+        // As in Unity, a bundle can't be loaded while another of the same name is: null.
         internal static AssetBundle FromBytes(byte[] bytes, string name)
         {
+            if (loaded.Exists(l => l.name == name))
+            {
+                Debug.Log("The AssetBundle '" + name + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                return null;
+            }
             var b = new AssetBundle { bytes = bytes, name = name };
             loaded.Add(b);
             return b;

@@ -352,7 +352,7 @@ public class FGUI : MonoBehaviour
                         }
                     }
                 }
-                else if (isHit2)
+                if (isHit2)
                 {
                     List<GComponent> gc2 = new List<GComponent>();
                     foreach (var item in TVGcom.Keys)
@@ -372,7 +372,7 @@ public class FGUI : MonoBehaviour
                         }
                     }
                 }
-                else if (isHit3)
+                if (isHit3)
                 {
                     List<GComponent> gc3 = new List<GComponent>();
                     foreach (var item in TVGcom.Keys)
@@ -620,6 +620,10 @@ public class FGUI : MonoBehaviour
             TVGcom.Remove(tempCom);
             tempCom.Dispose();
         }
+        if (raycom == gc)
+        {
+            raycom = null;
+        }
     }
 
     protected void RemoveAllFarme()
@@ -706,7 +710,7 @@ public class FGUI : MonoBehaviour
         {
             assestBundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath + "/Android/fgui/", packageName + ".unity3d"));
         }
-        else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXEditor)
+        else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer)
         {
             assestBundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath + "/Ios/fgui/", packageName + ".unity3d"));
         }
@@ -738,7 +742,7 @@ public class FGUI : MonoBehaviour
         {
             assestBundle = AssetBundle.LoadFromFile(Path.Combine(streamPath + "/Android/fgui/", packageName + ".unity3d"));
         }
-        else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer)
+        else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
         {
             assestBundle = AssetBundle.LoadFromFile(Path.Combine(streamPath + "/Ios/fgui/", packageName + ".unity3d"));
         }

@@ -9,7 +9,10 @@ public class DelegateManager
 
     public static void TestEvent()
     {
-        OnTestEvent();
+        if (OnTestEvent != null)
+        {
+            OnTestEvent();
+        }
     }
     public static void ClearEvent(DelegateType deleType)
     {

@@ -80,7 +80,7 @@ public class PopTip : FGUI
         if (time != 0)
         {
             contentPane.GetChild("timetext").asTextField.text = timer.ToString();
-            InvokeRepeating("OnTimerStart", 0, 1);
+            InvokeRepeating("OnTimerStart", 1, 1);
         }
     }
 

@@ -176,11 +176,8 @@ public class WebRequestDownloadItem : DownloadItem
 
 	public AssetBundle GetAssetBundle(string resname, bool isClearMemory = false)
 	{
-		Debug.Log(assetBundle.name);
-		if (DownLoadAss.ContainsKey(resname))
-		{
-			DownLoadAss.TryGetValue(resname, out assetBundle);
-		}
+		Debug.Log(resname);
+		DownLoadAss.TryGetValue(resname, out assetBundle);
 		AssetBundle result = assetBundle;
 		if (isClearMemory)
 		{
@@ -201,10 +198,7 @@ public class WebRequestDownloadItem : DownloadItem
 
 	public string GetString(string resname, bool isClearMemory = false)
 	{
-		if (DownLoadStr.ContainsKey(resname))
-		{
-			DownLoadStr.TryGetValue(resname, out str);
-		}
+		DownLoadStr.TryGetValue(resname, out str);
 		string result = str;
 		if (isClearMemory)
 		{
@@ -225,10 +219,7 @@ public class WebRequestDownloadItem : DownloadItem
 
 	public Texture GetTextureData(string resname, bool isClearMemory = false)
 	{
-		if (DownLoadTex.ContainsKey(resname))
-		{
-			DownLoadTex.TryGetValue(resname, out texture);
-		}
+		DownLoadTex.TryGetValue(resname, out texture);
 		Texture result = texture;
 		if (isClearMemory)
 		{
@@ -374,6 +365,18 @@ public class WebRequestDownloadItem : DownloadItem
 			}
 			if (string.IsNullOrEmpty(PostData[i]))
 			{
+				//没有数据的不发，但也要计数，否则全部Post完不成
+				m_isStartDownload = false;
+				postnum++;
+				if (postnum >= PostNameList.Count)
+				{
+					postnum = 0;
+					Debug.Log("全部Post完成");
+					PostList.Clear();
+					PostData.Clear();
+					PostNameList.Clear();
+					AssetBundleDownLoad(callback);
+				}
 				continue;
 			}
 			if (postTypes[i] == PostType.Json)
@@ -429,7 +432,15 @@ public class WebRequestDownloadItem : DownloadItem
 		else
 		{
 			Debug.Log("PostNameList[len]" + PostNameList[len] + "  text:" + unityWebRequest.downloadHandler.text);
-			JsonMapper.ToObject(unityWebRequest.downloadHandler.text);
+			try
+			{
+				JsonMapper.ToObject(unityWebRequest.downloadHandler.text);
+			}
+			catch
+			{
+				//回的不是Json（如服务器错误页），同连接失败
+				GlobalData.popTip.Show("连接服务器失败", PopType.POPTYPE_RIGTH_CLOSE);
+			}
 			DownLoadStr[PostNameList[len]] = unityWebRequest.downloadHandler.text;
 		}
 		postnum++;
@@ -456,6 +467,14 @@ public class WebRequestDownloadItem : DownloadItem
 		m_isStartDownload = false;
 		if (unityWebRequest.isNetworkError)
 		{
+			//下载失败的文件不存，但也要计数，否则全部下载完不成
+			unityWebRequests.Remove(unityWebRequest);
+			unityWebRequest.Dispose();
+			loadCount++;
+			if (loadCount >= resNameList.Count)
+			{
+				AllLoadDone(callback);
+			}
 			yield break;
 		}
 		try
@@ -507,6 +526,16 @@ public class WebRequestDownloadItem : DownloadItem
 		catch
 		{
 			Debug.Log("下载数量超过数组上限，以后再解决！");
+			//取内容出错时请求还没移出（已计数的都已移出）：照样计数，否则全部下载完不成
+			if (unityWebRequests.Remove(unityWebRequest))
+			{
+				unityWebRequest.Dispose();
+				loadCount++;
+				if (loadCount >= resNameList.Count)
+				{
+					AllLoadDone(callback);
+				}
+			}
 		}
 	}
 
@@ -791,6 +820,13 @@ public class WebRequestDownloadItem : DownloadItem
 	public static void AllClear(bool ispublicload = true)
 	{
 		Debug.Log("缓存资源过多,清空缓存资源");
+		foreach (AssetBundle ab in DownLoadAss.Values)
+		{
+			if (ab != null)
+			{
+				ab.Unload(false);
+			}
+		}
 		DownLoadAudio = null;
 		DownLoadAudio = new Dictionary<string, AudioClip>();
 		DownLoadTex = null;
