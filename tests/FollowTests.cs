@@ -91,7 +91,7 @@ public class FollowTests
     public void OwnProfilesWorkOpensAsMyWork()
     {
         string output = PlayerRun.Run(Profile + "click PlayerStateUI/List_Work/ZP1\nwait 2\ntree\nclick MyWorkTwo/Btn_Friend\nclick MyWorkTwo/Btn_Return\n" +
-            "click PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n", "--web", System.IO.Path.Combine(PlayerRun.Root, "tests/data/self/map.txt"));
+            "click PlayerStateUI/List_Work/ZP0\nwait 2\ntree\n", "--web", Self);
         Assert.Contains("POST https://api.sample.example/api/Home/DongTai {\"UserId\":10001}", output);
         Assert.Contains("GComponent MyWorkTwo", output);
         Assert.Contains("OnWeiXinShareClick 0 https://wx.ixmenix.example/ReaderShareApp/2001/?sign=" + Sign("id=2001") + " ", output);
