@@ -94,6 +94,10 @@ public class TvTests
         Assert.Contains("GButton Btn_Last \"上一步\"", back);
         Assert.Contains("\nGComponent LearnSetup1\n  GButton Btn_DouZi1\n", back);
         Assert.Equal(1, Count(output, "GComponent LearnSetup2"));
+
+        // twelve matching characters, six tiles shown: right along the row to 下一步, Enter: step 3
+        output = PlayerRun.Run(Home + "key Return\nwait 3\n" + step1 + along + "tree\n", "--tv", "--web", Map("peichen"));
+        Assert.Contains("GComponent LearnSetup3", output);
     }
 
     [Fact]

@@ -267,7 +267,7 @@ public class LearnSetup2 : FGUI
     IEnumerator AddTVFarme()
     {
         yield return new WaitForEndOfFrame();
-        for (int i = 0; i < peichenziIdArray.Length; i++)
+        for (int i = 0; i < 6; i++)
         {
             AddFarme(contentPane.GetChild("Com_Zi" + (i + 1)),false,0,0);//添加聚焦框
         }
