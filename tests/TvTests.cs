@@ -95,9 +95,12 @@ public class TvTests
         Assert.Contains("\nGComponent LearnSetup1\n  GButton Btn_DouZi1\n", back);
         Assert.Equal(1, Count(output, "GComponent LearnSetup2"));
 
-        // twelve matching characters, six tiles shown: right along the row to 下一步, Enter: step 3
-        output = PlayerRun.Run(Home + "key Return\nwait 3\n" + step1 + along + "tree\n", "--tv", "--web", Map("peichen"));
+        // twelve matching characters, six tiles shown: right along the row to 下一步, Enter: step 3; on to Game1, whose first tile,
+        // 米 (17), is not one of the lesson's: its sound is fetched for the game too (step 2 fetched it once)
+        output = PlayerRun.Run(Home + "key Return\nwait 3\n" + step1 + along + "tree\n" + along + "wait 12\n" + Picks("313424", "key Return\n") +
+            "key Return\nwait 8\nkey Return\nwait 1\n", "--tv", "--web", Map("peichen"));
         Assert.Contains("GComponent LearnSetup3", output);
+        Assert.Equal(2, Count(PlayerRun.Log, "下载文件:https://lib.sample.example/ziciju/zi/mp3/17.mp3"));
     }
 
     [Fact]
