@@ -171,9 +171,10 @@ public class TangPoemTests
     [Fact]
     public void OthersWorksListAUserWithoutABirthday()
     {
-        string output = PlayerRun.Run(Poem + "click TangShi/Btn_OtherWork\ntree\n", "--web", Map("nobirthday"));
+        string output = PlayerRun.Run(Poem + "click TangShi/Btn_OtherWork\ntree\nclick OtherTSWork/List_Works/ZP0\nwait 2\ntree\n", "--web", Map("nobirthday"));
         Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
         Assert.Contains("Text_AgeAndName \"小明\"", output);
+        Assert.Contains("Text_AgeAndName \"1岁  小红\"", After(output, "GComponent OtherWork")); // her work opens too
     }
 
     [Fact]

@@ -114,7 +114,7 @@ public class PlayerStateUI : FGUI
             Btn_GuanZhu.selected = true;
         }
         int _age = 1;
-        if (jd["Data"]["Birthday"] != null)
+        if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
             _age = DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }

@@ -248,7 +248,7 @@ public class MyWork : FGUI
 
 
         int age = 1;
-        if (jd["Data"]["Birthday"] != null)
+        if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
             age = DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         
         contentPane.GetChild("Text_AgeAndName").asTextField.text = age + "岁  " + jd["Data"]["NickName"];

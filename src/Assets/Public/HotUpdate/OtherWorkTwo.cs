@@ -200,7 +200,7 @@ public class OtherWorkTwo : FGUI
 
         int age = 1;
 
-        if (jd["Data"]["Birthday"] != null)
+        if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
             //计算年龄
             age = System.DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;

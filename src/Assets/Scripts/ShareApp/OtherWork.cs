@@ -189,7 +189,7 @@ public class OtherWork : FGUI
         jd = JsonMapper.ToObject(loader.GetString("GetWorkUserInfo", true));
         isLingDu = jd["Data"]["IsLingDu"].ValueAsBoolean();
         int Age = 1;
-        if (jd["Data"]["Birthday"] != null)
+        if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
             Age = System.DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }
@@ -259,7 +259,7 @@ public class OtherWork : FGUI
 
 
 
-        char[] bqStr =  {'》', '《', '>', '<', '！', '？', '）','（',')',')','】',
+        char[] bqStr =  {'》', '《', '>', '<', '！', '？', '）','（',')','(','】',
             '【',' ', ']', '[', ',', '.', '?', '!', '\'', '"', '·' };
         interval = jd["Data"]["interval"].ValueAsString();
         //生成标题

@@ -151,7 +151,7 @@ public class MyWorkTwo : FGUI
             contentPane.GetChild("Text_HaoPing").asTextField.text = 0 + "";
         }
         int age = 1;
-        if (jd["Data"]["Birthday"] != null)
+        if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
             age = System.DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }

@@ -258,7 +258,7 @@ public class LeYuanLuYin : FGUI
             contentPane.GetChild("Text_HaoPing").asTextField.text = 0.ToString();
         }
         int age = 1;
-        if (InfoJd["Data"]["Birthday"] != null)
+        if (InfoJd["Data"]["Birthday"] != null && InfoJd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
             age = DateTime.Now.Year - int.Parse(InfoJd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }
