@@ -135,7 +135,7 @@ public class ParkTests
         Assert.Contains("GComponent Com_DianZan\n    GComponent Com_Hua", output);
         Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":2001,\"Stars\":3}", output);
         Assert.Contains("Text_Zan \"赞:15\"", output);
-        Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"xbmsz\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"syrevex\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
         Assert.Contains("Btn_GuanZhu \"关注\" [selected]", Screen(output, "OtherWorkTwo"));
         Assert.Contains("OnWeiXinShareClick 0 https://wx.ixmenix.example/ReaderShareApp/2001/", output);
         Assert.Contains("POST https://api.sample.example/api/WeiXin/GetWeixinZan {\"zuopinid\":1001}", output);

@@ -163,7 +163,7 @@ public class TangPoemTests
         Assert.Contains("GComponent Com_DianZan", output);
         Assert.Contains("POST https://api.sample.example/api/Works/SendFlowers {\"ZuoPinId\":2001,\"Stars\":3}", output);
         Assert.Contains("GTextField Text_Zan \"赞:15\"", output);
-        Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"xbmsz\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
+        Assert.Contains("POST https://api.sample.example/api/WeiXin/Bind {\"code\":\"code1\",\"comefrom\":\"syrevex\"}\nPOST https://api.sample.example/api/Friends/FollowUser {\"UserId\":10002}", output);
         Assert.Contains("GButton Btn_GuanZhu \"关注\" [selected]", output);
         Assert.Contains("ANDROID com.ixmenix.sz.MainActivity.OnWeiXinShareClick 1 https://wx.ixmenix.com/ReaderShareApp/2001/", output);
     }

@@ -69,7 +69,7 @@ using LitJson;
 			string urlform = GlobalData.PostServer+"/api/WeiXin/Bind";
 	            JsonData jds = GetJsonData();
 	            jds["code"] = code;
-			jds["comefrom"]="xbmsz";
+			jds["comefrom"]=comefrom;
 	            string b = jds.ToJson();
 	            webRequest = webrequest;
 	            webRequest.AddList(LoadFileType.String, urlform, b, PostType.Json, "Bind"); 

@@ -240,10 +240,7 @@ public class WebRequestDownloadItem : DownloadItem
 
 	public AudioClip GetAudio(string resname, bool isClearMemory = false)
 	{
-		if (DownLoadAudio.ContainsKey(resname))
-		{
-			DownLoadAudio.TryGetValue(resname, out audioClip);
-		}
+		DownLoadAudio.TryGetValue(resname, out audioClip);
 		AudioClip result = audioClip;
 		if (isClearMemory)
 		{
