@@ -174,6 +174,9 @@ public class LessonTests
         string output = PlayerRun.Run(home + "key DownArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nwait 2\ntree\n",
             "--tv", "--web", System.IO.Path.Combine(PlayerRun.Root, "tests/data/lesson6/map.txt"));
         Assert.Contains("GComponent StoryLearnUI\n  GList List_Story\n    GComponent StoryPage\n      MyGLoader Loader_Story texture 2_1_1\n", output);
+        // its opening and page sounds by its place in the group too, fetched by the lesson's preloader and by the story's own list
+        Assert.Equal(3, PlayerRun.Log.Split("下载文件:https://lib.sample.example/gushi/mp3/2_1begin.mp3").Length);
+        Assert.Equal(3, PlayerRun.Log.Split("下载文件:https://lib.sample.example/gushi/mp3/2_1_1.mp3").Length);
         // lesson 2: steps 1-3 by keys, the story's pages 1-3, Game0 by its right picks (1 4 2 4 2 3 from the left), then the story's page 4
         string along = string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", 6)) + "key Return\nwait 2\n";
         string picks = string.Concat(System.Linq.Enumerable.Select("142423", p => string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\n", p - '1')) + "key Return\nwait 1\n"));
