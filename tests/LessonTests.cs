@@ -94,7 +94,8 @@ public class LessonTests
     public void Step3ReadsAlongWithPinyinThenTheStory()
     {
         string output = PlayerRun.Run(Learn + "click LearnSetup1/Btn_Next\nclick LearnSetup2/Btn_Next\ntree\nwait 2\ntree\n" +
-            "click LearnSetup3/Btn_Next\ntree\n");
+            "click LearnSetup3/List_Com/Btn_Zi2\nwait 4\nclick LearnSetup3/Btn_Next\ntree\n");
+        Assert.DoesNotContain("PinYinToucjPlay", PlayerRun.Log); // a tapped character's pinyin parts play by their own keys
         InOrder(output, "GComponent LearnSetup3", "Btn_Zi0\n      GTextField Text_Zi \"日\"\n      GTextField Text_Py \"rì\"\n      GImage Image",
             "Btn_Zi5\n      GTextField Text_Zi \"石\"\n      GTextField Text_Py \"shí\"",
             "Btn_Zi1\n      GTextField Text_Zi \"月\"\n      GTextField Text_Py \"yuè\"\n      GImage Image", "GComponent StoryLearnUI");
