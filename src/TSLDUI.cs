@@ -83,7 +83,7 @@ public class TSLDUI : FGUI {
                 (com.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "游客头像.png", false);
             }
             int age = 1;
-            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"]!=null)
+            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"]!=null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 age = System.DateTime.Now.Year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
             }

@@ -175,6 +175,12 @@ public class TangPoemTests
         Assert.Contains("Text_AgeAndName \"小红\"\n      GTextField Text_City \"上海市\"\n      GImage Img_LingDu", output);
         Assert.Contains("Text_AgeAndName \"小明\"", output);
         Assert.Contains("Text_AgeAndName \"1岁  小红\"", After(output, "GComponent OtherWork")); // her work opens too
+        // such a user among one's fans, the lead readers and a unit's ranking
+        output = PlayerRun.Run(Login + "click MainUI/Btn_GuanZhu\nclick MyGuanZhu/Btn_Fan\ntree\nclick MyGuanZhu/Btn_Return\nadd TSShow\nclick TSShow/Btn_MoreLD\ntree\n" +
+            "click TSLDUI/Btn_Return\nclick TSShow/Btn_Return\nclick MainUI/List_Map/0/Btn_Review\nwait 2\nclick ReserveUI/List_Com/0/ZP0\nwait 2\nclick ReserveStartUI/Btn_PaiHang\nwait 2\ntree\n", "--web", Map("nobirthday"));
+        Assert.Contains("Text_AgeAndName \"1岁 丽丽\"", output);
+        Assert.Contains("Text_AgeAndName \"1岁  小红\"", After(output, "GComponent TSLDUI"));
+        Assert.Contains("Text_Name \"小红\"\n      GTextField Text_Age \"1岁\"", output);
     }
 
     [Fact]

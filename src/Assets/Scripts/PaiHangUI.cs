@@ -43,7 +43,7 @@ public class PaiHangUI : FGUI
             com.GetChild("Text_Level").asTextField.text = (i+1).ToString();
             com.GetChild("Text_Name").asTextField.text = jd["Data"].ValueAsArray()[i]["NickName"].ValueAsString();
             int age = 1;
-            if (jd["Data"].ValueAsArray()[i]["Birthday"]!=null)
+            if (jd["Data"].ValueAsArray()[i]["Birthday"]!=null && jd["Data"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 int year = DateTime.Now.Year;
                 age = year - int.Parse(jd["Data"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;

@@ -116,7 +116,7 @@ public class MyGuanZhu : FGUI
                 (gcom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "default.png", false);
             }
             int Age = 1;
-            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null)
+            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 Age = DateTime.Now.Year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
             }
@@ -176,7 +176,7 @@ public class MyGuanZhu : FGUI
                 (gcom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "default.png", false);
             }
             int Age = 1;
-            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null)
+            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
                 Age = DateTime.Now.Year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
             }
