@@ -85,7 +85,7 @@ public class SZPublicLoader : FGUI
     public void StoryLearn3Load(System.Action ac = null)
     {
         storyLearn3Load.Init();
-        storyLearn3Load.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + (Mathf.Ceil(GlobalData.LearnZuId / 5f)) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_5.mp3", "storyMp3" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_5");
+        storyLearn3Load.AddList(LoadFileType.Audio, GlobalData.LibRemote + "gushi/mp3/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_5.mp3", "storyMp3" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_5");
         storyLearn3Load.AddList(LoadFileType.Images, GlobalData.LibRemote + "gushi/pic/" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_5.png", "storyImg" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_5");
         if (IsWeb)
         {

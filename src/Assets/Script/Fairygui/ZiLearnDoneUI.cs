@@ -119,28 +119,27 @@ public class ZiLearnDoneUI : FGUI
         }
         else
         {
-            SZPublicLoader gl = GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>();
+            SZPublicLoader publicLoader = GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>();
             GlobalData.Instance.StopAllCoroutines();
-            gl.LearnSetup1Load(null);
+            publicLoader.LearnSetup1Load(null);
 
             HideAllFarme();
             contentPane.visible = false;
             if (!GlobalData.ISWEB)
             {
-                gl.StoryLearn1Load(null);
-                gl.LearnSetup2Load(null);
-                gl.LearnSetup3Load(null);
+                publicLoader.StoryLearn1Load(null);
+                publicLoader.LearnSetup2Load(null);
+                publicLoader.LearnSetup3Load(null);
             }
 
             if (SZPublicLoader.storyLearn1Load.GetIsRuning())
             {
                 SZPublicLoader.storyLearn1Load.ShowProgress();
-                gl.StoryLearn1LoadAdd();
+                publicLoader.StoryLearn1LoadAdd();
             }
             else
             {
-                StoryLearnUI sluI = GlobalData.Instance.gameObject.AddComponent<StoryLearnUI>();
-                sluI.ShowUI();
+                GlobalData.Instance.gameObject.AddComponent<StoryLearnUI>().ShowUI();
             }
         }
     }

@@ -85,8 +85,8 @@ public class LearnSetup1 : FGUI
             {
                 Vector2 zi = GRoot.inst.LocalToGlobal(new Vector2(Text_Zi.x + Text_Zi.width / 2, Text_Zi.y + Text_Zi.height / 2));
                 zi.y = Screen.height - zi.y;
-                Vector3 vector1 = GlobalData.Instance.StageCamera.ScreenToWorldPoint(zi);
-                bihua.transform.localPosition = new Vector3(vector1.x - bihuabounds.center.x, vector1.y - bihuabounds.center.y, 0);
+                Vector3 ziWorldPos = GlobalData.Instance.StageCamera.ScreenToWorldPoint(zi);
+                bihua.transform.localPosition = new Vector3(ziWorldPos.x - bihuabounds.center.x, ziWorldPos.y - bihuabounds.center.y, 0);
                 isBiHuaSet = true;
             }
         }
@@ -98,8 +98,8 @@ public class LearnSetup1 : FGUI
                 swfbounds = swf.GetComponent<SwfClip>().currentWorldBounds;
                 Vector3 Loader_ZiAnimpos = GRoot.inst.LocalToGlobal(new Vector2(Loader_ZiAnim.x + Loader_ZiAnim.width / 2, Loader_ZiAnim.y + Loader_ZiAnim.height / 2));
                 Loader_ZiAnimpos.y = Screen.height - Loader_ZiAnimpos.y;
-                Vector3 vector2 = GlobalData.Instance.StageCamera.ScreenToWorldPoint(Loader_ZiAnimpos);
-                swf.transform.localPosition = new Vector3(vector2.x - swfbounds.center.x, vector2.y - swfbounds.center.y, 0);
+                Vector3 animWorldPos = GlobalData.Instance.StageCamera.ScreenToWorldPoint(Loader_ZiAnimpos);
+                swf.transform.localPosition = new Vector3(animWorldPos.x - swfbounds.center.x, animWorldPos.y - swfbounds.center.y, 0);
                 isSwfSet = true;
             }
         }

@@ -57,7 +57,7 @@ public class LearnSetup2 : FGUI
 
                 for (int i = 0; i < ziIdArray.Length; i++)
                     loader.AddList(LoadFileType.Audio, GlobalData.Zi(int.Parse(ziIdArray[i]), 1), "zi" + ziIdArray[i]);
-                for (int i = 0; i < (GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|')).Length; i++)
+                for (int i = 0; i < GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|').Length; i++)
                     loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "ziciju/zi/card/" + GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|')[i] + ".png", GlobalData.LearnJson["Data"]["WordId"].ValueAsString().Split('|')[i] + ".png");
 
                 foreach (var item in m_RightMP3)
@@ -229,19 +229,19 @@ public class LearnSetup2 : FGUI
             }
 
             List<int> newrand = GlobalData.RandonList(6);
-            string newnewrightwords = "";
-            List<int> newnewrightarray = new List<int>();
+            string shuffledrightwords = "";
+            List<int> shuffledrightarray = new List<int>();
             for (int i = 0; i < newrand.Count; i++)
             {
-                newnewrightarray.Add(newrightarray[newrand[i]]);
-                if (newnewrightwords.Split('|').Length <= 5)
-                    newnewrightwords = newnewrightwords + peichenzi1.Split('|')[newrand[i]] + "|";
+                shuffledrightarray.Add(newrightarray[newrand[i]]);
+                if (shuffledrightwords.Split('|').Length <= 5)
+                    shuffledrightwords = shuffledrightwords + peichenzi1.Split('|')[newrand[i]] + "|";
                 else
-                    newnewrightwords = newnewrightwords + peichenzi1.Split('|')[newrand[i]];
+                    shuffledrightwords = shuffledrightwords + peichenzi1.Split('|')[newrand[i]];
             }
 
-            rightarray = newnewrightarray;
-            randompeichenword = newnewrightwords;
+            rightarray = shuffledrightarray;
+            randompeichenword = shuffledrightwords;
         }
 
         for (int i = 0; i < 6; i++)

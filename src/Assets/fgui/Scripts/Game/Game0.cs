@@ -164,8 +164,7 @@ public class Game0 : FGUI
         
         Debug.Log(zu);
         Debug.Log(group+"_"+(zu-5*(group-1)));
-        AssetBundle ab=loader.GetAssetBundle(group+"_"+(zu-5*(group-1))+"_1.unity3d",false);
-        UIPackage.AddPackage(ab);
+        UIPackage.AddPackage(loader.GetAssetBundle(group+"_"+(zu-5*(group-1))+"_1.unity3d",false));
         AddGuiToScreen("LearnGame"+group+"_"+(zu-5*(group-1))+"_1","LearnGame");
         //获取组件
         MovieNormal=contentPane.GetChild("Movie_Normal");
@@ -423,10 +422,10 @@ public class Game0 : FGUI
                     }
                     else
                     {
-                        Game1 game1load=GlobalData.Instance.gameObject.AddComponent<Game1>();
-                        game1load.SetLoader(SZPublicLoader.Game1Loader);
-                        game1load.num=SZPublicLoader.game1Num;
-                        game1load.ShowUI();
+                        Game1 game1=GlobalData.Instance.gameObject.AddComponent<Game1>();
+                        game1.SetLoader(SZPublicLoader.Game1Loader);
+                        game1.num=SZPublicLoader.game1Num;
+                        game1.ShowUI();
                     }
                     
                 }

@@ -199,8 +199,8 @@ public class Game2 : FGUI
         AddGuiToScreen("LearnGame" + group + "_" + (learnDay - 5 * (group - 1)) + "_3", "LearnGame");
 
         MovieNormal = contentPane.GetChild("Movie_Normal");
-        Com_Success = (GComponent)contentPane.GetChild("Movie_Success1").asCom;
-        Com_Fail = (GComponent)contentPane.GetChild("Movie_Fail1").asCom;
+        Com_Success = contentPane.GetChild("Movie_Success1").asCom;
+        Com_Fail = contentPane.GetChild("Movie_Fail1").asCom;
 
         Trans_Fail = contentPane.GetChild("Movie_Fail1").asCom.GetTransition("t0");
         Trans_Success = contentPane.GetChild("Movie_Success1").asCom.GetTransition("t0");

@@ -61,45 +61,45 @@ public class Game1 : FGUI
         {
             ziIdArray = GlobalData.LearnJson["Data"]["PeichenziId"].ValueAsString().Split('|');
 
-            int temp = 1;
+            int learnDay = 1;
             if (GlobalData.IsReview)
             {
-                temp = GlobalData.LearnZuId;
+                learnDay = GlobalData.LearnZuId;
             }
             else
             {
-                temp = GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
+                learnDay = GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
             }
 
             if (GlobalData.TestLearnay != 0)
             {
-                temp = GlobalData.TestLearnay;
+                learnDay = GlobalData.TestLearnay;
             }
 
-            int num = (int)Mathf.Ceil((float)temp / 5f);
+            int group = (int)Mathf.Ceil(learnDay / 5f);
             if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
             {
-                loader.AddList(LoadFileType.AssetBundles, gameSound + "Android/" + "learngame" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d", "" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d");
+                loader.AddList(LoadFileType.AssetBundles, gameSound + "Android/" + "learngame" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d", "" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d");
             }
             else if (Application.platform == RuntimePlatform.Android)
             {
                 if (IsWeb)
                 {
-                    loader.AddList(LoadFileType.AssetBundles, gameSound + "Web/" + "learngame" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d", "" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d");
+                    loader.AddList(LoadFileType.AssetBundles, gameSound + "Web/" + "learngame" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d", "" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d");
                 }
                 else 
                 {
-                    loader.AddList(LoadFileType.AssetBundles, gameSound + "Android/" + "learngame" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d", "" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d");
+                    loader.AddList(LoadFileType.AssetBundles, gameSound + "Android/" + "learngame" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d", "" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d");
                 }
             }
             else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXEditor)
             {
-                loader.AddList(LoadFileType.AssetBundles, gameSound + "Ios/" + "learngame" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d", "" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d");
+                loader.AddList(LoadFileType.AssetBundles, gameSound + "Ios/" + "learngame" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d", "" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d");
 
             }
             else if (Application.platform == RuntimePlatform.WebGLPlayer)
             {
-                loader.AddList(LoadFileType.AssetBundles, gameSound + "Web/" + "learngame" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d", "" + num + "_" + (temp - 5 * (num - 1)) + "_2.unity3d");
+                loader.AddList(LoadFileType.AssetBundles, gameSound + "Web/" + "learngame" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d", "" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d");
             }
 
             for (int i = 0; i < ziIdArray.Length; i++)
@@ -142,22 +142,22 @@ public class Game1 : FGUI
             PlayerPrefs.SetInt("LearnSetup", 5);
         }
 
-        int temp = 1;
+        int learnDay = 1;
         if (GlobalData.IsReview)
         {
-            temp = GlobalData.LearnZuId;
+            learnDay = GlobalData.LearnZuId;
         }
         else
         {
-            temp = GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
+            learnDay = GlobalData.LearnJson["Data"]["ZuId"].ValueAsInt();
         }
         if (GlobalData.TestLearnay != 0)
         {
-            temp = GlobalData.TestLearnay;
+            learnDay = GlobalData.TestLearnay;
         }
-        group = (int)Mathf.Ceil((float)temp / 5f);
-        UIPackage.AddPackage(loader.GetAssetBundle("" + group + "_" + (temp - 5 * (group - 1)) + "_2.unity3d", false));
-        AddGuiToScreen("LearnGame" + group + "_" + (temp - 5 * (group - 1)) + "_2", "LearnGame");
+        group = (int)Mathf.Ceil(learnDay / 5f);
+        UIPackage.AddPackage(loader.GetAssetBundle("" + group + "_" + (learnDay - 5 * (group - 1)) + "_2.unity3d", false));
+        AddGuiToScreen("LearnGame" + group + "_" + (learnDay - 5 * (group - 1)) + "_2", "LearnGame");
         MovieNormal = contentPane.GetChild("Movie_Normal");
         Com_Success = contentPane.GetChild("Movie_Success1").asCom;
         Com_Fail = contentPane.GetChild("Movie_Fail1").asCom;
@@ -295,7 +295,7 @@ public class Game1 : FGUI
     void OnClick(EventContext e)
     {
         string name = (e.sender as GObject).name;
-        GButton btn = (e.sender as GButton);
+        GButton btn = e.sender as GButton;
         switch (name)
         {
             case "Btn_Close":
