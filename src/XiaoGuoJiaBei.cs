@@ -86,8 +86,7 @@ public class XiaoGuoJiaBei : FGUI
         XmlCommand.Bind(code, "syrevex", loader);
         loader.StartDownAssetBundle(() =>
         {
-            string xmlstring = loader.GetString("Bind");
-            JsonData json = JsonMapper.ToObject(xmlstring);
+            JsonData json = JsonMapper.ToObject(loader.GetString("Bind"));
             if (json["Code"].ValueAsInt() == 0)
             {
                 GlobalData.isBuildWeiXin = true;

@@ -57,10 +57,10 @@ public class AchievementUI : FGUI {
 
                 if(IsWeb) {
                     (gcom.GetChild("Loader_Img").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "chengjiu/pic/" + jd["Data"].ValueAsArray()[i]["Id"] + "_2.png");
-                }else if (UnityEngine.Application.platform == RuntimePlatform.Android || UnityEngine.Application.platform == RuntimePlatform.WindowsEditor) {
-                    (gcom.GetChild("Loader_Img").asLoader as MyGLoader).AddUrl(UnityEngine.Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[i]["Id"] + "_2.png");
-                }else if (UnityEngine.Application.platform == RuntimePlatform.OSXEditor || UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer) {
-                    (gcom.GetChild("Loader_Img").asLoader as MyGLoader).AddUrl("file://" + UnityEngine.Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[i]["Id"] + "_2.png");
+                }else if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor) {
+                    (gcom.GetChild("Loader_Img").asLoader as MyGLoader).AddUrl(Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[i]["Id"] + "_2.png");
+                }else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.IPhonePlayer) {
+                    (gcom.GetChild("Loader_Img").asLoader as MyGLoader).AddUrl("file://" + Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[i]["Id"] + "_2.png");
                 }
             }
             gcom.name = "JZ" + jd["Data"].ValueAsArray()[i]["Id"];
@@ -198,10 +198,10 @@ public class AchievementUI : FGUI {
 
                 if (IsWeb) {
                     loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "chengjiu/mp3/" + Id + "_1.mp3", "chengjiu/mp3/" + Id + "_1.mp3");
-                } else if (UnityEngine.Application.platform == RuntimePlatform.Android || UnityEngine.Application.platform == RuntimePlatform.WindowsEditor) {
-                    loader.AddList(LoadFileType.Audio, UnityEngine.Application.streamingAssetsPath + "/chengjiu/mp3/" + Id + "_1.mp3", "chengjiu/mp3/" + Id + "_1.mp3");
-                } else if (UnityEngine.Application.platform == RuntimePlatform.OSXEditor || UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer) {
-                    loader.AddList(LoadFileType.Audio, "file://" + UnityEngine.Application.streamingAssetsPath + "/chengjiu/mp3/" + Id +  "_1.mp3", "chengjiu/mp3/" + Id + "_1.mp3");
+                } else if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor) {
+                    loader.AddList(LoadFileType.Audio, Application.streamingAssetsPath + "/chengjiu/mp3/" + Id + "_1.mp3", "chengjiu/mp3/" + Id + "_1.mp3");
+                } else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.IPhonePlayer) {
+                    loader.AddList(LoadFileType.Audio, "file://" + Application.streamingAssetsPath + "/chengjiu/mp3/" + Id +  "_1.mp3", "chengjiu/mp3/" + Id + "_1.mp3");
                 }
 
                 loader.StartDownAssetBundle(() => {
@@ -226,13 +226,13 @@ public class AchievementUI : FGUI {
                     loader.AddList(LoadFileType.Images, GlobalData.LibRemote + "chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png", "chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png");
                     loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "chengjiu/mp3/" + Id + "_2.mp3", "chengjiu/mp3/" + Id + "_2.mp3");
 
-                } else if (UnityEngine.Application.platform == RuntimePlatform.Android || UnityEngine.Application.platform == RuntimePlatform.WindowsEditor) {
-                    loader.AddList(LoadFileType.Images, UnityEngine.Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png", "chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png");
-                    loader.AddList(LoadFileType.Audio, UnityEngine.Application.streamingAssetsPath + "/chengjiu/mp3/" + Id + "_2.mp3", "chengjiu/mp3/" + Id + "_2.mp3");
+                } else if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsEditor) {
+                    loader.AddList(LoadFileType.Images, Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png", "chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png");
+                    loader.AddList(LoadFileType.Audio, Application.streamingAssetsPath + "/chengjiu/mp3/" + Id + "_2.mp3", "chengjiu/mp3/" + Id + "_2.mp3");
 
-                } else if (UnityEngine.Application.platform == RuntimePlatform.OSXEditor || UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer) {
-                    loader.AddList(LoadFileType.Images, "file://" +UnityEngine.Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png", "chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png");
-                    loader.AddList(LoadFileType.Audio, "file://" + UnityEngine.Application.streamingAssetsPath + "/chengjiu/mp3/" + Id + "_2.mp3", "chengjiu/mp3/" + Id + "_2.mp3");
+                } else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.IPhonePlayer) {
+                    loader.AddList(LoadFileType.Images, "file://" +Application.streamingAssetsPath + "/chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png", "chengjiu/pic/" + jd["Data"].ValueAsArray()[Id - 1]["Id"] + "_1.png");
+                    loader.AddList(LoadFileType.Audio, "file://" + Application.streamingAssetsPath + "/chengjiu/mp3/" + Id + "_2.mp3", "chengjiu/mp3/" + Id + "_2.mp3");
                 }
                         
 

@@ -365,27 +365,27 @@ public class MainUI:FGUI
         List_Map.RemoveChildrenToPool();
         for (int i = 0; i < StoryMapNum; i++)
         {
-            GComponent stroymap1 = List_Map.AddItemFromPool("ui://MainUI/Map" + (i + 1)).asCom;
+            GComponent storyMap = List_Map.AddItemFromPool("ui://MainUI/Map" + (i + 1)).asCom;
             //前一章节按钮控制显示
             if (i == 0)
             {
-                stroymap1.GetChild("Btn_Next" + (i + 2)).visible = false;
+                storyMap.GetChild("Btn_Next" + (i + 2)).visible = false;
             }
-            stroymap1.GetChild("Btn_Last" + i).onClick.Add(OnClick);
-            stroymap1.GetChild("Btn_Next" + (i + 2)).onClick.Add(OnClick);
+            storyMap.GetChild("Btn_Last" + i).onClick.Add(OnClick);
+            storyMap.GetChild("Btn_Next" + (i + 2)).onClick.Add(OnClick);
 
-            stroymap1.GetChild("Btn_LearnCenter").onClick.Add(OnClick);
-            stroymap1.GetChild("Btn_TangPoetry").onClick.Add(OnClick);
-            stroymap1.GetChild("Btn_Review").onClick.Add(OnClick);
-            stroymap1.GetChild("Btn_ChildStory").onClick.Add(OnClick);
+            storyMap.GetChild("Btn_LearnCenter").onClick.Add(OnClick);
+            storyMap.GetChild("Btn_TangPoetry").onClick.Add(OnClick);
+            storyMap.GetChild("Btn_Review").onClick.Add(OnClick);
+            storyMap.GetChild("Btn_ChildStory").onClick.Add(OnClick);
             if (i == 0)
             {
-                stroymap1.GetChild("Btn_LeYuan").onClick.Add(OnClick);
-                CurrentMainCom = stroymap1;
+                storyMap.GetChild("Btn_LeYuan").onClick.Add(OnClick);
+                CurrentMainCom = storyMap;
             }
 
-            stroymap1.width = contentPane.width;
-            stroymap1.height = contentPane.height;
+            storyMap.width = contentPane.width;
+            storyMap.height = contentPane.height;
         }
 
         if (IsTv)
@@ -487,14 +487,14 @@ public class MainUI:FGUI
                 GButton gButton = null;
                 for (int i = 0; i < StoryMapNum; i++)
                 {
-                    GComponent stroymap1 = List_Map.AddItemFromPool("ui://MainUI/Map" + (i + 1)).asCom;
+                    GComponent storyMap = List_Map.AddItemFromPool("ui://MainUI/Map" + (i + 1)).asCom;
                     if (i == 0)
                     {
-                        stroymap1.GetChild("Btn_Next" + (i + 2)).visible = false;
-                        gButton = stroymap1.GetChild("Btn_LearnCenter").asButton;
+                        storyMap.GetChild("Btn_Next" + (i + 2)).visible = false;
+                        gButton = storyMap.GetChild("Btn_LearnCenter").asButton;
                     }
-                    stroymap1.width = contentPane.width;
-                    stroymap1.height = contentPane.height;
+                    storyMap.width = contentPane.width;
+                    storyMap.height = contentPane.height;
                 }
 
                 Com_StartMovie.visible = true;
