@@ -34,7 +34,7 @@ public class TiaoZiSetting : FGUI
 		base.AddGuiResByLocal("tiaozisetting");
 		XmlCommand.WordList(this.loader);
 		XmlCommand.GetSetting(this.loader);
-		this.loader.StartDownAssetBundle(new Action(this.ShowUI), true);
+		this.loader.StartDownAssetBundle(this.ShowUI, true);
 	}
 
 	private void ShowUI()
@@ -43,9 +43,9 @@ public class TiaoZiSetting : FGUI
 		this.jd = JsonMapper.ToObject(this.loader.GetString("WordList", true));
 		base.AddGuiToScreen("TiaoZiSetting", "TiaoZiSetting");
 		this.List_LineZi = base.contentPane.GetChild("List_LineZi").asList;
-		base.contentPane.GetChild("Btn_Return").onClick.Add(new FairyGUI.EventCallback1(this.OnClick));
+		base.contentPane.GetChild("Btn_Return").onClick.Add(this.OnClick);
 		this.List_LineZi.SetVirtualAndLoop();
-		this.List_LineZi.itemRenderer = new FairyGUI.ListItemRenderer(this.renderListItem);
+		this.List_LineZi.itemRenderer = this.renderListItem;
 		this.List_LineZi.numItems = this.jd["Data"].Count;
 		this.List_LineZi.scrollPane.ScrollLeft();
 		base.contentPane.GetChild("Zi_WeiXue").asCom.GetChild("Text_Zi").asTextField.color = Color.black;
@@ -55,35 +55,35 @@ public class TiaoZiSetting : FGUI
 
 	private void renderListItem(int index, FairyGUI.GObject obj)
 	{
-		FairyGUI.GComponent asCom = obj.asCom;
-		string text = this.jd["Data"].ValueAsArray()[index]["Word"].ValueAsString();
-		string text2 = this.jd["Data"].ValueAsArray()[index]["WordId"].ValueAsString();
-		string[] array = text.Split(new char[]
+		FairyGUI.GComponent item = obj.asCom;
+		string ziGroup = this.jd["Data"].ValueAsArray()[index]["Word"].ValueAsString();
+		string ziGroupBianHao = this.jd["Data"].ValueAsArray()[index]["WordId"].ValueAsString();
+		string[] ziArray = ziGroup.Split(new char[]
 		{
 			'|'
 		});
-		string[] array2 = text2.Split(new char[]
+		string[] ziIdArray = ziGroupBianHao.Split(new char[]
 		{
 			'|'
 		});
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < ziArray.Length; i++)
 		{
-			FairyGUI.GComponent asCom2 = asCom.GetChild("List_Zi").asList.GetChildAt(i).asCom;
-			asCom2.GetChild("Text_Zi").asTextField.color = Color.black;
-			asCom2.onClick.Remove(new FairyGUI.EventCallback1(this.OnClick));
+			FairyGUI.GComponent childItem = item.GetChild("List_Zi").asList.GetChildAt(i).asCom;
+			childItem.GetChild("Text_Zi").asTextField.color = Color.black;
+			childItem.onClick.Remove(this.OnClick);
 			if (GlobalData.ZiAllLearnDone)
 			{
-				asCom2.GetChild("Text_Zi").asTextField.text = array[i];
-				asCom2.GetChild("Text_Zi").asTextField.color = Color.red;
+				childItem.GetChild("Text_Zi").asTextField.text = ziArray[i];
+				childItem.GetChild("Text_Zi").asTextField.color = Color.red;
 			}
 			else if (this.jd["Data"].ValueAsArray()[index]["ZuId"].ValueAsInt() < GlobalData.LearnZuId || (this.jd["Data"].ValueAsArray()[index]["ZuId"].ValueAsInt() == GlobalData.LearnZuId && GlobalData.IsTodayTaskDone))
 			{
-				asCom2.GetChild("Text_Zi").asTextField.text = array[i];
-				asCom2.GetChild("Text_Zi").asTextField.color = Color.red;
+				childItem.GetChild("Text_Zi").asTextField.text = ziArray[i];
+				childItem.GetChild("Text_Zi").asTextField.color = Color.red;
 			}
 			else
 			{
-				asCom2.GetChild("Text_Zi").asTextField.text = array[i];
+				childItem.GetChild("Text_Zi").asTextField.text = ziArray[i];
 				for (int j = 0; j < GlobalData.TiaoZi.Split(new char[]
 				{
 					'|'
@@ -92,16 +92,16 @@ public class TiaoZiSetting : FGUI
 					if (GlobalData.TiaoZi.Split(new char[]
 					{
 						'|'
-					})[j] == array2[i])
+					})[j] == ziIdArray[i])
 					{
-						asCom2.GetChild("Text_Zi").asTextField.color = Color.blue;
+						childItem.GetChild("Text_Zi").asTextField.color = Color.blue;
 					}
 				}
-				asCom2.onClick.Add(new FairyGUI.EventCallback1(this.OnClick));
-				asCom2.name = "Id" + array2[i];
+				childItem.onClick.Add(this.OnClick);
+				childItem.name = "Id" + ziIdArray[i];
 			}
 		}
-		asCom.GetChild("Text_Group").asTextField.text = "第" + this.jd["Data"].ValueAsArray()[index]["ZuId"] + "组";
+		item.GetChild("Text_Group").asTextField.text = "第" + this.jd["Data"].ValueAsArray()[index]["ZuId"] + "组";
 	}
 
 	private void SetTiaoZi()
@@ -133,8 +133,7 @@ public class TiaoZiSetting : FGUI
 		Debug.Log(name);
 		if (name.Substring(0, 2) == "Id")
 		{
-			string text = Regex.Replace(name, "[^0-9.]+", "");
-			XmlCommand.UpdateTiaoZi(int.Parse(text), this.loader);
+			XmlCommand.UpdateTiaoZi(int.Parse(Regex.Replace(name, "[^0-9.]+", "")), this.loader);
 			this.zicom = (e.sender as FairyGUI.GComponent);
 			this.loader.StartDownAssetBundle(delegate
 			{
