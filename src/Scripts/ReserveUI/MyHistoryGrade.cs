@@ -7,7 +7,7 @@ public class MyHistoryGrade : FGUI
 {
     public int id;
     private GList List_Grade;
-    private LitJson.JsonData jd;
+    private JsonData jd;
 
     public override void Awake()
     {

@@ -33,7 +33,7 @@ public class ReserveUI : FGUI
             //加载资源并显示UI
             loader.StartDownAssetBundle(() =>
             {
-                FairyGUI.UIPackage.AddPackage(loader.GetAssetBundle(GlobalData.WebServer + "reserveui.unity3d", false));
+                UIPackage.AddPackage(loader.GetAssetBundle(GlobalData.WebServer + "reserveui.unity3d", false));
                 ShowUI();
             }, true);
         }
@@ -61,7 +61,7 @@ public class ReserveUI : FGUI
         List_Com.RemoveChildrenToPool();
         int len = GlobalData.Session * (int)Mathf.Ceil(30);
         int min = (GlobalData.Session - 1) * (int)Mathf.Ceil(30);
-        int asd = -1;//跳到多少组的滚动条位置
+        int scrollIndex = -1;//跳到多少组的滚动条位置
         for (int i = min; i < len; i++)
         {
             GComponent GC = List_Com.AddItemFromPool().asCom;
@@ -71,9 +71,9 @@ public class ReserveUI : FGUI
             }
             else
             {
-                if (asd == -1)
+                if (scrollIndex == -1)
                 {
-                    asd = i - min;
+                    scrollIndex = i - min;
                 }
                 GC.GetChild("Text_AddTime").asTextField.text ="没有数据";
             }
@@ -87,14 +87,14 @@ public class ReserveUI : FGUI
                 GC.GetChild("Text_Time").asTextField.text = "没有数据";
                 GC.GetChild("Img_Pass").visible = false;
             }
-            float temp = Mathf.Floor(GlobalData.LearnZuId / 3f) - 1;
+            float lastOpenUnit = Mathf.Floor(GlobalData.LearnZuId / 3f) - 1;
             if (GlobalData.ZiAllLearnDone)
             {
                 GC.GetChild("Mask").visible = false;
                 GC.GetChild("Loader_Img").onClick.Add(OnClick);
                 GC.GetChild("Btn_Grade").onClick.Add(OnClick);
             }
-            else if (temp < 0)
+            else if (lastOpenUnit < 0)
             {
                 GC.GetChild("Mask").visible = true;
                 if (i == 0 && ((GlobalData.IsTodayTaskDone && GlobalData.LearnZuId == 1) || GlobalData.LearnZuId > 1))
@@ -118,11 +118,11 @@ public class ReserveUI : FGUI
                 }
                 else
                 {
-                    if (temp < i)
+                    if (lastOpenUnit < i)
                     {
                         GC.GetChild("Mask").visible = true;
                     }
-                    else if (temp >= i)
+                    else if (lastOpenUnit >= i)
                     {
                         GC.GetChild("Mask").visible = false;
                         GC.GetChild("Loader_Img").onClick.Add(OnClick);
@@ -143,16 +143,16 @@ public class ReserveUI : FGUI
             GC.GetChild("Text_Group").asTextField.text = "第" + (i+1) + "单元";
             GC.GetChild("Btn_Grade").name = "Grade" + jd["Data"].ValueAsArray()[i]["Id"];
         }
-        if (asd!=-1)
+        if (scrollIndex!=-1)
         {
-            List_Com.ScrollToView(asd);
+            List_Com.ScrollToView(scrollIndex);
         }
         else
         {
             List_Com.ScrollToView(List_Com.numChildren - 1);
         }
         
-        num = asd+1;
+        num = scrollIndex+1;
         if (num >List_Com.numChildren)
         {
             num = List_Com.numChildren;
@@ -262,7 +262,7 @@ public class ReserveUI : FGUI
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), true, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"])); ;
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"]));
             }
             else if (raycom.name == "Btn_WrongZi")
             {
@@ -294,7 +294,7 @@ public class ReserveUI : FGUI
                 }
                 AddFarme(contentPane.GetChild("Btn_Return"), false, 0, 0);
                 AddFarme(contentPane.GetChild("Btn_WrongZi"), false, 0, 0);
-                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"]));;
+                ShowFarme(List_Com.GetChildAt(num).asCom.GetChild("Grade" + jd["Data"].ValueAsArray()[num + min]["Id"]));
             }
             else if (raycom.name == "Btn_Return" || raycom.name == "Btn_WrongZi")
             {
@@ -432,7 +432,7 @@ public class ReserveUI : FGUI
                     contentPane.visible = false;
                     {
                         PlayClickSound();
-                        ReserveWrongUI RSUI = GlobalData.Instance.gameObject.AddComponent<ReserveWrongUI>();
+                        GlobalData.Instance.gameObject.AddComponent<ReserveWrongUI>();
                     }
                     break;
                 default:

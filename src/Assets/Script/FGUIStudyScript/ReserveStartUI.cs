@@ -245,7 +245,7 @@ public class ReserveStartUI : FGUI
 
 
 
-                int index = int.Parse((Regex.Replace(name, "[^0-9.]+", "")));
+                int index = int.Parse(Regex.Replace(name, "[^0-9.]+", ""));
 
 
 
@@ -495,22 +495,22 @@ public class ReserveStartUI : FGUI
 
         List_Zi.RemoveChildrenToPool();
 
-        List<string> RandomJd = new List<string>();
+        List<string> RandomId = new List<string>();
         List<string> RandomZi = new List<string>();
 
         for (int a = 0; a < LearnNum; a++)
         {
-            RandomJd.Add(RightArray[a]);
+            RandomId.Add(RightArray[a]);
             RandomZi.Add(RightZiArray[a]);
         }
 
         for (int a = 0; a < LearnNum; a++)
         {
-            int id = UnityEngine.Random.Range(0, RandomJd.Count);
-            ziIdArray.Add(RandomJd[id]);
+            int id = UnityEngine.Random.Range(0, RandomId.Count);
+            ziIdArray.Add(RandomId[id]);
             ziArray.Add(RandomZi[id]);
 
-            RandomJd.RemoveAt(id);
+            RandomId.RemoveAt(id);
             RandomZi.RemoveAt(id);
         }
 

@@ -41,19 +41,19 @@ public class ReserveWrongUI : FGUI
         contentPane.GetChild("Text_Tip").asTextField.text = "共有" + jd["Data"]["total"] + "个错字需要消除";
         for (int i = 0; i < jd["Data"]["item"].ValueAsArray().Count; i++)
         {
-            GComponent a = List_WrongZi.AddItemFromPool().asCom;
-            a.GetChild("Text_Group").asTextField.text = (i+1).ToString();
-            GList itemList = a.GetChild("List_Zi").asList;
+            GComponent groupItem = List_WrongZi.AddItemFromPool().asCom;
+            groupItem.GetChild("Text_Group").asTextField.text = (i+1).ToString();
+            GList itemList = groupItem.GetChild("List_Zi").asList;
             itemList.RemoveChildrenToPool();
             string[] ziArray = jd["Data"]["item"].ValueAsArray()[i]["Word"].ValueAsString().Split('|');
             string[] ziIdArray = jd["Data"]["item"].ValueAsArray()[i]["WordId"].ValueAsString().Split('|');
             string btnName = "";
             for (int j = 0; j < ziArray.Length; j++)
             {
-                GComponent l = itemList.AddItemFromPool().asCom;
-                l.GetChild("Text_Zi").asTextField.text = ziArray[j];
-                l.onClick.Add(OnClick);
-                l.name = "Zi" + i + "_" + ziIdArray[j];
+                GComponent ziItem = itemList.AddItemFromPool().asCom;
+                ziItem.GetChild("Text_Zi").asTextField.text = ziArray[j];
+                ziItem.onClick.Add(OnClick);
+                ziItem.name = "Zi" + i + "_" + ziIdArray[j];
                 if (j == 0)
                 {
                     btnName = "Zi" + i + "_" + ziIdArray[j];
@@ -62,12 +62,12 @@ public class ReserveWrongUI : FGUI
                 {
                     btnName += "|" + ziIdArray[j];
                 }
-                l.GetChild("Text_AddTime1").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[0];
-                l.GetChild("Text_AddTime2").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[1];
+                ziItem.GetChild("Text_AddTime1").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[0];
+                ziItem.GetChild("Text_AddTime2").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[1];
 
             }
-            a.GetChild("Btn_Clear").onClick.Add(OnClick);
-            a.GetChild("Btn_Clear").name = btnName;
+            groupItem.GetChild("Btn_Clear").onClick.Add(OnClick);
+            groupItem.GetChild("Btn_Clear").name = btnName;
         }
         StartCoroutine(AddTVFarme());
     }
@@ -82,19 +82,19 @@ public class ReserveWrongUI : FGUI
             contentPane.GetChild("Text_Tip").asTextField.text = "共有" + jd["Data"]["total"] + "个错字需要消除";
             for (int i = 0; i < jd["Data"]["item"].ValueAsArray().Count; i++)
             {
-                GComponent a = List_WrongZi.AddItemFromPool().asCom;
-                a.GetChild("Text_Group").asTextField.text = (i + 1).ToString();
-                GList itemList = a.GetChild("List_Zi").asList;
+                GComponent groupItem = List_WrongZi.AddItemFromPool().asCom;
+                groupItem.GetChild("Text_Group").asTextField.text = (i + 1).ToString();
+                GList itemList = groupItem.GetChild("List_Zi").asList;
                 itemList.RemoveChildrenToPool();
                 string[] ziArray = jd["Data"]["item"].ValueAsArray()[i]["Word"].ValueAsString().Split('|');
                 string[] ziIdArray = jd["Data"]["item"].ValueAsArray()[i]["WordId"].ValueAsString().Split('|');
                 string btnName = "";
                 for (int j = 0; j < ziArray.Length; j++)
                 {
-                    GComponent l = itemList.AddItemFromPool().asCom;
-                    l.GetChild("Text_Zi").asTextField.text = ziArray[j];
-                    l.onClick.Add(OnClick);
-                    l.name = "Zi" + i + "_" + ziIdArray[j];
+                    GComponent ziItem = itemList.AddItemFromPool().asCom;
+                    ziItem.GetChild("Text_Zi").asTextField.text = ziArray[j];
+                    ziItem.onClick.Add(OnClick);
+                    ziItem.name = "Zi" + i + "_" + ziIdArray[j];
                     if (j == 0)
                     {
                         btnName = "Zi" + i + "_" + ziIdArray[j];
@@ -103,12 +103,12 @@ public class ReserveWrongUI : FGUI
                     {
                         btnName += "|" + ziIdArray[j];
                     }
-                    l.GetChild("Text_AddTime1").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[0];
-                    l.GetChild("Text_AddTime2").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[1];
+                    ziItem.GetChild("Text_AddTime1").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[0];
+                    ziItem.GetChild("Text_AddTime2").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["AddTime"].ValueAsString().Split('|')[j].Split(' ')[1];
 
                 }
-                a.GetChildAt(3).onClick.Add(OnClick);
-                a.GetChildAt(3).name = btnName;
+                groupItem.GetChildAt(3).onClick.Add(OnClick);
+                groupItem.GetChildAt(3).name = btnName;
             }
             StartCoroutine(AddTVFarme());
         });
@@ -172,7 +172,7 @@ public class ReserveWrongUI : FGUI
     {
         string str = (e.sender as GObject).name;
         Debug.Log(str);
-        int groupIndex = 0;
+        int ziIndex = 0;
         if (str.Substring(0,2)=="Zi")
         {
             PlayClickSound();
@@ -182,7 +182,7 @@ public class ReserveWrongUI : FGUI
             JsonData temp = new JsonData();
             GlobalData.ReviewWrongZi = ziId;
             GlobalData.IsReview = true;
-            JsonData tempJd = JsonMapper.ToObject(jd.ToJson().ToString());
+            JsonData tempJd = JsonMapper.ToObject(jd.ToJson());
             temp["Data"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex];
             if (ziId.Split('|').Length >= 2)
             {
@@ -195,18 +195,18 @@ public class ReserveWrongUI : FGUI
                 {
                     if (tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["WordId"].ValueAsString().Split('|')[i] == ziId)
                     {
-                        groupIndex = i;
+                        ziIndex = i;
                         break;
                     }
                 }
-                Debug.Log(groupIndex);
-                temp["Data"]["WordId"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["WordId"].ValueAsString().Split('|')[groupIndex];
-                temp["Data"]["Word"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Word"].ValueAsString().Split('|')[groupIndex];
-                temp["Data"]["Zipingyin"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Zipingyin"].ValueAsString().Split('|')[groupIndex];
-                temp["Data"]["Zipingyint"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Zipingyint"].ValueAsString().Split('$')[groupIndex];
-                temp["Data"]["Zipingyinc"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Zipingyinc"].ValueAsString().Split('$')[groupIndex];
-                temp["Data"]["Ciyu"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Ciyu"].ValueAsString().Split('|')[groupIndex];
-                temp["Data"]["Juzi"] = (JsonData)tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Juzi"].ValueAsString().Split('$')[groupIndex];
+                Debug.Log(ziIndex);
+                temp["Data"]["WordId"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["WordId"].ValueAsString().Split('|')[ziIndex];
+                temp["Data"]["Word"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Word"].ValueAsString().Split('|')[ziIndex];
+                temp["Data"]["Zipingyin"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Zipingyin"].ValueAsString().Split('|')[ziIndex];
+                temp["Data"]["Zipingyint"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Zipingyint"].ValueAsString().Split('$')[ziIndex];
+                temp["Data"]["Zipingyinc"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Zipingyinc"].ValueAsString().Split('$')[ziIndex];
+                temp["Data"]["Ciyu"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Ciyu"].ValueAsString().Split('|')[ziIndex];
+                temp["Data"]["Juzi"] = tempJd["Data"]["item"].ValueAsArray()[ziGroupIndex]["Juzi"].ValueAsString().Split('$')[ziIndex];
                 GlobalData.LearnJson = temp;
                 GlobalData.LearnZiCount = 1;
             }

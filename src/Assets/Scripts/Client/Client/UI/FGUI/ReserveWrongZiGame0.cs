@@ -44,7 +44,7 @@ public class ReserveWrongZiGame0 : FGUI
     public void ShowUI()
     {
         
-        ((GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>())).WrongGame1Load();
+        GlobalData.Instance.gameObject.GetComponent<SZPublicLoader>().WrongGame1Load();
         Debug.Log("wronggame0_" + num + ".unity3d");
         UIPackage.AddPackage(loader.GetAssetBundle("wronggame0_" + num + ".unity3d"));
 

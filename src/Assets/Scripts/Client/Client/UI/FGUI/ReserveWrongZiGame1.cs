@@ -168,17 +168,17 @@ public class ReserveWrongZiGame1 : FGUI
     private void OnClick(EventContext e)
     {
         string str = (e.sender as GObject).name;
-        GButton temp = (e.sender as GButton);
+        GButton btn = e.sender as GButton;
         if (str == "Btn_Exit")
         {
             Dispose(false);
         }
         if (currentBtn != null)
         {
-            if (currentBtn != temp && str.Substring(0, 6) == "Btn_Zi")
+            if (currentBtn != btn && str.Substring(0, 6) == "Btn_Zi")
             {
                 currentBtn.selected = false;
-                currentBtn = temp;
+                currentBtn = btn;
                 int ziId = int.Parse(str.Split('_')[2]);
                 Debug.Log("ZiIdIndex:" + ziId);
                 AddMp3(ziId);
@@ -227,7 +227,7 @@ public class ReserveWrongZiGame1 : FGUI
         {
             if (str.Substring(0, 6) == "Btn_Zi")
             {
-                currentBtn = temp;
+                currentBtn = btn;
                 int ziId = int.Parse(str.Split('_')[2]);
                 Debug.Log("ZiIdIndex:" + ziId);
                 AddMp3(ziId);
