@@ -66,7 +66,7 @@ public class LearnResult : FGUI
     /// <summary>
     /// 播放成就弹窗
     /// </summary>
-    public void PlayAchIeveMent()
+    public void PlayAchievement()
     {
         XmlCommand.MyJiangZhang(loader);
         loader.StartDownAssetBundle(() =>

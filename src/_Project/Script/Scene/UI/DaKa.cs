@@ -114,6 +114,6 @@ public class DaKa : FGUI
 	public override void OnDestroy()
 	{
 		base.OnDestroy();
-		GlobalData.Instance.GetComponent<LearnResult>().PlayAchIeveMent();
+		GlobalData.Instance.GetComponent<LearnResult>().PlayAchievement();
 	}
 }
