@@ -162,16 +162,16 @@ public class TangShi : FGUI {
             Debug.Log(ju_feng1.Split('$')[k]);
             GComponent com1 = List_Shi.AddItemFromPool().asCom;
             com1.GetChild("List_Line").asList.RemoveChildrenToPool();
-            string ju_feng1jk = ju_feng1.Split('$')[k];
+            string line = ju_feng1.Split('$')[k];
             //防字符串中含有空格，以致读取出错
-            ju_feng1jk = ju_feng1jk.Replace(" ", "");
-            for (int l = 0; l < ju_feng1jk.ToCharArray().Length; l++) {
-                if (l < ju_feng1jk.ToCharArray().Length) {
+            line = line.Replace(" ", "");
+            for (int l = 0; l < line.ToCharArray().Length; l++) {
+                if (l < line.ToCharArray().Length) {
                     zi_num++;
                 }
                 GComponent com2 = com1.GetChild("List_Line").asList.AddItemFromPool().asCom;
-                com2.GetChild("Text_Zi").asTextField.text = ju_feng1jk.ToCharArray()[l].ToString();
-                if (GlobalData.PinYinSwitch && l < ju_feng1jk.ToCharArray().Length) {
+                com2.GetChild("Text_Zi").asTextField.text = line.ToCharArray()[l].ToString();
+                if (GlobalData.PinYinSwitch && l < line.ToCharArray().Length) {
                     if (!string.IsNullOrEmpty(System.Text.RegularExpressions.Regex.Replace(com2.GetChild("Text_Zi").asTextField.text, "[\\[ \\] \\^ \\-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\"‘’“”-]", ""))) {
                         com2.GetChild("Text_PY").visible = true;
                         com2.GetChild("Text_PY").asTextField.text = ju_feng1py.Split('|')[zi_num - zi_num2];
@@ -466,7 +466,7 @@ public class TangShi : FGUI {
         }
         if (audioSource.isPlaying) {
             playtime += Time.deltaTime;
-            Slider.scaleX = (float)audioSource.time  / (float)audioSource.clip.length;
+            Slider.scaleX = audioSource.time / audioSource.clip.length;
             ScrollBall.x = Slider.width * Slider.scaleX - ScrollBall.width / 2;
             Text_Time.text = ChangeTime(audioSource.time);
         } else {
