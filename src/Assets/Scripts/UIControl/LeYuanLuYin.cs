@@ -177,40 +177,40 @@ public class LeYuanLuYin : FGUI
             List_Title.AddItemFromPool().asCom.GetChild("Text_Zi").asTextField.text = tiname.ToCharArray()[i].ToString();
         }
 
-        string miaidata1 = jd["Data"]["ju1"].ValueAsString();
+        string ju = jd["Data"]["ju1"].ValueAsString();
 
-        string miaidata2 = jd["Data"]["ju1_py"].ValueAsString();
+        string jupy = jd["Data"]["ju1_py"].ValueAsString();
 
 
 
         int Index = -1;
         int intextIndex = 0;
 
-        for (int i = 0; i < miaidata1.Split(new char[] { '$' }).Length; i++)
+        for (int i = 0; i < ju.Split(new char[] { '$' }).Length; i++)
         {
-            Debug.Log(miaidata1.Split(new char[] { '$' })[i]);
+            Debug.Log(ju.Split(new char[] { '$' })[i]);
             GComponent item = List_Shi.AddItemFromPool().asCom;
             item.GetChild("List_Line").asList.RemoveChildrenToPool();
 
-            string t1 = miaidata1.Split(new char[] { '$' })[i];
+            string line = ju.Split(new char[] { '$' })[i];
 
-            t1 = t1.Replace(" ", "");
-            for (int k = 0; k < t1.ToCharArray().Length; k++)
+            line = line.Replace(" ", "");
+            for (int k = 0; k < line.ToCharArray().Length; k++)
             {
-                if (k < t1.ToCharArray().Length)
+                if (k < line.ToCharArray().Length)
                 {
                     Index++;
                 }
 
                 GComponent item1 = item.GetChild("List_Line").asList.AddItemFromPool().asCom;
-                item1.GetChild("Text_Zi").asTextField.text = t1.ToCharArray()[k].ToString();
+                item1.GetChild("Text_Zi").asTextField.text = line.ToCharArray()[k].ToString();
 
                 if (GlobalData.PinYinSwitch)
                 {
-                    if (k < t1.ToCharArray().Length)
+                    if (k < line.ToCharArray().Length)
                     {
                         Regex r = new Regex(@"[\[ \] \^ \-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\""‘’“”-]");
-                        string miaidata1text = r.Replace(item1.GetChild("Text_Zi").asTextField.text, "");
+                        string stripped = r.Replace(item1.GetChild("Text_Zi").asTextField.text, "");
 
                         intextIndex++;
                     }
@@ -595,7 +595,7 @@ public class LeYuanLuYin : FGUI
             recordTimer += Time.deltaTime;
 
             Text_Time.text = ChangeTime(recordTimer);
-            if (recordTimer > (loader.GetAudio("TSAll" + zuid) as AudioClip).length + 20)
+            if (recordTimer > loader.GetAudio("TSAll" + zuid).length + 20)
             {
                 //强制停止录音
                 GlobalData.popTip.Show("录音超过允许时长已自动停止录音，快点击播放按钮听听自己的声音吧！", PopType.POPTYPE_RIGTH_CLOSE);
@@ -867,9 +867,7 @@ public class LeYuanLuYin : FGUI
 
             WavUtility.FromAudioClip("SI" + GlobalData.Uid, recordedClip, out path, true, "recordings");
 
-            LAMEPreset preset = LAMEPreset.ABR_128;
-
-            WaveToMP3(wavPath, saveMp3Path, preset);
+            WaveToMP3(wavPath, saveMp3Path, LAMEPreset.ABR_128);
 
 
             mp3url = "File://" + saveMp3Path;
@@ -923,11 +921,10 @@ public class LeYuanLuYin : FGUI
     //MD5加密
     static string BuildMd5(string str)
     {
-        string cl = str;
         string pwd = string.Empty;
         MD5 md5 = MD5.Create(); //实例化一个md5对像 
                                 // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　
-        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
         return BitConverter.ToString(s).Replace("-", "").ToLower();
     }
 
@@ -947,9 +944,9 @@ public class LeYuanLuYin : FGUI
     {
         int hours = (int)time / 3600;
 
-        int minutes = (int)((time) - hours * 3600) / 60;
+        int minutes = (int)(time - hours * 3600) / 60;
 
-        int seconds = (int)((time) - hours * 3600) % 60;
+        int seconds = (int)(time - hours * 3600) % 60;
 
         string hoursText;
         if(hours < 10)
