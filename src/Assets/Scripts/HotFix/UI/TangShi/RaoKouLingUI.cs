@@ -136,8 +136,7 @@ public class RaoKouLingUI : FGUI {
                 {
 					if (j < text.ToCharArray().Length)
 					{
-						string te = comline.GetChild("Text_Zi").asTextField.text;
-						string a = System.Text.RegularExpressions.Regex.Replace(te,
+						string stripped = System.Text.RegularExpressions.Regex.Replace(comline.GetChild("Text_Zi").asTextField.text,
 									"[\\[ \\] \\^ \\-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\"‘’“”-]", "");
 						count++;
 					}
@@ -464,29 +463,29 @@ public class RaoKouLingUI : FGUI {
 	}
 	private string ChangeTime(float time)
 	{
-		string a;
-		string b;
-		int c = (int)time / 3600;
-		int d = (int)(time - c * 3600) / 60;
-		int e = (int)(time - c * 3600) % 60;
-		string text1 = c < 10 ? "0" + c : c + "";
-		if (d < 10)
+		string m;
+		string s;
+		int hour = (int)time / 3600;
+		int minute = (int)(time - hour * 3600) / 60;
+		int second = (int)(time - hour * 3600) % 60;
+		string h = hour < 10 ? "0" + hour : hour + "";
+		if (minute < 10)
 		{
-			a = "0" + d;
+			m = "0" + minute;
 		}
 		else
 		{
-			a = d + "";
+			m = minute + "";
 		}
-		if (e < 10)
+		if (second < 10)
 		{
-			b = "0" + e;
+			s = "0" + second;
 		}
 		else
 		{
-			b = e + "";
+			s = second + "";
 		}
-		return  a + ":" + b;
+		return m + ":" + s;
 	}
 	public override void Update()
 	{
