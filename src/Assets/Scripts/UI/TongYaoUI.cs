@@ -409,9 +409,9 @@ public class TongYaoUI : FGUI
                         HideAllFarme();
                         contentPane.visible = false;
                     }
-                    OtherWrokTongYao o = GlobalData.Instance.gameObject.AddComponent<OtherWrokTongYao>();
-                    o.zuid = zuid;
-                    o.BTName = biaoti;
+                    OtherWrokTongYao other = GlobalData.Instance.gameObject.AddComponent<OtherWrokTongYao>();
+                    other.zuid = zuid;
+                    other.BTName = biaoti;
                     break;
                 }
             case "Btn_Try":
@@ -540,7 +540,7 @@ public class TongYaoUI : FGUI
 
     private string ChangeTime(float time)
     {
-        string strs = "";
+        string strh = "";
         string strm = "";
 
         int h = (int)time / 3600;
@@ -551,11 +551,11 @@ public class TongYaoUI : FGUI
 
         if (h < 10)
         {
-            strs = "0" + h;
+            strh = "0" + h;
         }
         else
         {
-            strs = "" + h;
+            strh = "" + h;
         }
 
         if (m < 10)
