@@ -437,9 +437,9 @@ public class ErGeUI : FGUI
                 }
 
 
-                OtherErGeWork xs = GlobalData.Instance.gameObject.AddComponent<OtherErGeWork>();
-                xs.zuid = zuid;
-                xs.BTName = biaoti;
+                OtherErGeWork other = GlobalData.Instance.gameObject.AddComponent<OtherErGeWork>();
+                other.zuid = zuid;
+                other.BTName = biaoti;
                 break;
             case "Btn_Try":
                 if (IsWeb || IsTv)
