@@ -119,14 +119,14 @@ public class MyWork : FGUI
 
 
         biaoti = jd["Data"]["biaoti"].ValueAsString();
-        char[] array1 = new char[22] { '》', '《', '>', '<', '！', '？', '）', '（', ')', '(', '】', '【', ' ', ']', '[', ',', '.', '?', '!', '\'', '"', '·' };
+        char[] punctuation = new char[22] { '》', '《', '>', '<', '！', '？', '）', '（', ')', '(', '】', '【', ' ', ']', '[', ',', '.', '?', '!', '\'', '"', '·' };
         int index = 0;
         for (int i = 0; i < biaoti.Length; i++)
         {
             var item = List_Title.AddItemFromPool().asCom;
             if (GlobalData.PinYinSwitch)
             {
-                if (Array.IndexOf(array1, biaoti.ToCharArray()[i]) >= 0)
+                if (Array.IndexOf(punctuation, biaoti.ToCharArray()[i]) >= 0)
                 {
                     item.GetChild("Text_PY").visible = false;
                 }
@@ -169,7 +169,7 @@ public class MyWork : FGUI
             var item = List_ZuoZhe.AddItemFromPool().asCom;
             if (GlobalData.PinYinSwitch)
             {
-                if (Array.IndexOf(array1, zuozhe.ToCharArray()[i]) >= 0)
+                if (Array.IndexOf(punctuation, zuozhe.ToCharArray()[i]) >= 0)
                 {
                     Debug.Log("是特殊符号");
                     item.GetChild("Text_PY").visible = false;
@@ -527,7 +527,7 @@ public class MyWork : FGUI
         }
         else
         {
-            audioSource.Pause();;
+            audioSource.Pause();
         }
     }
     public void PlayPostAudioIE()
@@ -544,8 +544,8 @@ public class MyWork : FGUI
             Debug.Log("连接服务器成功开始播放录音\n");
             audioSource.clip = loader.GetAudio(mp3url, false);
             audioSource.time = 0;
-            UnityEngine.Debug.Log(audioSource.time);
-            UnityEngine.Debug.Log(audioSource.clip.length);
+            Debug.Log(audioSource.time);
+            Debug.Log(audioSource.clip.length);
             audioSource.Play();
         }, false);
     }
@@ -599,7 +599,7 @@ public class MyWork : FGUI
             Slider.scaleX = audioSource.time / audioSource.clip.length;
             ScrollBall.x = Slider.width * Slider.scaleX - ScrollBall.width / 2;
             //滑动条上的时间
-            Text_Time.text = ChangeTime(audioSource.time); ;
+            Text_Time.text = ChangeTime(audioSource.time);
         }
         if (audioSource.time == 0)
         {

@@ -49,9 +49,9 @@ public class MyWorkTwo : FGUI
         zpid = ZPObj["Id"].ValueAsInt();
         zuid = ZPObj["ZuId"].ValueAsInt();
         mp3url = ZPObj["FileUrl"].ValueAsString();
-        var urldd = "https://wx.ixmenix.example/ReaderShareApp/";
-        urldd = urldd + zpid + "/";
-        shareurl = urldd + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
+        var url = "https://wx.ixmenix.example/ReaderShareApp/";
+        url = url + zpid + "/";
+        shareurl = url + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
         XmlCommand.GetZuWordInfo(zuid, loader);
         XmlCommand.GetWorkUserInfo(GlobalData.Uid, loader, 0, zuid);
         XmlCommand.GetWorkAllFlowers(zpid, loader);
@@ -96,7 +96,7 @@ public class MyWorkTwo : FGUI
         contentPane.GetChild("Btn_Return").onClick.Add(OnClick);
         Slider.onTouchBegin.Add(onSilderClick);
         Sliderbg.onTouchBegin.Add(onSilderClick);
-        JsonData jd2 = LitJson.JsonMapper.ToObject(loader.GetString("GetZuWordInfo"));
+        JsonData jd2 = JsonMapper.ToObject(loader.GetString("GetZuWordInfo"));
         biaoti = jd2["Data"]["biaoti"].ValueAsString();
         for (int i = 0; i < biaoti.Length; i++)
         {
@@ -110,22 +110,22 @@ public class MyWorkTwo : FGUI
         for (int s = 0; s < ge1.Split('$').Length; s++)
         {
             Debug.Log(ge1.Split('$')[s]);
-            GComponent cc = List_Shi.AddItemFromPool().asCom;
-            cc.GetChild("List_Line").asList.RemoveChildrenToPool();
-            var ss = ge1.Split('$')[s];
-            ss = ss.Replace(" ", "");
-            for (int sssss = 0; sssss < ss.ToCharArray().Length; sssss++)
+            GComponent item = List_Shi.AddItemFromPool().asCom;
+            item.GetChild("List_Line").asList.RemoveChildrenToPool();
+            var shi = ge1.Split('$')[s];
+            shi = shi.Replace(" ", "");
+            for (int j = 0; j < shi.ToCharArray().Length; j++)
             {
-                if (sssss < ss.ToCharArray().Length)
+                if (j < shi.ToCharArray().Length)
                 {
                     py++;
                 }
-                cc.GetChild("List_Line").asList.columnGap = -15;
-                GComponent childCom = cc.GetChild("List_Line").asList.AddItemFromPool().asCom;
-                childCom.GetChild("Text_Zi").asTextField.text = ss.ToCharArray()[sssss].ToString();
-                if (GlobalData.PinYinSwitch && sssss < ss.ToCharArray().Length)
+                item.GetChild("List_Line").asList.columnGap = -15;
+                GComponent childCom = item.GetChild("List_Line").asList.AddItemFromPool().asCom;
+                childCom.GetChild("Text_Zi").asTextField.text = shi.ToCharArray()[j].ToString();
+                if (GlobalData.PinYinSwitch && j < shi.ToCharArray().Length)
                 {
-                    var b = System.Text.RegularExpressions.Regex.Replace(childCom.GetChild("Text_Zi").asTextField.text, @"[\[ \] \^ \-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;""‘’“”-]", "");
+                    var cleanStr = Regex.Replace(childCom.GetChild("Text_Zi").asTextField.text, @"[\[ \] \^ \-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;""‘’“”-]", "");
                     x++;
                 }
             }
@@ -139,7 +139,7 @@ public class MyWorkTwo : FGUI
             (contentPane.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "default.png", false);
         }
 
-        JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("GetWorkUserInfo"));
+        JsonData jd = JsonMapper.ToObject(loader.GetString("GetWorkUserInfo"));
         if (jd["Data"]["IsUpload"].ValueAsBoolean())
         {
             contentPane.GetChild("Text_Zan").asTextField.text = jd["Data"]["Flower"].ValueAsInt() + "";
@@ -153,7 +153,7 @@ public class MyWorkTwo : FGUI
         int age = 1;
         if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
-            age = System.DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
+            age = DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }
         contentPane.GetChild("Text_AgeAndName").asTextField.text = age + "岁" + "  " + jd["Data"]["NickName"];
         if (!string.IsNullOrEmpty(jd["Data"]["City"].ValueAsString()))
@@ -196,7 +196,7 @@ public class MyWorkTwo : FGUI
     void AddTVFarme()
     {
         AddFarme(contentPane.GetChild("Btn_Return"), false);
-        AddFarme((Btn_Play), false);
+        AddFarme(Btn_Play, false);
     }
     void AddLiuYan()
     {
@@ -204,7 +204,7 @@ public class MyWorkTwo : FGUI
         {
             gcom.Dispose();
         }
-        JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("GetWorkMessage"));
+        JsonData jd = JsonMapper.ToObject(loader.GetString("GetWorkMessage"));
         List_ZanCom = contentPane.GetChild("List_Message").asList;
         List_ZanCom.visible = true;
         List_ZanCom.RemoveChildrenToPool();
@@ -229,7 +229,7 @@ public class MyWorkTwo : FGUI
     }
     void AddWeiXinZan()
     {
-        JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("GetWeixinZan"));
+        JsonData jd = JsonMapper.ToObject(loader.GetString("GetWeixinZan"));
         List_ZanCom = contentPane.GetChild("List_ZanCom").asList;
         List_ZanCom.visible = true;
         List_ZanCom.RemoveChildrenToPool();
@@ -253,7 +253,7 @@ public class MyWorkTwo : FGUI
         {
             gcom.Dispose();
         }
-        JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("GetWorkAllFlowers"));
+        JsonData jd = JsonMapper.ToObject(loader.GetString("GetWorkAllFlowers"));
         List_PingJiaCom = contentPane.GetChild("List_PingJiaCom").asList;
         List_PingJiaCom.visible = true;
         List_PingJiaCom.RemoveChildrenToPool();
@@ -298,12 +298,11 @@ public class MyWorkTwo : FGUI
     }
     void OnClick(EventContext e)
     {
-        var gg = e.sender as GObject;
-        var abc = gg.name;
-        Debug.Log(abc);
-        if (abc.Substring(0, 5) == "PJLiu")
+        string name = (e.sender as GObject).name;
+        Debug.Log(name);
+        if (name.Substring(0, 5) == "PJLiu")
         {
-            var value = System.Text.RegularExpressions.Regex.Replace(abc, @"[^0-9.]+", "");
+            var value = Regex.Replace(name, @"[^0-9.]+", "");
             gcom = UIPackage.CreateObject("Public", "LoaderProgressTwo").asCom;
             contentPane.AddChild(gcom);
             gcom.width = contentPane.width;
@@ -311,15 +310,15 @@ public class MyWorkTwo : FGUI
             XmlCommand.DeleteWorkMessage(int.Parse(value), loader);
             loader.StartDownAssetBundle(delegate
             {
-                JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("DeleteWorkMessage"));
+                JsonData jd = JsonMapper.ToObject(loader.GetString("DeleteWorkMessage"));
                 XmlCommand.GetUserAllFlowers(1, GlobalData.Uid, loader);
                 loader.StartDownAssetBundle(AddPinJia, false);
             });
             return;
         }
-        if (abc.Substring(0, 5) == "LYLiu")
+        if (name.Substring(0, 5) == "LYLiu")
         {
-            var value = System.Text.RegularExpressions.Regex.Replace(abc, @"[^0-9.]+", "");
+            var value = Regex.Replace(name, @"[^0-9.]+", "");
             gcom = UIPackage.CreateObject("Public", "LoaderProgressTwo").asCom;
             contentPane.AddChild(gcom);
             gcom.width = contentPane.width;
@@ -327,12 +326,12 @@ public class MyWorkTwo : FGUI
             XmlCommand.DeleteMessage(int.Parse(value), loader);
             loader.StartDownAssetBundle(delegate
             {
-                JsonData jd = LitJson.JsonMapper.ToObject(loader.GetString("DeleteWorkMessage"));
+                JsonData jd = JsonMapper.ToObject(loader.GetString("DeleteWorkMessage"));
                 loader.StartDownAssetBundle(AddLiuYan, false);
             });
             return;
         }
-        switch (abc)
+        switch (name)
         {
             case "Btn_PingJia":
                 break;
@@ -434,9 +433,9 @@ public class MyWorkTwo : FGUI
     {
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass j = new AndroidJavaClass("com.ixmenix.sz.MainActivity");
-            AndroidJavaObject caai_up_instance = j.CallStatic<AndroidJavaObject>("GetInstance");
-            caai_up_instance.Call("OnWeiXinShareClick", type, url, iconname, title, description);
+            AndroidJavaClass jc = new AndroidJavaClass("com.ixmenix.sz.MainActivity");
+            AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("GetInstance");
+            jo.Call("OnWeiXinShareClick", type, url, iconname, title, description);
         }
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
