@@ -84,8 +84,7 @@ public class OtherWorkTwo : FGUI
         }
 
         mp3url = ZPObj["FileUrl"].ValueAsString();
-        string a = "https://wx.ixmenix.example/ReaderShareApp/";
-        shareurl = a + zpid + "/" + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
+        shareurl = "https://wx.ixmenix.example/ReaderShareApp/" + zpid + "/" + "?sign=" + WebRequestDownloadItem.BuildMd5("id=" + zpid);
 
         Debug.Log("mp3url:" + mp3url);
 
@@ -203,7 +202,7 @@ public class OtherWorkTwo : FGUI
         if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
             //计算年龄
-            age = System.DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
+            age = DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }
 
 

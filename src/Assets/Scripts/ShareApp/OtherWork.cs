@@ -72,8 +72,7 @@ public class OtherWork : FGUI
         }
 
         mp3url = ZPObj["FileUrl"].ValueAsString();
-        string temSign = "id=" + zpid;
-        string sign = WebRequestDownloadItem.BuildMd5(temSign);
+        string sign = WebRequestDownloadItem.BuildMd5("id=" + zpid);
         string tempUrl = "https://wx.ixmenix.com/ReaderShareApp/" + zpid + "/";
         shareurl = tempUrl + "?sign=" + sign;
         Debug.Log(tempUrl);
@@ -191,7 +190,7 @@ public class OtherWork : FGUI
         int Age = 1;
         if (jd["Data"]["Birthday"] != null && jd["Data"]["Birthday"].ValueAsString().Length >= 4)
         {
-            Age = System.DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
+            Age = DateTime.Now.Year - int.Parse(jd["Data"]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
         }
         isguanzhu = jd["Data"]["IsGuanZhu"].ValueAsBoolean();
         if (isguanzhu)
@@ -249,7 +248,7 @@ public class OtherWork : FGUI
       
         if (jd["Data"]["AddTime"] != null)
         {
-            contentPane.GetChild("Text_AddTime").asTextField.text = (jd["Data"]["AddTime"]).ValueAsString();
+            contentPane.GetChild("Text_AddTime").asTextField.text = jd["Data"]["AddTime"].ValueAsString();
         }
         jd = JsonMapper.ToObject(loader.GetString("GetZuWordInfo", true));
         biaoti = jd["Data"]["biaoti"].ValueAsString();
@@ -306,8 +305,8 @@ public class OtherWork : FGUI
         bqStringNum = 0;
         //生成作者名字
         string zuozhe = jd["Data"]["zuozhe"].ValueAsString();
-        string zuozhetwo = jd["Data"]["zuozhe_py"].ValueAsString();
-        Debug.Log(zuozhetwo);
+        string zuozhepy = jd["Data"]["zuozhe_py"].ValueAsString();
+        Debug.Log(zuozhepy);
         for (int i = 0; i < zuozhe.Length; i++)
         {
             GComponent item = List_ZuoZhe.AddItemFromPool().asCom;
@@ -321,7 +320,7 @@ public class OtherWork : FGUI
                 else
                 {
                     item.GetChild("Text_PY").visible = true;
-                    item.GetChild("Text_PY").asTextField.text = zuozhetwo.Split('|')[bqStringNum];
+                    item.GetChild("Text_PY").asTextField.text = zuozhepy.Split('|')[bqStringNum];
                     bqStringNum++;
                 }
             }
@@ -334,7 +333,7 @@ public class OtherWork : FGUI
 
         //诗句
         string shijuone = jd["Data"]["ju1"].ValueAsString();
-        string shijutwo = jd["Data"]["ju1_py"].ValueAsString();
+        string shijupy = jd["Data"]["ju1_py"].ValueAsString();
         int zimuscrool = -1;
         int zimuscroolstr = 0;
         for (int i = 0; i < shijuone.Split('$').Length; i++)
@@ -364,7 +363,7 @@ public class OtherWork : FGUI
                         if (!string.IsNullOrEmpty(Regex.Replace(strobj.GetChild("Text_Zi").asTextField.text, @"[\[ \] \^ \-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\""‘’“”-]", "")))
                         {
                             strobj.GetChild("Text_PY").visible = true;
-                            strobj.GetChild("Text_PY").asTextField.text = shijutwo.Split('|')[zimuscrool - zimuscroolstr];
+                            strobj.GetChild("Text_PY").asTextField.text = shijupy.Split('|')[zimuscrool - zimuscroolstr];
                         }
                         else
                         {
@@ -673,11 +672,11 @@ public class OtherWork : FGUI
                     gcom.width = contentPane.width;
                     gcom.height = contentPane.height;
                     XmlCommand.GetWeixinZan(zpid, loader);
-                    Action EnventGetZan = () =>
+                    Action EventGetZan = () =>
                     {
                         AddWeiXinZan();
                     };
-                    loader.StartDownAssetBundle(EnventGetZan, false);
+                    loader.StartDownAssetBundle(EventGetZan, false);
                     break;
                 case "Btn_Return":
                     audioSource.Stop();
@@ -934,35 +933,35 @@ public class OtherWork : FGUI
 
     private string ChangeTime(float time)
     {
-        string houer;
+        string hour;
         string minute;
         string second;
-        int value = (int)time / (3600);
-        int value1 = (int)(time - value * 3600) / 60;
-        int value2 = (int)(time - value * 3600) % 60;
-        if (value < 10)
+        int h = (int)time / 3600;
+        int m = (int)(time - h * 3600) / 60;
+        int s = (int)(time - h * 3600) % 60;
+        if (h < 10)
         {
-            houer = "0" + value;
+            hour = "0" + h;
         }
         else
         {
-            houer = "" + value;
+            hour = "" + h;
         }
-        if (value1 < 10)
+        if (m < 10)
         {
-            minute = "0" + value1;
-        }
-        else
-        {
-            minute = "" + value1;
-        }
-        if (value2 < 10)
-        {
-            second = "0" + value2;
+            minute = "0" + m;
         }
         else
         {
-            second = "" + value2;
+            minute = "" + m;
+        }
+        if (s < 10)
+        {
+            second = "0" + s;
+        }
+        else
+        {
+            second = "" + s;
         }
         return minute + ":" + second;
     }
