@@ -230,13 +230,13 @@ public class MyTSWork : FGUI
 		}
 		else
 		{
-			if (!(GlobalData.Instance.GetComponent<TangShiList>() != null))
+			if (GlobalData.Instance.GetComponent<TangShiList>() == null)
 			{
 				return;
 			}
-			TangShiList component = GlobalData.Instance.GetComponent<TangShiList>();
-			component.ShowAllFarme();
-			component.contentPane.visible = true;
+			TangShiList tangShiList = GlobalData.Instance.GetComponent<TangShiList>();
+			tangShiList.ShowAllFarme();
+			tangShiList.contentPane.visible = true;
 		}
 	}
 }

@@ -104,8 +104,7 @@ public class OtherWrokRaoKouLing : FGUI
             int age = 1;
            if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
-                int year = DateTime.Now.Year;
-                age = year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
+                age = DateTime.Now.Year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
             }
             com.GetChild("Text_AgeAndName").asTextField.text =jd["Data"]["item"].ValueAsArray()[i]["NickName"].ValueAsString();
             if (!string.IsNullOrEmpty(jd["Data"]["item"].ValueAsArray()[i]["City"].ValueAsString()))
@@ -302,12 +301,12 @@ public class OtherWrokRaoKouLing : FGUI
         }
         else
         {
-            RaoKouLingUI uI = GlobalData.Instance.GetComponent<RaoKouLingUI>();
-            uI.isFollow = false;
-            uI.StopAllCoroutines();
-            uI.ShowAllFarme();
-            uI.StartCoroutine(uI.LingDu());
-            uI.contentPane.visible = true;
+            RaoKouLingUI raoKouLingUI = GlobalData.Instance.GetComponent<RaoKouLingUI>();
+            raoKouLingUI.isFollow = false;
+            raoKouLingUI.StopAllCoroutines();
+            raoKouLingUI.ShowAllFarme();
+            raoKouLingUI.StartCoroutine(raoKouLingUI.LingDu());
+            raoKouLingUI.contentPane.visible = true;
         }
     }
 }

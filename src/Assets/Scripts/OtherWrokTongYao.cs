@@ -106,8 +106,7 @@ public class OtherWrokTongYao : FGUI
             int age = 1;
             if (jd["Data"]["item"].ValueAsArray()[i]["Birthday"] != null && jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Length >= 4)
             {
-                int year = DateTime.Now.Year;
-                age = year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
+                age = DateTime.Now.Year - int.Parse(jd["Data"]["item"].ValueAsArray()[i]["Birthday"].ValueAsString().Substring(0, 4)) + 1;
             }
             com.GetChild("Text_AgeAndName").asTextField.text = jd["Data"]["item"].ValueAsArray()[i]["NickName"].ValueAsString();
             if (!string.IsNullOrEmpty(jd["Data"]["item"].ValueAsArray()[i]["City"].ValueAsString()))
@@ -302,12 +301,12 @@ public class OtherWrokTongYao : FGUI
         }
         else
         {
-            TongYaoUI uI = GlobalData.Instance.GetComponent<TongYaoUI>();
-            uI.StopAllCoroutines();
-            uI.isFollow = false;
-            uI.ShowAllFarme();
-            uI.StartCoroutine(uI.LingDu());
-            uI.contentPane.visible = true;
+            TongYaoUI tongYaoUI = GlobalData.Instance.GetComponent<TongYaoUI>();
+            tongYaoUI.StopAllCoroutines();
+            tongYaoUI.isFollow = false;
+            tongYaoUI.ShowAllFarme();
+            tongYaoUI.StartCoroutine(tongYaoUI.LingDu());
+            tongYaoUI.contentPane.visible = true;
         }
     }
 }

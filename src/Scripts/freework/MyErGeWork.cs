@@ -8,7 +8,7 @@ using UnityEngine.Networking;
 
 public class MyErGeWork : FGUI
 {
-    private LitJson.JsonData jd;
+    private JsonData jd;
     private GList List_Work;
 
     private int pageindex = 1;
@@ -106,8 +106,7 @@ public class MyErGeWork : FGUI
                 }
             }
             com.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader.texture = null;
-            MyGLoader temp = com.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader;
-            temp.AddUrl(GlobalData.LibRemote + "tangshi/pic/" + jd["Data"]["item"].ValueAsArray()[i]["ZuId"] + "_2.png", false);
+            (com.GetChild("Com_Head").asCom.GetChild("Loader_Head").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "tangshi/pic/" + jd["Data"]["item"].ValueAsArray()[i]["ZuId"] + "_2.png", false);
             com.onClick.Add(OnClick);
         }
 

@@ -148,13 +148,13 @@ public class MyLeYuanWork : FGUI
 
     private void OnClick(EventContext e)
     {
-        string Current = (e.sender as GObject).name;
+        string name = (e.sender as GObject).name;
 
-        Debug.Log(Current);
-        if (Current.Substring(0,2)== "ZP")
+        Debug.Log(name);
+        if (name.Substring(0,2)== "ZP")
         {
             HideAllFarme();
-            int id = int.Parse(Regex.Replace(Current, @"[^0-9.]+", ""));
+            int id = int.Parse(Regex.Replace(name, @"[^0-9.]+", ""));
 
             if (jd["Data"]["item"].ValueAsArray()[id]["ZuId"].ValueAsInt()>600)
             {
@@ -181,7 +181,7 @@ public class MyLeYuanWork : FGUI
             return;
         }
 
-        switch (Current)
+        switch (name)
         {
             case "Btn_Last"://上一页
                 CurrentPage--;

@@ -123,20 +123,20 @@ public class MyRaoKouLingWork : FGUI
 
     private void OnClick(EventContext e)
     {
-        string Current = (e.sender as GObject).name;
-        Debug.Log(Current);
-        if (Current.Substring(0, 2) == "ZP")
+        string name = (e.sender as GObject).name;
+        Debug.Log(name);
+        if (name.Substring(0, 2) == "ZP")
         {
             HideAllFarme();
             contentPane.visible = false;
-            int id = int.Parse(Regex.Replace(Current, @"[^0-9.]+", ""));
+            int id = int.Parse(Regex.Replace(name, @"[^0-9.]+", ""));
             MyWorkTwo comWork = GlobalData.Instance.gameObject.AddComponent<MyWorkTwo>();
             comWork.ZPObj = jd["Data"]["item"].ValueAsArray()[id];
             comWork.Type = 3;
             return;
         }
 
-        switch (Current)
+        switch (name)
         {
             case "Btn_Last"://上一页
                 PlayClickSound();
@@ -163,13 +163,11 @@ public class MyRaoKouLingWork : FGUI
                 loader.StartDownAssetBundle(() => RefreshUI(), false); break;
             case "Btn_PingJia":
                 PlayClickSound();
-                AllZanUI comZan = GlobalData.Instance.gameObject.AddComponent<AllZanUI>();
-                comZan.userid = GlobalData.Uid;
+                GlobalData.Instance.gameObject.AddComponent<AllZanUI>().userid = GlobalData.Uid;
                 break;
             case "Btn_LiuYan":
                 PlayClickSound();
-                AllLiuYanUI comLiuYan = GlobalData.Instance.gameObject.AddComponent<AllLiuYanUI>();
-                comLiuYan.userid = GlobalData.Uid;
+                GlobalData.Instance.gameObject.AddComponent<AllLiuYanUI>().userid = GlobalData.Uid;
                 break;
             case "Btn_Return":
                 Dispose(false);
@@ -193,7 +191,7 @@ public class MyRaoKouLingWork : FGUI
         base.OnDestroy();
         if (IsTv)
         {
-            RaoKouLingUI comRaoKouLing = GlobalData.Instance.gameObject.AddComponent<RaoKouLingUI>();
+            GlobalData.Instance.gameObject.AddComponent<RaoKouLingUI>();
         }
         else
         {

@@ -122,20 +122,20 @@ public class MyTongYaoWork : FGUI
 
     private void OnClick(EventContext e)
     {
-        string Current = (e.sender as GObject).name;
-        Debug.Log(Current);
-        if (Current.Substring(0, 2) == "ZP")
+        string name = (e.sender as GObject).name;
+        Debug.Log(name);
+        if (name.Substring(0, 2) == "ZP")
         {
             HideAllFarme();
             contentPane.visible = true;
-            int id = int.Parse(Regex.Replace(Current, @"[^0-9.]+", ""));
+            int id = int.Parse(Regex.Replace(name, @"[^0-9.]+", ""));
             MyWorkTwo comWork = GlobalData.Instance.gameObject.AddComponent<MyWorkTwo>();
             comWork.ZPObj = jd["Data"]["item"].ValueAsArray()[id];
             comWork.Type = 2;
             return;
         }
 
-        switch (Current)
+        switch (name)
         {
             case "Btn_Last"://上一页
                 PlayClickSound();
@@ -162,13 +162,11 @@ public class MyTongYaoWork : FGUI
                 loader.StartDownAssetBundle(() => RefreshUI(), false); break;
             case "Btn_PingJia":
                 PlayClickSound();
-                AllZanUI comZan = GlobalData.Instance.gameObject.AddComponent<AllZanUI>();
-                comZan.userid = GlobalData.Uid;
+                GlobalData.Instance.gameObject.AddComponent<AllZanUI>().userid = GlobalData.Uid;
                 break;
             case "Btn_LiuYan":
                 PlayClickSound();
-                AllLiuYanUI comLiuYan = GlobalData.Instance.gameObject.AddComponent<AllLiuYanUI>();
-                comLiuYan.userid = GlobalData.Uid;
+                GlobalData.Instance.gameObject.AddComponent<AllLiuYanUI>().userid = GlobalData.Uid;
                 break;
             case "Btn_Return":
                 Dispose(false);
@@ -192,7 +190,7 @@ public class MyTongYaoWork : FGUI
         base.OnDestroy();
         if (IsTv)
         {
-            TongYaoUI comTongYao = GlobalData.Instance.gameObject.AddComponent<TongYaoUI>();
+            GlobalData.Instance.gameObject.AddComponent<TongYaoUI>();
         }
         else
         {
