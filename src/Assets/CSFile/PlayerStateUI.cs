@@ -232,13 +232,11 @@ public class PlayerStateUI : FGUI
             {
                 if (workObj["Data"]["item"].ValueAsArray()[_index]["ZuId"].ValueAsInt() <= 600)
                 {
-                    MyWork myWork = GlobalData.Instance.gameObject.AddComponent<MyWork>();
-                    myWork.ZPObj = workObj["Data"]["item"].ValueAsArray()[_index];
+                    GlobalData.Instance.gameObject.AddComponent<MyWork>().ZPObj = workObj["Data"]["item"].ValueAsArray()[_index];
                 }
                 else
                 {
-                    MyWorkTwo _myWork = GlobalData.Instance.gameObject.AddComponent<MyWorkTwo>();
-                    _myWork.ZPObj = workObj["Data"]["item"].ValueAsArray()[_index];
+                    GlobalData.Instance.gameObject.AddComponent<MyWorkTwo>().ZPObj = workObj["Data"]["item"].ValueAsArray()[_index];
                 }
             }
             return;
@@ -251,8 +249,7 @@ public class PlayerStateUI : FGUI
                 break;
             case "Btn_More"://查看更多作品
                 PlayClickSound();
-                OtherLeYuanWork otherLeYuanWork = GlobalData.Instance.gameObject.AddComponent<OtherLeYuanWork>();
-                otherLeYuanWork.userid = userid;
+                GlobalData.Instance.gameObject.AddComponent<OtherLeYuanWork>().userid = userid;
                 break;
             case "Btn_GuanZhu"://关注
                 PlayClickSound();
@@ -286,8 +283,7 @@ public class PlayerStateUI : FGUI
                 break;
             case "Btn_Gift"://查看更多成绩
                 PlayClickSound();
-                OtherAchievementUI otherAchievementUI = GlobalData.Instance.gameObject.AddComponent<OtherAchievementUI>();
-                otherAchievementUI.userid = userid;
+                GlobalData.Instance.gameObject.AddComponent<OtherAchievementUI>().userid = userid;
                 break;
             case "Btn_LiuYan"://留言
                 PlayClickSound();

@@ -7,11 +7,11 @@ using System;
 
 public class MyGuanZhu : FGUI
 {
-    private LitJson.JsonData jd;
+    private JsonData jd;
     private GList List_Friend;
     private GButton Btn_Friend;
     private GButton Btn_Fan;
-    private int Total = 0;
+    private int totalPage = 0;
     private int CurrentPage = 1;
     private GButton Btn_Last;
     private GButton Btn_Next;
@@ -97,8 +97,8 @@ public class MyGuanZhu : FGUI
             gcom.Dispose();
         }
         jd = JsonMapper.ToObject(loader.GetString("MyFriends"));
-        Total = (int)Mathf.Ceil(jd["Data"]["total"].ValueAsInt() / 8f);
-        if (CurrentPage >= Total)
+        totalPage = (int)Mathf.Ceil(jd["Data"]["total"].ValueAsInt() / 8f);
+        if (CurrentPage >= totalPage)
         {
             Btn_Next.visible = false;
         }
@@ -148,7 +148,7 @@ public class MyGuanZhu : FGUI
         Text_Tip.text = "我关注了" + jd["Data"]["total"] + "位小朋友！";
     }
 
-    void AddFun()
+    void AddFans()
     {
         Btn_Next.visible = true;
         if (gcom != null)
@@ -157,8 +157,8 @@ public class MyGuanZhu : FGUI
         }
         jd = JsonMapper.ToObject(loader.GetString("MyFans"));
 
-        Total = (int)Mathf.Ceil(jd["Data"]["total"].ValueAsInt() / 8f);
-        if (CurrentPage >= Total)
+        totalPage = (int)Mathf.Ceil(jd["Data"]["total"].ValueAsInt() / 8f);
+        if (CurrentPage >= totalPage)
         {
             Btn_Next.visible = false;
         }
@@ -257,7 +257,7 @@ public class MyGuanZhu : FGUI
                         Btn_Last.visible = false;
                         AddProgressTwo();
                         XmlCommand.MyFans(1, loader);
-                        loader.StartDownAssetBundle(AddFun);
+                        loader.StartDownAssetBundle(AddFans);
                         break;
                     }
                 case "Btn_Last":
@@ -280,7 +280,7 @@ public class MyGuanZhu : FGUI
                         else
                         {
                             XmlCommand.MyFans(CurrentPage, loader);
-                            loader.StartDownAssetBundle(AddFun);
+                            loader.StartDownAssetBundle(AddFans);
 
                         }
                         break;
@@ -290,7 +290,7 @@ public class MyGuanZhu : FGUI
                         PlayClickSound();
                         CurrentPage++;
                         Btn_Last.visible = true;
-                        if (CurrentPage >= Total)
+                        if (CurrentPage >= totalPage)
                         {
                             Btn_Next.visible = false;
                         }
@@ -305,7 +305,7 @@ public class MyGuanZhu : FGUI
                         else
                         {
                             XmlCommand.MyFans(CurrentPage, loader);
-                            loader.StartDownAssetBundle(AddFun);
+                            loader.StartDownAssetBundle(AddFans);
 
                         }
                         break;

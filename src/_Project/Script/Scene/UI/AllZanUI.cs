@@ -100,14 +100,14 @@ public class AllZanUI : FGUI
 
 	private void OnClick(EventContext e)
 	{
-		string text = (e.sender as GObject).name;
-		Debug.Log(text);
-		if (text == "Btn_Return")
+		string name = (e.sender as GObject).name;
+		Debug.Log(name);
+		if (name == "Btn_Return")
 		{
 			Dispose(false);
 			return;
 		}
-		if (text == "Btn_Last")
+		if (name == "Btn_Last")
 		{
 			PlayClickSound();
 			currentPage--;
@@ -124,7 +124,7 @@ public class AllZanUI : FGUI
 			XmlCommand.GetUserAllFlowers(currentPage, userid, loader);
 			loader.StartDownAssetBundle(Init, isShowPro: false);
 		}
-		else if (text == "Btn_Next")
+		else if (name == "Btn_Next")
 		{
 			PlayClickSound();
 			currentPage++;

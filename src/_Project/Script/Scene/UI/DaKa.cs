@@ -48,11 +48,11 @@ public class DaKa : FGUI
 
 	private void OnClick(EventContext e)
 	{
-		string text = (e.sender as GObject).name;
-		Debug.Log(text);
-		if (!(text == "Btn_Close"))
+		string name = (e.sender as GObject).name;
+		Debug.Log(name);
+		if (name != "Btn_Close")
 		{
-			if (!(text == "Btn_DaKa"))
+			if (name != "Btn_DaKa")
 			{
 				return;
 			}
