@@ -316,16 +316,16 @@ public class XueXiCanShuSetting : FGUI
         }
 
         int n = -1;
-        int TODay = 0;
-        int Tips = 0;
+        int DayGroup = 0;
+        int Model = 0;
+        int TimeManage = 0;
+        bool PinDu = true;
+        bool PinYin = true;
+        bool DianDu = true;
         int DaoDu = 0;
-        bool XiYu = true;
-        bool YingYue = true;
-        bool FuXi = true;
-        int TimeMange = 0;
         int x = 0;
-        bool VoiceSwitch = false;
-        bool IsTiaoZi = true;
+        bool FuXi = false;
+        bool YingYue = true;
         if (index != -1)
         {
             for (int i = 0; i < contentPane.numChildren; i++)
@@ -339,19 +339,40 @@ public class XueXiCanShuSetting : FGUI
                     n++;
                     switch (n)
                     {
-                        case 0: TODay = x; break;
-                        case 1: DaoDu = x; break;
+                        case 0: DayGroup = x; break;
+                        case 1: TimeManage = x; break;
                         case 2:
                             if (x == 1)
                             {
-                                XiYu = true;
+                                PinDu = true;
                             }
                             else
                             {
-                                XiYu = false;
+                                PinDu = false;
                             }
                             break;
                         case 3:
+                            if (x == 1)
+                            {
+                                PinYin = true;
+                            }
+                            else
+                            {
+                                PinYin = false;
+                            }
+                            break;
+                        case 4: DaoDu = x; break;
+                        case 5:
+                            if (x == 1)
+                            {
+                                FuXi = true;
+                            }
+                            else
+                            {
+                                FuXi = false;
+                            }
+                            break;
+                        case 6:
                             if (x == 1)
                             {
                                 YingYue = true;
@@ -359,27 +380,6 @@ public class XueXiCanShuSetting : FGUI
                             else
                             {
                                 YingYue = false;
-                            }
-                            break;
-                        case 4: TimeMange = x; break;
-                        case 5:
-                            if (x == 1)
-                            {
-                                VoiceSwitch = true;
-                            }
-                            else
-                            {
-                                VoiceSwitch = false;
-                            }
-                            break;
-                        case 6:
-                            if (x == 1)
-                            {
-                                IsTiaoZi = true;
-                            }
-                            else
-                            {
-                                IsTiaoZi = false;
                             }
                             break;
                     }
@@ -391,10 +391,10 @@ public class XueXiCanShuSetting : FGUI
             gcom.width = contentPane.width;
             gcom.height = contentPane.height;
 
-            Debug.Log(VoiceSwitch);
-            Debug.Log(IsTiaoZi);
+            Debug.Log(FuXi);
+            Debug.Log(YingYue);
 
-            XmlCommand.UpdateSetting(TODay, Tips, DaoDu, XiYu, YingYue, FuXi, TimeMange, VoiceSwitch, IsTiaoZi, loader);
+            XmlCommand.UpdateSetting(DayGroup, Model, TimeManage, PinDu, PinYin, DianDu, DaoDu, FuXi, YingYue, loader);
             loader.StartDownAssetBundle(UpLoadSettingDone, false);
         }
 
