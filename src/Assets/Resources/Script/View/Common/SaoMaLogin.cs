@@ -21,7 +21,7 @@ public class SaoMaLogin : FGUI {
     //二维码生成类
     BarcodeWriter m_barcodeWriter;
     //二维码解析类
-    BarcodeReader m_barcodeRender = new BarcodeReader();
+    BarcodeReader m_barcodeReader = new BarcodeReader();
     float m_delayTime = 1f;
     string erweimaInfo;
     ClientWebSocket ws;
@@ -72,8 +72,7 @@ public class SaoMaLogin : FGUI {
             ["Type"] = "getimg",
             ["Data"] = ""
         };
-        string PostContent = jsonData.ToJson();
-        WebSocket(PostContent);
+        WebSocket(jsonData.ToJson());
     }
 
     public void ShowSaoSao()
@@ -109,7 +108,7 @@ public class SaoMaLogin : FGUI {
         });
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            StartCoroutine("ShowQRcODE");
+            StartCoroutine("ScanQRCode");
         }
     }
 
@@ -151,8 +150,7 @@ public class SaoMaLogin : FGUI {
                     ["Type"] = "getimg",
                     ["Data"] = ""
                 };
-                string PostContent = jsonData.ToJson();
-                WebSocket(PostContent);
+                WebSocket(jsonData.ToJson());
             }
             erweimaInfo = "";
         }
@@ -223,10 +221,10 @@ public class SaoMaLogin : FGUI {
     }
 
     /// <summary>
-    /// 显示QRCODE
+    /// 扫描QRCODE
     /// </summary>
     /// <returns></returns>
-    System.Collections.IEnumerator ShowQRcODE()
+    System.Collections.IEnumerator ScanQRCode()
     {
         yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
         //获取摄像头
@@ -270,9 +268,9 @@ public class SaoMaLogin : FGUI {
     }
     void CheckQRCode()
     {
-        Color32[] CxPixels = m_webCameraTexture.GetPixels32();
+        Color32[] pixels = m_webCameraTexture.GetPixels32();
 
-        var result = m_barcodeRender.Decode(CxPixels, m_webCameraTexture.width, m_webCameraTexture.height);
+        var result = m_barcodeReader.Decode(pixels, m_webCameraTexture.width, m_webCameraTexture.height);
         Debug.Log("正在扫描二维码");
         if (result != null)
         {
@@ -290,8 +288,7 @@ public class SaoMaLogin : FGUI {
                     ["Key"] = result.Text
                 }
             };
-            string PostContent = json.ToJson();
-            WebSocket(PostContent);
+            WebSocket(json.ToJson());
         }
     }
 
@@ -304,8 +301,7 @@ public class SaoMaLogin : FGUI {
 
 
 
-        Sprite QRCode_Sprite = Sprite.Create(tex, new Rect(0, 0, s_width, s_height), Vector2.zero);
-        m_QRCode.sprite = QRCode_Sprite;
+        m_QRCode.sprite = Sprite.Create(tex, new Rect(0, 0, s_width, s_height), Vector2.zero);
     }
 
     Color32[] GeneQRCode(string s_formatStr, int s_width, int s_height)
