@@ -336,7 +336,7 @@ public class WebRequestDownloadItem : DownloadItem
 				DownLoadDic.TryGetValue(PostNameList[i], out m_webRequest);
 				Debug.Log("已经有相同文件，不用再下载了");
 				Debug.Log(PostNameList[i]);
-				if ((bool)loaderProgress && (IsShowPro || ISSHOWPRO))
+				if (loaderProgress && (IsShowPro || ISSHOWPRO))
 				{
 					loaderProgress.ShowProgress("正在下载文件...");
 				}
@@ -356,7 +356,7 @@ public class WebRequestDownloadItem : DownloadItem
 				continue;
 			}
 			m_isStartDownload = true;
-			if ((bool)loaderProgress && (IsShowPro || ISSHOWPRO))
+			if (loaderProgress && (IsShowPro || ISSHOWPRO))
 			{
 				loaderProgress.ShowProgress("正在接收数据...");
 			}
@@ -415,7 +415,7 @@ public class WebRequestDownloadItem : DownloadItem
 		return (time.Ticks - dateTime.Ticks) / 10000;
 	}
 
-	private IEnumerator PostDataFinsh(UnityWebRequest unityWebRequest, int len, Action callback = null, bool isShowPro = true)
+	private IEnumerator PostDataFinsh(UnityWebRequest unityWebRequest, int index, Action callback = null, bool isShowPro = true)
 	{
 		isRuning = true;
 		unityWebRequest.timeout = 30;
@@ -428,7 +428,7 @@ public class WebRequestDownloadItem : DownloadItem
 		}
 		else
 		{
-			Debug.Log("PostNameList[len]" + PostNameList[len] + "  text:" + unityWebRequest.downloadHandler.text);
+			Debug.Log("PostNameList[len]" + PostNameList[index] + "  text:" + unityWebRequest.downloadHandler.text);
 			try
 			{
 				JsonMapper.ToObject(unityWebRequest.downloadHandler.text);
@@ -438,7 +438,7 @@ public class WebRequestDownloadItem : DownloadItem
 				//回的不是Json（如服务器错误页），同连接失败
 				GlobalData.popTip.Show("连接服务器失败", PopType.POPTYPE_RIGTH_CLOSE);
 			}
-			DownLoadStr[PostNameList[len]] = unityWebRequest.downloadHandler.text;
+			DownLoadStr[PostNameList[index]] = unityWebRequest.downloadHandler.text;
 		}
 		postnum++;
 		if (postnum >= PostNameList.Count)
@@ -452,7 +452,7 @@ public class WebRequestDownloadItem : DownloadItem
 		}
 	}
 
-	private IEnumerator DownFileFinish(UnityWebRequest unityWebRequest, int len, Action callback = null)
+	private IEnumerator DownFileFinish(UnityWebRequest unityWebRequest, int index, Action callback = null)
 	{
 		isRuning = true;
 		yield return new WaitUntil(() => !m_isStartDownload);
@@ -460,7 +460,7 @@ public class WebRequestDownloadItem : DownloadItem
 		m_isStartDownload = true;
 		unityWebRequests.Add(unityWebRequest);
 		yield return unityWebRequest.SendWebRequest();
-		DownLoadFileSize += (float)(unityWebRequest.downloadedBytes / 1024uL);
+		DownLoadFileSize += unityWebRequest.downloadedBytes / 1024uL;
 		m_isStartDownload = false;
 		if (unityWebRequest.isNetworkError)
 		{
@@ -476,34 +476,34 @@ public class WebRequestDownloadItem : DownloadItem
 		}
 		try
 		{
-			switch (fileTypeList[len])
+			switch (fileTypeList[index])
 			{
 			case LoadFileType.AssetBundles:
-				if (!DownLoadAss.ContainsKey(resNameList[len]))
+				if (!DownLoadAss.ContainsKey(resNameList[index]))
 				{
 					assetBundle = DownloadHandlerAssetBundle.GetContent(unityWebRequest);
-					DownLoadAss.Add(resNameList[len], assetBundle);
+					DownLoadAss.Add(resNameList[index], assetBundle);
 				}
 				break;
 			case LoadFileType.String:
-				if (!DownLoadStr.ContainsKey(resNameList[len]))
+				if (!DownLoadStr.ContainsKey(resNameList[index]))
 				{
 					str = unityWebRequest.downloadHandler.text;
-					DownLoadStr.Add(resNameList[len], str);
+					DownLoadStr.Add(resNameList[index], str);
 				}
 				break;
 			case LoadFileType.Images:
-				if (!DownLoadTex.ContainsKey(resNameList[len]))
+				if (!DownLoadTex.ContainsKey(resNameList[index]))
 				{
 					texture = DownloadHandlerTexture.GetContent(unityWebRequest);
-					DownLoadTex.Add(resNameList[len], texture);
+					DownLoadTex.Add(resNameList[index], texture);
 				}
 				break;
 			case LoadFileType.Audio:
-				if (!DownLoadAudio.ContainsKey(resNameList[len]))
+				if (!DownLoadAudio.ContainsKey(resNameList[index]))
 				{
 					audioClip = DownloadHandlerAudioClip.GetContent(unityWebRequest);
-					DownLoadAudio.Add(resNameList[len], audioClip);
+					DownLoadAudio.Add(resNameList[index], audioClip);
 				}
 				break;
 			}
@@ -552,7 +552,7 @@ public class WebRequestDownloadItem : DownloadItem
 			switch (fileTypeList[i])
 			{
 			case LoadFileType.AssetBundles:
-				if ((bool)loaderProgress && (IsShowPro || ISSHOWPRO))
+				if (loaderProgress && (IsShowPro || ISSHOWPRO))
 				{
 					loaderProgress.ShowProgress("正在下载文件....");
 				}
@@ -585,7 +585,7 @@ public class WebRequestDownloadItem : DownloadItem
 				}
 				break;
 			case LoadFileType.String:
-				if ((bool)loaderProgress && (IsShowPro || ISSHOWPRO))
+				if (loaderProgress && (IsShowPro || ISSHOWPRO))
 				{
 					loaderProgress.ShowProgress("正在下载文件....");
 				}
@@ -609,7 +609,7 @@ public class WebRequestDownloadItem : DownloadItem
 				}
 				break;
 			case LoadFileType.Images:
-				if ((bool)loaderProgress && (IsShowPro || ISSHOWPRO))
+				if (loaderProgress && (IsShowPro || ISSHOWPRO))
 				{
 					loaderProgress.ShowProgress("正在下载图片....");
 				}
@@ -633,7 +633,7 @@ public class WebRequestDownloadItem : DownloadItem
 				}
 				break;
 			case LoadFileType.Audio:
-				if ((bool)loaderProgress && (IsShowPro || ISSHOWPRO))
+				if (loaderProgress && (IsShowPro || ISSHOWPRO))
 				{
 					loaderProgress.ShowProgress("正在下载音频....");
 				}
