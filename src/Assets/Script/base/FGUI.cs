@@ -333,18 +333,18 @@ public class FGUI : MonoBehaviour
                 GComponent com3 = null;
                 if (isHit1)
                 {
-                    List<GComponent> gc1 = new List<GComponent>();
+                    List<GComponent> frames1 = new List<GComponent>();
                     foreach (var item in TVGcom.Keys)
                     {
-                        gc1.Add(item);
+                        frames1.Add(item);
                     }
                     Debug.Log(hit1.collider.gameObject.name);
-                    for (int i = 0; i < gc1.Count; i++)
+                    for (int i = 0; i < frames1.Count; i++)
                     {
-                        TVGcom.TryGetValue(gc1[i], out tempRaycom);
+                        TVGcom.TryGetValue(frames1[i], out tempRaycom);
                         if (tempRaycom.displayObject.gameObject == hit1.collider.gameObject)
                         {
-                            com1 = gc1[i];
+                            com1 = frames1[i];
                             TVcom1 = tempRaycom;
                             Debug.Log("射线1" + TVcom1.name);
                             lenth1 = Vector3.Distance(TVcom1.displayObject.gameObject.transform.position, raycom.displayObject.gameObject.transform.position);
@@ -354,17 +354,17 @@ public class FGUI : MonoBehaviour
                 }
                 if (isHit2)
                 {
-                    List<GComponent> gc2 = new List<GComponent>();
+                    List<GComponent> frames2 = new List<GComponent>();
                     foreach (var item in TVGcom.Keys)
                     {
-                        gc2.Add(item);
+                        frames2.Add(item);
                     }
-                    for (int i = 0; i < gc2.Count; i++)
+                    for (int i = 0; i < frames2.Count; i++)
                     {
-                        TVGcom.TryGetValue(gc2[i], out tempRaycom);
+                        TVGcom.TryGetValue(frames2[i], out tempRaycom);
                         if (tempRaycom.displayObject.gameObject == hit2.collider.gameObject)
                         {
-                            com2 = gc2[i];
+                            com2 = frames2[i];
                             TVcom2 = tempRaycom;
                             Debug.Log("射线2" + TVcom2.name);
                             lenth2 = Vector3.Distance(TVcom2.displayObject.gameObject.transform.position, raycom.displayObject.gameObject.transform.position);
@@ -374,17 +374,17 @@ public class FGUI : MonoBehaviour
                 }
                 if (isHit3)
                 {
-                    List<GComponent> gc3 = new List<GComponent>();
+                    List<GComponent> frames3 = new List<GComponent>();
                     foreach (var item in TVGcom.Keys)
                     {
-                        gc3.Add(item);
+                        frames3.Add(item);
                     }
-                    for (int i = 0; i < gc3.Count; i++)
+                    for (int i = 0; i < frames3.Count; i++)
                     {
-                        TVGcom.TryGetValue(gc3[i], out tempRaycom);
+                        TVGcom.TryGetValue(frames3[i], out tempRaycom);
                         if (tempRaycom.displayObject.gameObject == hit3.collider.gameObject)
                         {
-                            com3 = gc3[i];
+                            com3 = frames3[i];
                             TVcom3 = tempRaycom;
                             Debug.Log("射线3" + TVcom3.name);
                             lenth3 = Vector3.Distance(TVcom3.displayObject.gameObject.transform.position, raycom.displayObject.gameObject.transform.position);
@@ -760,7 +760,7 @@ public class FGUI : MonoBehaviour
         PackageName = packageName;
         contentPane = UIPackage.CreateObject(packageName, compentName).asCom;
         contentPane.SetSize(GRoot.inst.width, GRoot.inst.height);
-        contentPane.AddRelation(GRoot.inst, FairyGUI.RelationType.Size);
+        contentPane.AddRelation(GRoot.inst, RelationType.Size);
         GRoot.inst.AddChild(contentPane);
         return contentPane;
     }
@@ -834,7 +834,7 @@ public class FGUI : MonoBehaviour
         {
             MyGLoader.DownLoadTex.Clear();
             Resources.UnloadUnusedAssets();
-            System.GC.Collect();
+            GC.Collect();
         }
         else
         {
@@ -844,7 +844,7 @@ public class FGUI : MonoBehaviour
 
                 Resources.UnloadUnusedAssets();
 
-                System.GC.Collect();
+                GC.Collect();
             }
         }
 

@@ -17,9 +17,8 @@ public class AudioManager : MonoBehaviour
     public static AudioSource _AudioSource_AudioEffectA;
     public static AudioSource _AudioSource_AudioEffectB;
     public static AudioSource _AudioSource_AudioEffectC;
-    private AudioManager AUDIPOMANAGER;
     public static Dictionary<AudioClip, float> _AudioEffectBDic = new Dictionary<AudioClip, float>();//存储audioeffectb和延迟时间
-    public static Dictionary<AudioClip, System.Action> _AudioEffectBActionDic = new Dictionary<AudioClip, Action>();//audioeffectb附带的动作
+    public static Dictionary<AudioClip, Action> _AudioEffectBActionDic = new Dictionary<AudioClip, Action>();//audioeffectb附带的动作
     private static bool isDestory = false;//停止播放
     public static float EffectBPlayTime = 0;//当前音效播放时间
 
@@ -146,7 +145,7 @@ public class AudioManager : MonoBehaviour
     public static void PlayBackground(AudioClip audioClip)
     {
         _AudioSource_BackgroundAudio.volume = AudioBackgroundVolumns;
-        if ((bool)audioClip)
+        if (audioClip)
         {
             _AudioSource_BackgroundAudio.loop = true;
             _AudioSource_BackgroundAudio.clip = audioClip;
@@ -173,7 +172,7 @@ public class AudioManager : MonoBehaviour
     public static void PlayAudioEffectA(AudioClip audioClip)
     {
         _AudioSource_AudioEffectA.volume = AudioEffectVolumns;
-        if ((bool)audioClip)
+        if (audioClip)
         {
             _AudioSource_AudioEffectA.clip = audioClip;
             _AudioSource_AudioEffectA.Play();
@@ -187,7 +186,7 @@ public class AudioManager : MonoBehaviour
 
     public static void PlayAudioEffectB(AudioClip audioClip,Action action=null,float time=0)
     {
-        if ((bool)audioClip)
+        if (audioClip)
         {
             _AudioSource_AudioEffectB.clip = audioClip;
             _AudioSource_AudioEffectB.volume = AudioEffectVolumns;

@@ -350,7 +350,7 @@ public class GlobalData : FGUI
 
         int strlen = 0;
 
-        ASCIIEncoding strData = new System.Text.ASCIIEncoding();
+        ASCIIEncoding strData = new ASCIIEncoding();
 
         byte[] strBytes = strData.GetBytes(str);
 

@@ -34,7 +34,7 @@ public class LoaderProgress : FGUI
         }
         if (allFileNum > 0)
         {
-            bar.value = ((float)fileNum / allFileNum) * 100;
+            bar.value = (fileNum / allFileNum) * 100;
             if (Xinxi != null)
             {
                 if (!IsWeb)
