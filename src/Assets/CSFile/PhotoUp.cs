@@ -72,7 +72,7 @@ public class PhotoUp : FGUI
                 {
                     if (BuildWeiXin != null) BuildWeiXin.Dispose();
                     Dispose(false);
-                    GlobalData.Instance.GetComponent<CameraUI>().StaetOrCloseCamer();
+                    GlobalData.Instance.GetComponent<CameraUI>().StartOrCloseCamera();
                     GRoot.inst.touchable = false;
                     GlobalData.Instance.CameraCanvas.SetActive(true);
                 });
@@ -83,7 +83,7 @@ public class PhotoUp : FGUI
                 {
                     if (BuildWeiXin != null) BuildWeiXin.Dispose();
                     Dispose(false);
-                    GlobalData.Instance.GetComponent<CameraUI>().StaetOrCloseCamer();
+                    GlobalData.Instance.GetComponent<CameraUI>().StartOrCloseCamera();
                     GRoot.inst.touchable = false;
                     GlobalData.Instance.CameraCanvas.SetActive(true);
 
@@ -195,7 +195,7 @@ public class PhotoUp : FGUI
                     {
                         if (BuildWeiXin != null) BuildWeiXin.Dispose();
                         Dispose(false);
-                        GlobalData.Instance.GetComponent<CameraUI>().ExitCmaera();
+                        GlobalData.Instance.GetComponent<CameraUI>().ExitCamera();
                         MainUI _mainUI = GlobalData.Instance.gameObject.GetComponent<MainUI>();
                         SettingView _SettingView = GlobalData.Instance.GetComponent<SettingView>();
                         if (_SettingView == null)

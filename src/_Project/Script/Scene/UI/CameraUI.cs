@@ -89,7 +89,7 @@ public class CameraUI : FGUI
 				else if (!(rawImage.texture == null))
 				{
 					SaveRenderTextureToPNG(rawImage.texture, outShader, Application.persistentDataPath + "/Head/", GlobalData.Uid);
-					StaetOrCloseCamer();
+					StartOrCloseCamera();
 					GlobalData.Instance.gameObject.AddComponent<PhotoUp>();
 				}
 			}
@@ -137,7 +137,7 @@ public class CameraUI : FGUI
 		});
 	}
 
-	public void ExitCmaera()
+	public void ExitCamera()
 	{
 		if (currentWebCam != null)
 		{
@@ -153,7 +153,7 @@ public class CameraUI : FGUI
 		}
 	}
 
-	public void StaetOrCloseCamer()
+	public void StartOrCloseCamera()
 	{
 		if (!(currentWebCam != null))
 		{
@@ -191,7 +191,7 @@ public class CameraUI : FGUI
 		new BinaryWriter(stream).Write(bytes);
 		stream.Close();
 		Object.DestroyImmediate(texture2D);
-		StaetOrCloseCamer();
+		StartOrCloseCamera();
 		GlobalData.Instance.gameObject.AddComponent<PhotoUp>();
 	}
 
@@ -230,8 +230,6 @@ public class CameraUI : FGUI
 	private Texture2D ScaleTexture(Texture2D source, int targetWidth, int targetHeight)
 	{
 		Texture2D texture2D = new Texture2D(targetWidth, targetHeight, source.format, mipChain: false);
-		_ = 1f / (float)targetWidth;
-		_ = 1f / (float)targetHeight;
 		for (int i = 0; i < texture2D.height; i++)
 		{
 			for (int j = 0; j < texture2D.width; j++)
