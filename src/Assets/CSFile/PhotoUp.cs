@@ -219,7 +219,7 @@ public class PhotoUp : FGUI
     {
         string _md5info = string.Empty;
         var _hashmd5 = System.Security.Cryptography.MD5.Create();
-        byte[] _ret = _hashmd5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
+        byte[] _ret = _hashmd5.ComputeHash(Encoding.UTF8.GetBytes(str));
         _md5info = BitConverter.ToString(_ret).Replace("-", "").ToLower();
         return _md5info;
     }

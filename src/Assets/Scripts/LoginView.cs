@@ -79,12 +79,12 @@ public class LoginView : FGUI
             Btn_Guang.visible = true;
             Btn_Login2.visible = true;
         }
-        Btn_Guang.onClick.Add(new EventCallback1(OnClick));
-        Btn_Login.onClick.Add(new EventCallback1(OnClick));
-        Btn_Froget.onClick.Add(new EventCallback1(OnClick));
-        Btn_Login2.onClick.Add(new EventCallback1(OnClick));
-        Btn_Guang2.onClick.Add(new EventCallback1(OnClick));
-        Btn_WXGuang.onClick.Add(new EventCallback1(OnClick));
+        Btn_Guang.onClick.Add(OnClick);
+        Btn_Login.onClick.Add(OnClick);
+        Btn_Froget.onClick.Add(OnClick);
+        Btn_Login2.onClick.Add(OnClick);
+        Btn_Guang2.onClick.Add(OnClick);
+        Btn_WXGuang.onClick.Add(OnClick);
         AddTVFarme();
         if (!GlobalData.ISServerOpen)
         {
@@ -124,8 +124,8 @@ public class LoginView : FGUI
 
     public void RefreshToken()
     {
-        var JsonData = LitJson.JsonMapper.ToObject(loader.GetString("TokenLogin", true));
-        if (JsonData["Code"].ValueAsInt() == 0)
+        var jsonData = LitJson.JsonMapper.ToObject(loader.GetString("TokenLogin", true));
+        if (jsonData["Code"].ValueAsInt() == 0)
         {
             Debug.Log("Token值有效，继续获取用户信息！");
             XmlCommand.GetUserInfo(loader);
@@ -138,7 +138,7 @@ public class LoginView : FGUI
         RemoveAllFarme();
         GlobalData.Instance.StartLogoCanvas.gameObject.SetActive(false);
         GRoot.inst.touchable = true;
-        GlobalData.popTip.Show(JsonData["Msg"].ValueAsString(), PopType.POPTYPE_CONFIRM, delegate ()
+        GlobalData.popTip.Show(jsonData["Msg"].ValueAsString(), PopType.POPTYPE_CONFIRM, delegate ()
         {
             PlayerPrefs.SetString("Uid", null);
             PlayerPrefs.SetString("Token", null);

@@ -42,8 +42,7 @@ public class StartLogoUI : FGUI
             });
         }
         Texture2D t2d = (Texture2D)loader.GetTextureData("ad");
-        Sprite temp = Sprite.Create(t2d, new Rect(0, 0, t2d.width, t2d.height), Vector2.zero);
-        image.sprite = temp;
+        image.sprite = Sprite.Create(t2d, new Rect(0, 0, t2d.width, t2d.height), Vector2.zero);
         isPlayGuangGao = true;
         Invoke("GuangGaoEnd", GlobalData.GuangGaoTime + 1);
     }
@@ -67,8 +66,6 @@ public class StartLogoUI : FGUI
         JsonData jsondata = JsonMapper.ToObject(loader.GetString("AppConfig"));
         GlobalData.ISServerOpen = jsondata["Data"]["server"].ValueAsBoolean();
         this.gameObject.AddComponent<LoaderProgress>().Init();
-        PopTip popTip = GetComponent<PopTip>();
-        LoaderProgress loaderProgress = GetComponent<LoaderProgress>();
         GlobalData.popTip = gameObject.AddComponent<PopTip>();
         GlobalData.Instance.GetComponent<CheckUpdateVersion>().LoginInit();
 

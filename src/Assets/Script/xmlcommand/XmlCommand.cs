@@ -634,8 +634,7 @@ using LitJson;
 		}
 		public static JsonData GetJsonData()
 		{
-			 JsonData jd = new JsonData();
-			return jd;
+			return new JsonData();
 		}
 
 	}

@@ -66,7 +66,7 @@ public class TVKey : FGUI
                 {
                     name = name.ToLower();
                 }
-                Input_Key.text += name.ToString();
+                Input_Key.text += name;
             }
         }
         if (click_name == "Btn_Confirm")

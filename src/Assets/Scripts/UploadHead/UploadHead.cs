@@ -366,7 +366,7 @@ public class UploadHead : FGUI
         byte[] bytes = tex.EncodeToJPG();
         File.WriteAllBytes(shotPath, bytes);
 
-        byte[] headBytes = System.IO.File.ReadAllBytes(shotPath);
+        byte[] headBytes = File.ReadAllBytes(shotPath);
         WWWForm form = new WWWForm();
         form.AddBinaryData("txtfile", headBytes, "face" + GlobalData.Uid + ".jpg");
         form.AddField("Uid", GlobalData.Uid);
@@ -439,7 +439,6 @@ public class UploadHead : FGUI
 
     private static string BuildMd5(string str)
     {
-        string md5Str = string.Empty;
         MD5 md5 = MD5.Create();
         //将字符串转换成字节数组
         byte[] byteOld = System.Text.Encoding.UTF8.GetBytes(str);
@@ -453,7 +452,7 @@ public class UploadHead : FGUI
     {
         base.Update();
 
-        if ((float)UnityEngine.Screen.width / (float)UnityEngine.Screen.height > 1.7777778)
+        if ((float)Screen.width / Screen.height > 1.7777778)
         {
             GlobalData.Instance.ShotCamera.orthographicSize = 400 / contentPane.height * 5;
             GlobalData.Instance.ShotCamera.transform.position = new Vector3(contentPane.displayObject.gameObject.transform.GetChild(0).GetComponent<MeshRenderer>().bounds.center.x, -5f, 0f);
