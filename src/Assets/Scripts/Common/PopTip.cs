@@ -7,7 +7,6 @@ public class PopTip : FGUI
     private float timer;//倒计时計時器
     private System.Action yeFun;           
     private System.Action noFun;
-    private static bool _instance;
 
     public static GComponent popTipPanel;
 
