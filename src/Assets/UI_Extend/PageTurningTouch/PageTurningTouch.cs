@@ -103,8 +103,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
             //右翻动
             if (m_DragState ? m_DragingX >= 0 : m_DragDirection)
             {
-                bool next = OnDragRightPage();
-                if (next == false)
+                if (OnDragRightPage() == false)
                     return;
 
                 MoveLeft(m_DragingX);
@@ -118,8 +117,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
             //左翻动
             else
             {
-                bool next = OnDragLeftPage();
-                if (next == false)
+                if (OnDragLeftPage() == false)
                     return;
                 MoveRight(m_DragingX);
                 isAutoplay = false;
@@ -142,8 +140,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
         m_DragingX = 0.0f;
         m_DragState = true;
         SetPageRootVisible(true);
-        bool next = OnDragRightPage();
-        if (next == false)
+        if (OnDragRightPage() == false)
             return;
 
         StartCoroutine(UpdateRightPageTurning(true));
@@ -164,8 +161,7 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
         m_DragingX = 0.0f;
         m_DragState = true;
         SetPageRootVisible(true);
-        bool next = OnDragLeftPage();
-        if (next == false)
+        if (OnDragLeftPage() == false)
             return;
 
         StartCoroutine(UpdateLeftPageTurning(false));
@@ -184,9 +180,9 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
         }
     }
 
-    private void SetPageRootVisible(bool lorr)
+    private void SetPageRootVisible(bool isRight)
     {
-        if (lorr)
+        if (isRight)
         {
             if (m_PageRoot_R.activeSelf == false)
                 m_PageRoot_R.SetActive(true);
@@ -260,9 +256,9 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
                 return false;
             }
             SetPageRootVisible(true);
-            int pp = m_CurrentPageIndex;
-            m_NextPage.sprite = m_PageSprites[pp];
-            m_FrontPage_R.GetComponent<Image>().sprite = m_PageSprites[--pp];
+            int pageIndex = m_CurrentPageIndex;
+            m_NextPage.sprite = m_PageSprites[pageIndex];
+            m_FrontPage_R.GetComponent<Image>().sprite = m_PageSprites[--pageIndex];
             m_TurningMask_R.gameObject.SetActive(true);
             m_PageShadow_R.gameObject.SetActive(true);
 
@@ -330,11 +326,11 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
     {
         TsDrogRightEvents();
         m_isTurning = true;
-        int pp = m_CurrentPageIndex;
-        m_NextPage.sprite = m_PageSprites[pp];
-        if (pp < m_PageSprites.Length - 1)
+        int pageIndex = m_CurrentPageIndex;
+        m_NextPage.sprite = m_PageSprites[pageIndex];
+        if (pageIndex < m_PageSprites.Length - 1)
         {
-            m_FrontPage_R.GetComponent<Image>().sprite = m_PageSprites[++pp];
+            m_FrontPage_R.GetComponent<Image>().sprite = m_PageSprites[++pageIndex];
         }
         m_TurningMask_R.gameObject.SetActive(true);
         m_PageShadow_R.gameObject.SetActive(true);
@@ -377,11 +373,11 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
     {
         TsDrogLeftEvents();
         m_isTurning = true;
-        int pp = m_CurrentPageIndex;
-        m_FrontPage_L.GetComponent<Image>().sprite = m_PageSprites[pp];
-        if (pp > 1)
+        int pageIndex = m_CurrentPageIndex;
+        m_FrontPage_L.GetComponent<Image>().sprite = m_PageSprites[pageIndex];
+        if (pageIndex > 1)
         {
-            m_NextPage.sprite = m_PageSprites[--pp];
+            m_NextPage.sprite = m_PageSprites[--pageIndex];
         }
         m_TurningMask_L.gameObject.SetActive(true);
         m_PageShadow_L.gameObject.SetActive(true);
@@ -478,9 +474,9 @@ public class PageTurningTouch : FGUI, IBeginDragHandler, IDragHandler, IEndDragH
                 return false;
             }
             SetPageRootVisible(false);
-            int pp = m_CurrentPageIndex;
-            m_FrontPage_L.GetComponent<Image>().sprite = m_PageSprites[pp];
-            m_NextPage.sprite = m_PageSprites[++pp];
+            int pageIndex = m_CurrentPageIndex;
+            m_FrontPage_L.GetComponent<Image>().sprite = m_PageSprites[pageIndex];
+            m_NextPage.sprite = m_PageSprites[++pageIndex];
             m_TurningMask_L.gameObject.SetActive(true);
             m_PageShadow_L.gameObject.SetActive(true);
 

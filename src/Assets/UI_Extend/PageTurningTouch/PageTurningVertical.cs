@@ -85,9 +85,9 @@ public class TurningPageVertical : MonoBehaviour
         StartCoroutine(TurnRightCoroutine());
     }
 
-    private void SetPageRootVisible(bool lorr)
+    private void SetPageRootVisible(bool isRight)
     {
-        if (lorr)
+        if (isRight)
         {
             if (m_PageRoot_R.activeSelf == false)
                 m_PageRoot_R.SetActive(true);
@@ -112,9 +112,9 @@ public class TurningPageVertical : MonoBehaviour
     IEnumerator TurnLeftCoroutine()
     {      
         m_isTurning = true;
-        int pp = m_CurrentPageIndex;
-        m_NextPage.sprite = m_PageSprites[pp];
-        m_FrontPage_R.GetComponent<Image>().sprite = m_PageSprites[--pp];
+        int pageIndex = m_CurrentPageIndex;
+        m_NextPage.sprite = m_PageSprites[pageIndex];
+        m_FrontPage_R.GetComponent<Image>().sprite = m_PageSprites[--pageIndex];
         m_TurningMask_R.gameObject.SetActive(true);
         m_PageShadow_R.gameObject.SetActive(true);
 
@@ -155,9 +155,9 @@ public class TurningPageVertical : MonoBehaviour
     IEnumerator TurnRightCoroutine()
     {
         m_isTurning = true;
-        int pp = m_CurrentPageIndex;
-        m_FrontPage_L.GetComponent<Image>().sprite = m_PageSprites[pp];
-        m_NextPage.sprite = m_PageSprites[++pp];
+        int pageIndex = m_CurrentPageIndex;
+        m_FrontPage_L.GetComponent<Image>().sprite = m_PageSprites[pageIndex];
+        m_NextPage.sprite = m_PageSprites[++pageIndex];
         m_TurningMask_L.gameObject.SetActive(true);
         m_PageShadow_L.gameObject.SetActive(true);
 
