@@ -47,13 +47,12 @@ public class StoryListUI : FGUI
 		Debug.Log(GlobalData.LearnZuId);
 		for (int i = 0; i < 3; i++)
 		{
-			int index = i;
 			GComponent gCom = List_Story.AddItemFromPool().asCom;
-			gCom.GetChild("Text_StoryName").asTextField.text = index + 1 + "、" + jd["Data"].ValueAsArray()[i]["StoryName"];
-			gCom.GetChild("Text_Tip").asTextField.text = "识字第" + (index * 5 + 1) + "组进度时候打开";
+			gCom.GetChild("Text_StoryName").asTextField.text = i + 1 + "、" + jd["Data"].ValueAsArray()[i]["StoryName"];
+			gCom.GetChild("Text_Tip").asTextField.text = "识字第" + (i * 5 + 1) + "组进度时候打开";
 			Debug.Log(gCom.GetChild("Loader_Com").asCom);
 			(gCom.GetChild("Loader_Com").asCom.GetChild("Loader_Story").asLoader as MyGLoader).AddUrl(GlobalData.LibRemote + "gushi/pic/" + (i + 1) * GlobalData.Session + ".png");
-			if (Mathf.Ceil((float)GlobalData.LearnZuId / 5f) > (float)index)
+			if (Mathf.Ceil(GlobalData.LearnZuId / 5f) > i)
 			{
 				gCom.GetChild("Text_Mask").visible = false;
 				gCom.GetChild("Mask").visible = false;
@@ -80,15 +79,15 @@ public class StoryListUI : FGUI
 		if (text.Substring(0, 5) == "Story")
 		{
 			PlayClickSound();
-			int continueInt = int.Parse(Regex.Replace(text, "[^0-9.]+", ""));
+			int itemIndex = int.Parse(Regex.Replace(text, "[^0-9.]+", ""));
 			if (IsTv)
 			{
 				HideAllFarme();
 			}
 			contentPane.visible = false;
 			GlobalData.Instance.gameObject.AddComponent<StoryUI>();
-			StoryUI.jd = jd["Data"][continueInt];
-			StoryUI.StoryIndex = (continueInt + 1) * GlobalData.Session;
+			StoryUI.jd = jd["Data"][itemIndex];
+			StoryUI.StoryIndex = (itemIndex + 1) * GlobalData.Session;
 		}
 		else if (text == "Btn_Return")
 		{

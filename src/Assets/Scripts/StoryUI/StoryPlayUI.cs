@@ -17,7 +17,7 @@ public class StoryPlayUI : FGUI
 
 	private Vector3 startpos = Vector3.zero;
 
-	private bool iSAutoPlay = true;
+	private bool isAutoPlay = true;
 
 	public override void Awake()
 	{
@@ -65,11 +65,11 @@ public class StoryPlayUI : FGUI
 		{
 			if (step > List_Story.GetFirstChildInView() + 1)
 			{
-				iSAutoPlay = false;
+				isAutoPlay = false;
 			}
 			else
 			{
-				iSAutoPlay = true;
+				isAutoPlay = true;
 			}
 			step = List_Story.GetFirstChildInView() + 1;
 			PlayMp3();
@@ -112,18 +112,18 @@ public class StoryPlayUI : FGUI
 				{
 					return;
 				}
-				GComponent gComponent2 = List_Story.AddItemFromPool().asCom;
-				gComponent2.GetChild("Loader_Story").asLoader.texture = new NTexture(loader.GetTextureData("storyImg" + tempstr + "_" + num));
-				gComponent2.width = contentPane.width;
-				gComponent2.height = contentPane.height;
-				gComponent2.onTouchBegin.Add(delegate
+				GComponent gComponent = List_Story.AddItemFromPool().asCom;
+				gComponent.GetChild("Loader_Story").asLoader.texture = new NTexture(loader.GetTextureData("storyImg" + tempstr + "_" + num));
+				gComponent.width = contentPane.width;
+				gComponent.height = contentPane.height;
+				gComponent.onTouchBegin.Add(delegate
 				{
 					startpos = Input.mousePosition;
 					isClick = true;
 					List_Story.touchable = false;
 					Invoke("TouchEnable", 0.5f);
 				});
-				gComponent2.onTouchEnd.Add(delegate
+				gComponent.onTouchEnd.Add(delegate
 				{
 					isClick = false;
 				});
@@ -141,9 +141,9 @@ public class StoryPlayUI : FGUI
 	{
 		string text = (e.sender as GObject).name;
 		Debug.Log(text);
-		if (!(text == "Btn_Return"))
+		if (text != "Btn_Return")
 		{
-			if (!(text == "Btn_Listen"))
+			if (text != "Btn_Listen")
 			{
 				return;
 			}
@@ -197,7 +197,7 @@ public class StoryPlayUI : FGUI
 
 	private void TurnPage()
 	{
-		if (iSAutoPlay)
+		if (isAutoPlay)
 		{
 			List_Story.ScrollToView(List_Story.GetFirstChildInView() + 1);
 		}
@@ -219,7 +219,7 @@ public class StoryPlayUI : FGUI
 	public override void Update()
 	{
 		base.Update();
-		if (!(contentPane == null))
+		if (contentPane != null)
 		{
 			if (List_Story.numChildren == 1)
 			{

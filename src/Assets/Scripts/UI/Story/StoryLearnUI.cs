@@ -11,7 +11,7 @@ public class StoryLearnUI : FGUI
     GList List_Story;
     Vector3 startpos = Vector3.zero;
     bool isClick = false;
-    bool iSAutoPlay = true;
+    bool isAutoPlay = true;
     bool isFirstPlay = false;
     GButton Btn_Last;
     GButton Btn_Next;
@@ -92,7 +92,7 @@ public class StoryLearnUI : FGUI
     {
         List_Story.RemoveChildrenToPool();
         GComponent item = List_Story.AddItemFromPool().asCom;
-        item.GetChild("Loader_Story").asLoader.texture = new NTexture(loader.GetTextureData(("storyImg" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_" + step), false));
+        item.GetChild("Loader_Story").asLoader.texture = new NTexture(loader.GetTextureData("storyImg" + Mathf.Ceil(GlobalData.LearnZuId / 5f) + "_" + (GlobalData.LearnZuId - (Mathf.Ceil(GlobalData.LearnZuId / 5f) - 1) * 5) + "_" + step, false));
         item.width = contentPane.width;
         item.height = contentPane.height;
     }

@@ -59,11 +59,11 @@ public class StoryListenUI : FGUI
             loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "MP3/Story/" + resName + "_" + CurrentLen + ".mp3", "stoty" + resName + "_" + CurrentLen + ".mp3");
                 if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
                 {
-                    loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Windows/Movie/Story/" + resName + "_" + (CurrentLen) + ".unity3d", "story" + resName + "_" + (CurrentLen));
+                    loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Windows/Movie/Story/" + resName + "_" + CurrentLen + ".unity3d", "story" + resName + "_" + CurrentLen);
                 }
                 else if (Application.platform == RuntimePlatform.Android)
                 {
-                    loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Android/Movie/Story/" + resName + "_" + (CurrentLen) + ".unity3d", "story" + resName + "_" + (CurrentLen));
+                    loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Android/Movie/Story/" + resName + "_" + CurrentLen + ".unity3d", "story" + resName + "_" + CurrentLen);
                 }
             loader.StartDownAssetBundle(()=> {
                 UIPackage.AddPackage(loader.GetAssetBundle(GlobalData.WebServer + "storylistenui.unity3d", false));
@@ -79,11 +79,11 @@ public class StoryListenUI : FGUI
             loader.AddList(LoadFileType.Audio, GlobalData.LibRemote + "MP3/Story/" + resName + "_" + CurrentLen + ".mp3", "stoty" + resName + "_" + CurrentLen + ".mp3");
             if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
             {
-                loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Windows/Movie/Story/" + resName + "_" + (CurrentLen) + ".unity3d", "story" + resName + "_" + (CurrentLen));
+                loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Windows/Movie/Story/" + resName + "_" + CurrentLen + ".unity3d", "story" + resName + "_" + CurrentLen);
             }
             else if (Application.platform == RuntimePlatform.Android)
             {
-                loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Android/Movie/Story/" + resName + "_" + (CurrentLen) + ".unity3d", "story" + resName + "_" + (CurrentLen));
+                loader.AddList(LoadFileType.AssetBundles, GlobalData.LibRemote + "StreamingAssets/Android/Movie/Story/" + resName + "_" + CurrentLen + ".unity3d", "story" + resName + "_" + CurrentLen);
             }
 
             loader.StartDownAssetBundle(ShowUI, true);
