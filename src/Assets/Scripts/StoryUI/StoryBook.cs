@@ -114,8 +114,7 @@ public class StoryBookUI : FGUI
         t2d.Apply();
         RenderTexture.active = currentRT;
         RenderTexture.ReleaseTemporary(renderTexture);
-        Sprite temp = Sprite.Create(t2d, new Rect(0, 0, t2d.width, t2d.height), Vector2.zero);
-        return temp;
+        return Sprite.Create(t2d, new Rect(0, 0, t2d.width, t2d.height), Vector2.zero);
     }
     #endregion
 

@@ -65,8 +65,7 @@ public class VideoPlayerUI : FGUI
         contentPane.GetChild("bg").onClick.Add(BtnClick);
 
 
-        GameObject Video = GameObject.Find("Video").gameObject;
-        videoPlayer = Video.GetComponent<VideoPlayer>();
+        videoPlayer = GameObject.Find("Video").GetComponent<VideoPlayer>();
 
         videoPlayer.url = GlobalData.LibRemote + "1080.mp4";
         videoPlayer.enabled = true;
